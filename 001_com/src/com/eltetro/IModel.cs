@@ -1,0 +1,9 @@
+namespace com.eltetro
+{
+	/// <summary>
+	/// Marks a model class.
+	/// </summary>
+	public interface IModel
+	{
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+using com.eltetro;
+using strange.extensions.dispatcher.eventdispatcher.api;
+
+namespace Example
+{
+	/// <summary>
+	/// Starts the game as the player does: builds the main scene's objects, runs frames of the
+	/// engine stand-in (600 by default, or the number given) and prints the log.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+			int exceptions = 0;
+			EngineHost.MessageLogged += (type, text) => { if (type == LogType.Exception) exceptions++; };
+			EngineHost.Reset();
+			Scenes.Open();
+			Scenes.BuildMain();
+			GameScene.MAIN.contextDispatcher.AddListener(CoreEvent.SCENE_LOADED, OnSceneLoaded);
+			Debug.Log("[host] launch count " + PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
+			IGameModel model = GameScene.MAIN.context.GetComponent<IGameModel>();
+			Debug.Log("[host] sound 'surf' -> " + model.sound.GetSound("surf").url);
+			EngineHost.Step(frames);
+			Debug.Log("[host] " + frames + " frames run, scene '" + Application.loadedLevelName + "', " + exceptions + " exceptions");
+			EngineHost.Quit();
+			return exceptions == 0 ? 0 : 1;
+		}
+
+		private static void OnSceneLoaded(IEvent evt)
+		{
+			com.eltetro.Scene scene = evt.data as com.eltetro.Scene;
+			Debug.Log("[host] SCENE_LOADED " + (scene != null ? scene.id : "?"));
+		}
+	}
+}

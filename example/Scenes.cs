@@ -1,0 +1,43 @@
+using UnityEngine;
+using com.eltetro;
+
+namespace Example
+{
+	/// <summary>
+	/// The host's part of the scenes. Engine scenes are not written: each scene loads empty and the
+	/// host places here the objects that scene holds and that the game's code looks for.
+	/// </summary>
+	public static class Scenes
+	{
+		/// <summary>Registers the build settings (scene names and indexes) and opens the main scene.</summary>
+		public static void Open()
+		{
+			foreach (com.eltetro.Scene scene in com.eltetro.Scene.allScenes)
+			{
+				EngineHost.RegisterScene(scene.id, scene.index);
+			}
+			EngineHost.StartScene(GameScene.MAIN.id);
+		}
+
+		/// <summary>
+		/// The main scene: the object with MainRoot (kept across scene loads, as the scene keeps it),
+		/// the sound channels found by name, and the SoundView under the root.
+		/// </summary>
+		public static GameObject BuildMain()
+		{
+			GameObject root = new GameObject("MainRoot");
+			Object.DontDestroyOnLoad(root);
+			foreach (string channel in new string[] { "SoundFX", "VOChannel", "NomuteChannel" })
+			{
+				GameObject source = new GameObject(channel);
+				source.transform.parent = root.transform;
+				source.AddComponent<AudioSource>();
+			}
+			root.AddComponent<MainRoot>();
+			GameObject sound = new GameObject("SoundView");
+			sound.transform.parent = root.transform;
+			sound.AddComponent<SoundView>();
+			return root;
+		}
+	}
+}

@@ -1,0 +1,103 @@
+// Stand-in for 2D Toolkit (not the plug-in): the tk2d UI parts the game uses (scrollable area, UI item bounds
+// settings, UI manager). Nothing is touched or drawn here.
+using UnityEngine;
+
+public class tk2dUIScrollableArea : MonoBehaviour
+{
+	public enum Axes
+	{
+		XAxis,
+		YAxis
+	}
+
+	// The object that holds the scrolled content; it is moved as Value changes.
+	public GameObject contentContainer;
+	public Axes scrollAxes = Axes.YAxis;
+	// Length of the visible window along the scroll axis.
+	public float VisibleAreaLength = 1f;
+
+	private float contentLength;
+	private float scrollValue;
+
+	// Length of the content along the scroll axis.
+	public float ContentLength
+	{
+		get { return contentLength; }
+		set
+		{
+			contentLength = Mathf.Max(value, 0f);
+			Value = scrollValue;
+		}
+	}
+
+	// Scroll position from 0 (start) to 1 (end): the content moves left (x) or up (y) by
+	// Value * (ContentLength - VisibleAreaLength).
+	public float Value
+	{
+		get { return scrollValue; }
+		set
+		{
+			scrollValue = Mathf.Clamp01(value);
+			if (contentContainer != null)
+			{
+				float offset = scrollValue * Mathf.Max(contentLength - VisibleAreaLength, 0f);
+				Vector3 p = contentContainer.transform.localPosition;
+				if (scrollAxes == Axes.XAxis)
+				{
+					p.x = -offset;
+				}
+				else
+				{
+					p.y = offset;
+				}
+				contentContainer.transform.localPosition = p;
+			}
+		}
+	}
+}
+
+public class tk2dUIItem : MonoBehaviour
+{
+	// Transforms left out of the item's collider bounds, and extra ones taken in.
+	public Transform[] editorIgnoreBounds = new Transform[0];
+	public Transform[] editorExtraBounds = new Transform[0];
+}
+
+public class tk2dUIManager : MonoBehaviour
+{
+	private static tk2dUIManager instance;
+
+	// Camera the UI is seen through; Camera.main when none is set.
+	public Camera uiCamera;
+
+	// The manager of the scene; one is made on a new object when the scene has none.
+	public static tk2dUIManager Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = (tk2dUIManager)Object.FindObjectOfType(typeof(tk2dUIManager));
+				if (instance == null)
+				{
+					instance = new GameObject("tk2dUIManager").AddComponent<tk2dUIManager>();
+				}
+			}
+			return instance;
+		}
+	}
+
+	public Camera UICamera
+	{
+		get { return uiCamera != null ? uiCamera : Camera.main; }
+		set { uiCamera = value; }
+	}
+
+	private void Awake()
+	{
+		if (instance == null)
+		{
+			instance = this;
+		}
+	}
+}

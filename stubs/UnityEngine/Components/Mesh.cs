@@ -1,0 +1,124 @@
+// Engine stand-in: Mesh (nothing is drawn; keeps vertices, triangles, uvs, colours and normals, with real bounds and normals).
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Mesh data. Reading an array gives a copy and assigning copies it, as the engine does, so an
+	/// edit takes effect only when assigned back. Setting vertices or triangles recomputes the bounds.
+	/// </summary>
+	public sealed class Mesh : Object
+	{
+		private Vector3[] verticesValue = new Vector3[0];
+		private int[] trianglesValue = new int[0];
+		private Vector2[] uvValue = new Vector2[0];
+		private Color[] colorsValue = new Color[0];
+		private Vector3[] normalsValue = new Vector3[0];
+		private Bounds boundsValue;
+
+		public Mesh()
+		{
+			name = "";
+		}
+
+		// A copy of another mesh (the instance a MeshFilter makes for itself).
+		internal Mesh(Mesh source)
+		{
+			verticesValue = source.verticesValue;
+			trianglesValue = source.trianglesValue;
+			uvValue = source.uvValue;
+			colorsValue = source.colorsValue;
+			normalsValue = source.normalsValue;
+			boundsValue = source.boundsValue;
+			name = source.name;
+		}
+
+		public Vector3[] vertices
+		{
+			get { return (Vector3[])verticesValue.Clone(); }
+			set
+			{
+				verticesValue = value != null ? (Vector3[])value.Clone() : new Vector3[0];
+				RecalculateBounds();
+			}
+		}
+
+		public int[] triangles
+		{
+			get { return (int[])trianglesValue.Clone(); }
+			set
+			{
+				int[] t = value != null ? (int[])value.Clone() : new int[0];
+				foreach (int index in t)
+				{
+					if (index < 0 || index >= verticesValue.Length)
+					{
+						Debug.LogError("Mesh.triangles is out of bounds. The supplied triangle indices refer to vertices that don't exist.");
+						return;
+					}
+				}
+				trianglesValue = t;
+				RecalculateBounds();
+			}
+		}
+
+		public Vector2[] uv
+		{
+			get { return (Vector2[])uvValue.Clone(); }
+			set { uvValue = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
+		}
+
+		public Color[] colors
+		{
+			get { return (Color[])colorsValue.Clone(); }
+			set { colorsValue = value != null ? (Color[])value.Clone() : new Color[0]; }
+		}
+
+		public Vector3[] normals
+		{
+			get { return (Vector3[])normalsValue.Clone(); }
+			set { normalsValue = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
+		}
+
+		/// <summary>Bounds of the vertices in the mesh's own space.</summary>
+		public Bounds bounds
+		{
+			get { return boundsValue; }
+			set { boundsValue = value; }
+		}
+
+		public void RecalculateBounds()
+		{
+			if (verticesValue.Length == 0)
+			{
+				boundsValue = new Bounds(Vector3.zero, Vector3.zero);
+				return;
+			}
+			Bounds b = new Bounds(verticesValue[0], Vector3.zero);
+			for (int i = 1; i < verticesValue.Length; i++)
+			{
+				b.Encapsulate(verticesValue[i]);
+			}
+			boundsValue = b;
+		}
+
+		/// <summary>Vertex normals: the normalised sum of the normals of the triangles around each vertex.</summary>
+		public void RecalculateNormals()
+		{
+			Vector3[] n = new Vector3[verticesValue.Length];
+			for (int i = 0; i + 2 < trianglesValue.Length; i += 3)
+			{
+				int a = trianglesValue[i], b = trianglesValue[i + 1], c = trianglesValue[i + 2];
+				Vector3 face = Vector3.Cross(verticesValue[b] - verticesValue[a], verticesValue[c] - verticesValue[a]);
+				n[a] += face;
+				n[b] += face;
+				n[c] += face;
+			}
+			for (int i = 0; i < n.Length; i++)
+			{
+				n[i] = n[i].normalized;
+			}
+			normalsValue = n;
+		}
+	}
+}

@@ -1,0 +1,127 @@
+// Engine stand-in: RGBA colour with float channels (0..1) used by the game's scripts.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Color : IEquatable<Color>
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = 1f;
+		}
+
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
+		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
+		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public float this[int index]
+		{
+			get
+			{
+				switch (index)
+				{
+					case 0: return r;
+					case 1: return g;
+					case 2: return b;
+					case 3: return a;
+				}
+				throw new IndexOutOfRangeException("Invalid Color index!");
+			}
+			set
+			{
+				switch (index)
+				{
+					case 0: r = value; break;
+					case 1: g = value; break;
+					case 2: b = value; break;
+					case 3: a = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Color index!");
+				}
+			}
+		}
+
+		public float grayscale
+		{
+			get { return 0.299f * r + 0.587f * g + 0.114f * b; }
+		}
+
+		public float maxColorComponent
+		{
+			get { return Math.Max(r, Math.Max(g, b)); }
+		}
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			return LerpUnclamped(a, b, Mathf.Clamp01(t));
+		}
+
+		public static Color LerpUnclamped(Color a, Color b, float t)
+		{
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
+		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
+		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
+		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator *(float d, Color x) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
+
+		/// <summary>Equal within a small epsilon on all four channels.</summary>
+		public static bool operator ==(Color x, Color y)
+		{
+			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
+			return dr * dr + dg * dg + db * db + da * da < 1E-10f;
+		}
+
+		public static bool operator !=(Color x, Color y)
+		{
+			return !(x == y);
+		}
+
+		public bool Equals(Color other)
+		{
+			return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Color && Equals((Color)other);
+		}
+
+		public override int GetHashCode()
+		{
+			return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+// Engine stand-in: enums of cameras and textures.
+namespace UnityEngine
+{
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public enum TransparencySortMode
+	{
+		Default = 0,
+		Perspective = 1,
+		Orthographic = 2
+	}
+
+	public enum TextureWrapMode
+	{
+		Repeat = 0,
+		Clamp = 1
+	}
+
+	public enum FilterMode
+	{
+		Point = 0,
+		Bilinear = 1,
+		Trilinear = 2
+	}
+}

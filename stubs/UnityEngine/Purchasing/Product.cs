@@ -1,0 +1,191 @@
+// Engine stand-in, the billing stand-in (UnityEngine.Purchasing): products and their collection. It is no store: purchases answer unpaid,
+// and no price is made up (localizedPriceString stays empty).
+
+namespace UnityEngine.Purchasing
+{
+	public class ProductDefinition
+	{
+		private readonly string idValue;
+		private readonly string storeSpecificIdValue;
+		private readonly ProductType typeValue;
+
+		public ProductDefinition(string id, string storeSpecificId, ProductType type)
+		{
+			idValue = id;
+			storeSpecificIdValue = storeSpecificId;
+			typeValue = type;
+		}
+
+		public ProductDefinition(string id, ProductType type)
+			: this(id, id, type)
+		{
+		}
+
+		public string id
+		{
+			get { return idValue; }
+		}
+
+		public string storeSpecificId
+		{
+			get { return storeSpecificIdValue; }
+		}
+
+		public ProductType type
+		{
+			get { return typeValue; }
+		}
+
+		public override bool Equals(object obj)
+		{
+			ProductDefinition other = obj as ProductDefinition;
+			return other != null && other.idValue == idValue;
+		}
+
+		public override int GetHashCode()
+		{
+			return idValue != null ? idValue.GetHashCode() : 0;
+		}
+	}
+
+	/// <summary>What the store says about a product. The stand-in knows no prices or texts: all are empty and the price is 0.</summary>
+	public class ProductMetadata
+	{
+		private readonly string priceString;
+		private readonly string title;
+		private readonly string description;
+		private readonly string currencyCode;
+		private readonly decimal price;
+
+		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+		{
+			this.priceString = priceString;
+			this.title = title;
+			this.description = description;
+			this.currencyCode = currencyCode;
+			price = localizedPrice;
+		}
+
+		public string localizedPriceString
+		{
+			get { return priceString; }
+		}
+
+		public string localizedTitle
+		{
+			get { return title; }
+		}
+
+		public string localizedDescription
+		{
+			get { return description; }
+		}
+
+		public string isoCurrencyCode
+		{
+			get { return currencyCode; }
+		}
+
+		public decimal localizedPrice
+		{
+			get { return price; }
+		}
+	}
+
+	/// <summary>A product of the store. It is available to purchase, but a purchase answers unpaid (see BillingStandIn).</summary>
+	public class Product
+	{
+		private readonly ProductDefinition definitionValue;
+		private readonly ProductMetadata metadataValue;
+		private bool availableValue = true;
+		private string receiptValue;
+		private string transactionIdValue;
+
+		internal Product(ProductDefinition definition, ProductMetadata metadata)
+		{
+			definitionValue = definition;
+			metadataValue = metadata;
+		}
+
+		public ProductDefinition definition
+		{
+			get { return definitionValue; }
+		}
+
+		public ProductMetadata metadata
+		{
+			get { return metadataValue; }
+		}
+
+		public bool availableToPurchase
+		{
+			get { return availableValue; }
+			internal set { availableValue = value; }
+		}
+
+		/// <summary>True only after a purchase the test hook let the stand-in pay.</summary>
+		public bool hasReceipt
+		{
+			get { return !string.IsNullOrEmpty(receiptValue); }
+		}
+
+		public string receipt
+		{
+			get { return receiptValue; }
+		}
+
+		public string transactionID
+		{
+			get { return transactionIdValue; }
+		}
+
+		internal void Paid(string transactionId)
+		{
+			transactionIdValue = transactionId;
+			receiptValue = "{\"Store\":\"BillingStandIn\",\"TransactionID\":\"" + transactionId + "\",\"Payload\":\"\"}";
+		}
+	}
+
+	public class ProductCollection
+	{
+		private readonly Product[] allProducts;
+
+		internal ProductCollection(Product[] products)
+		{
+			allProducts = products;
+		}
+
+		/// <summary>The product with this id, or null.</summary>
+		public Product WithID(string id)
+		{
+			foreach (Product p in allProducts)
+			{
+				if (p.definition.id == id)
+				{
+					return p;
+				}
+			}
+			return null;
+		}
+
+		public Product[] all
+		{
+			get { return (Product[])allProducts.Clone(); }
+		}
+	}
+
+	public class PurchaseEventArgs
+	{
+		private readonly Product product;
+
+		internal PurchaseEventArgs(Product purchasedProduct)
+		{
+			product = purchasedProduct;
+		}
+
+		public Product purchasedProduct
+		{
+			get { return product; }
+		}
+	}
+}
