@@ -20,9 +20,9 @@ namespace Example
 			Scenes.Open();
 			Scenes.BuildMain();
 			GameScene.MAIN.contextDispatcher.AddListener(CoreEvent.SCENE_LOADED, OnSceneLoaded);
-			Debug.Log("[host] launch count " + PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
 			IGameModel model = GameScene.MAIN.context.GetComponent<IGameModel>();
-			Debug.Log("[host] sound 'surf' -> " + model.sound.GetSound("surf").url);
+			Debug.Log("[host] GameScene.MAIN holds " + GameScene.MAIN.context.GetType().Name + "; sound 'surf' plays "
+				+ model.sound.GetSound("surf").url + "; launch count " + PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
 			EngineHost.Step(frames);
 			Debug.Log("[host] " + frames + " frames run, scene '" + Application.loadedLevelName + "', " + exceptions + " exceptions");
 			EngineHost.Quit();

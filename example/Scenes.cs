@@ -12,11 +12,12 @@ namespace Example
 		/// <summary>Registers the build settings (scene names and indexes) and opens the main scene.</summary>
 		public static void Open()
 		{
+			string main = GameScene.MAIN.id;
 			foreach (com.eltetro.Scene scene in com.eltetro.Scene.allScenes)
 			{
 				EngineHost.RegisterScene(scene.id, scene.index);
 			}
-			EngineHost.StartScene(GameScene.MAIN.id);
+			EngineHost.StartScene(main);
 		}
 
 		/// <summary>

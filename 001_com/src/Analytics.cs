@@ -12,12 +12,12 @@ public static class Analytics
 		Prime31.FlurryAnalytics.startSession(APIKey, false);
 	}
 
-	public static void LogEvent(string eventName, bool isTimed)
+	public static void LogEvent(string eventName, bool isTimed = false)
 	{
 		Prime31.FlurryAnalytics.logEvent( eventName, isTimed);
 	}
 	
-	public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed)
+	public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed = false)
 	{
 		Prime31.FlurryAnalytics.logEvent(eventName, parameters, isTimed);
 	}

@@ -72,20 +72,6 @@ namespace Assets.Logview
 	}
 }
 
-namespace Assets.scripts.util
-{
-	internal static class NamespaceMarker
-	{
-	}
-}
-
-namespace Assets.scripts.game.elements
-{
-	internal static class NamespaceMarker
-	{
-	}
-}
-
 namespace Assets.scripts.game.model
 {
 	internal static class NamespaceMarker

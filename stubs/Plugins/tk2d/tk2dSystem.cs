@@ -7,7 +7,11 @@ public static class tk2dSystem
 	public static string CurrentPlatform
 	{
 		get { return platform; }
-		set { platform = value ?? ""; }
+		set
+		{
+			platform = value ?? "";
+			UnityEngine.Debug.Log("[tk2d] asset platform " + platform);
+		}
 	}
 }
 

@@ -18,8 +18,8 @@ namespace UnityEngine
 		[NonSerialized] private Material[] ownedMaterials;
 		private int sortingOrderValue;
 
-		/// <summary>Set by the engine's frame loop (visibility pass); true by default.</summary>
-		internal bool visible = true;
+		/// <summary>Set by the engine's frame loop (visibility pass): false until a camera sees it.</summary>
+		[NonSerialized] internal bool visible;
 
 		public bool enabled
 		{

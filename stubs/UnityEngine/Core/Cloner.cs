@@ -175,7 +175,7 @@ namespace UnityEngine
 			{
 				return value;
 			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != EngineAssembly && !type.IsGenericType)
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType)
 			{
 				object copy = Activator.CreateInstance(type, true);
 				CopyFields(value, copy, map);

@@ -261,6 +261,17 @@ namespace UnityEngine
 		{
 		}
 
+		internal override void DestroyNow()
+		{
+			if (destroyed)
+			{
+				return;
+			}
+			EngineHost.CallMessage(this, "OnDisable");
+			EngineHost.CallMessage(this, "OnDestroy");
+			base.DestroyNow();
+		}
+
 		public static T CreateInstance<T>() where T : ScriptableObject
 		{
 			return (T)CreateInstance(typeof(T));

@@ -169,7 +169,7 @@ namespace UnityEngine
 			}
 			if (IsArtType(systemTypeInstance) && !typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
 			{
-				return EngineHost.Placeholder(path, systemTypeInstance, null);
+				return EngineHost.Placeholder(path, systemTypeInstance == typeof(Texture) ? typeof(Texture2D) : systemTypeInstance, null);
 			}
 			return null;
 		}

@@ -60,16 +60,22 @@ namespace com.eltetro
 		/*
 	   * Constructor
 	   */
-		public SoundEventData (string soundID, System.Action callback = null, float volume = -1, string channel = "SoundFX", System.Action<object> statefullCallback = null, object userData = null)
+		public SoundEventData (string soundID, System.Action callback = null, float volume = -1, string category = "SoundFX", System.Action<object> statefullCallback = null, object userData = null, string singleChannel = null)
 		{
 			SoundID = soundID;
 			Callback = callback;
 			Volume = volume;
-			Channel = channel;
+			// Callers name the channel object either as its category or as a single channel.
+			Channel = singleChannel != null ? singleChannel : category;
 			StatefullCallback = statefullCallback;
 			UserData = userData;
 		}
 		
+		public float volume {
+			get { return Volume; }
+			set { Volume = value; }
+		}
+
 		public string SoundID {
 			get;
 			set;
@@ -124,20 +130,26 @@ namespace com.eltetro
 		/*
 	   * Constructor
 	   */
-		public SoundLoopData (string soundID, System.Action callback, float v = 1, bool kill = false, FadeMode fademode = FadeMode.None, float startValue=0.0f, float endValue = 1.0f, float fadeDuration=1.0f)
+		/// <summary>
+		/// fadeInFrom and fadeTo are the volumes a fading loop starts and ends at; fadeInTime, when
+		/// given, is the fade's duration instead of fadingTime. The loop commands have no field for
+		/// fadeOutFrom, fadeOutTime and startPos: a loop fading out starts at its current volume
+		/// and fades for a second.
+		/// </summary>
+		public SoundLoopData (string id, System.Action canceled = null, float volume = 1, bool force = false, FadeMode fadeMode = FadeMode.None, float fadeInFrom=0.0f, float fadeTo = 1.0f, float fadingTime=1.0f, float fadeInTime = -1.0f, float fadeOutFrom = 0.0f, float fadeOutTime = 0.0f, float startPos = 0.0f)
 		{
-			this.soundID = soundID;
+			this.soundID = id;
 
-			this.callback = callback;
+			this.callback = canceled;
 
-			volume = v;
+			this.volume = volume;
 
-			this.fademode = fademode;
-			startvalue = startValue;
-			endvalue = endValue;
-			this.fadeDuration = fadeDuration;
+			this.fademode = fadeMode;
+			startvalue = fadeInFrom;
+			endvalue = fadeTo;
+			this.fadeDuration = fadeInTime >= 0.0f ? fadeInTime : fadingTime;
 
-			killmode = kill;
+			killmode = force;
 
 		}
 		

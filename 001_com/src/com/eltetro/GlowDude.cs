@@ -169,7 +169,7 @@ public class GlowDude : Fish{
     		if(stimulation<defaultGlow)
     			stimulation=defaultGlow;
     			
-    		float wan =base.TapTimeout* Mathf.Sin(selfPhase*Mathf.PI+(Time.realtimeSinceStartup)*pulseSpeed);
+    		float wan =TapTimeout* Mathf.Sin(selfPhase*Mathf.PI+(Time.realtimeSinceStartup)*pulseSpeed);
     	}
     	
     	if(Time.realtimeSinceStartup-lastWander>wanderInterval){

@@ -21,8 +21,14 @@ namespace com.eltetro
         {
             data = evt.data as SoundLoopData;
 
-            // EaseInOut fades the loop out, and any other mode stops it at once; the payload must
-            // be SoundLoopData.
+            // SoundEvent.STOP carries a SoundEventData instead: the loop of that sound stops at once.
+            if (data == null)
+            {
+                SoundGlobalizer.KillLoop(((SoundEventData)evt.data).SoundID);
+                return;
+            }
+
+            // EaseInOut fades the loop out, and any other mode stops it at once.
             if (data.fademode == SoundLoopData.FadeMode.EaseInOut)
             {
                 SoundGlobalizer.FadeOutLoop(data.soundID);

@@ -72,6 +72,7 @@ namespace com.eltetro
 			commandBinder.Bind (SoundEvent.PLAY).To<PlaySoundCommand> ();
 			commandBinder.Bind (SoundLoopEvent.PLAY).To<PlayLoopCommand> ();
 			commandBinder.Bind (SoundLoopEvent.KILL).To<KillLoopCommand> ();
+			commandBinder.Bind (SoundEvent.STOP).To<KillLoopCommand> ();
 			commandBinder.Bind (SoundEvent.STOP_ALL).To<KillAllSoundsCommand> ();
 			commandBinder.Bind (SoundEvent.STOP_VOICE_OVERS).To<KillVoiceOversCommand> ();
 

@@ -107,6 +107,7 @@ namespace strange.extensions.command.impl
 
 		private void execute(Type type, IEvent evt, Action whenFinished)
 		{
+			UnityEngine.Debug.Log("[strange] " + evt.type + " -> " + type.Name);
 			EventCommand command = (EventCommand)InjectionBinder.create(type);
 			injectionBinder.InjectInto(command);
 			command.run(evt, whenFinished);

@@ -124,9 +124,13 @@ namespace Assets.scripts.game.view.aquarium
 			TurnAction();
 		}
 
-		protected override void HandleRotation()
+		/// <summary>
+		/// Upward angle in degrees of the move since the last call (taking the horizontal part as
+		/// forward), scaled down while slower than MaxV; PrevPos moves on to the current position.
+		/// </summary>
+		private float SwimPitch()
 		{
-			float ang, dir, quatDelta, TurnEase;
+			float ang, dir;
 			Vector3 diff = transform.position;
 
 			ang = (Mathf.Atan2(diff.y - PrevPos.y, Mathf.Abs(PrevPos.x - transform.position.x)));
@@ -134,7 +138,28 @@ namespace Assets.scripts.game.view.aquarium
 
 			dir = Mathf.Sqrt(Vx * Vx + Vy * Vy);
 
-			quatDelta = (360 * ang) / (2 * Mathf.PI) * Mathf.Min(dir / MaxV, 1);
+			return (360 * ang) / (2 * Mathf.PI) * Mathf.Min(dir / MaxV, 1);
+		}
+
+		/// <summary>
+		/// The z rotation (rot gets the euler angles, the angle in degrees is returned) that turns a
+		/// sprite whose nose points along facing into the swim direction with the SwimPitch tilt;
+		/// Vx >= 0 counts as swimming right, as in HandleRotation. Swimming against facing gives
+		/// about 180 degrees, which leaves the sprite upside down for the caller to flip.
+		/// </summary>
+		protected float GetRotation(ref Vector3 rot, Vector3 facing)
+		{
+			float pitch = SwimPitch();
+			float swim = (Vx >= 0) ? pitch : 180f - pitch;
+			float angle = swim - Mathf.Atan2(facing.y, facing.x) * Mathf.Rad2Deg;
+			rot = new Vector3(0, 0, angle);
+			return angle;
+		}
+
+		protected override void HandleRotation()
+		{
+			float TurnEase;
+			float quatDelta = SwimPitch();
 
 			TarQuat = Quaternion.Euler(0, (Vx < 0) ? 0 : 180, -quatDelta);
 
