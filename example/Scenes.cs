@@ -1,13 +1,15 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using com.eltetro;
 
 namespace Example
 {
 	/// <summary>
 	/// The host's part of the scenes. Engine scenes are not written: each scene loads empty and the
-	/// host places here the objects that scene holds and that the game's code looks for.
+	/// host places here the objects that scene holds and that the game's code looks for. Each scene's
+	/// objects are placed by its own Place* method (in the files beside this one).
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		/// <summary>Registers the build settings (scene names and indexes) and opens the main scene.</summary>
 		public static void Open()
@@ -17,8 +19,18 @@ namespace Example
 			{
 				EngineHost.RegisterScene(scene.id, scene.index);
 			}
+			SceneManager.sceneLoaded -= Place;
+			SceneManager.sceneLoaded += Place;
 			EngineHost.StartScene(main);
 		}
+
+		private static void Place(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+		{
+			PlaceScene(scene.name);
+		}
+
+		/// <summary>Places the objects of a freshly loaded scene.</summary>
+		static partial void PlaceScene(string name);
 
 		/// <summary>
 		/// The main scene: the object with MainRoot (kept across scene loads, as the scene keeps it),
