@@ -122,6 +122,13 @@ namespace UnityEngine
 				{
 					return EngineHost.Placeholder(path, wanted, File.ReadAllText(file));
 				}
+				if (fileType == typeof(ScriptableObject))
+				{
+					// A .asset file is the JSON of a ScriptableObject's fields; "m_Script" names its class.
+					string json = File.ReadAllText(file);
+					Type script = ScriptOf(json);
+					return script != null && wanted.IsAssignableFrom(script) ? EngineHost.Placeholder(path, script, json) : null;
+				}
 				if (fileType == typeof(TextAsset) && wanted.IsAssignableFrom(typeof(TextAsset)))
 				{
 					TextAsset asset = new TextAsset(File.ReadAllBytes(file));
@@ -139,6 +146,27 @@ namespace UnityEngine
 				return null;
 			}
 			return EngineHost.Placeholder(path, IsArtType(wanted) ? wanted : fileType, null);
+		}
+
+		private static Type ScriptOf(string json)
+		{
+			using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(json))
+			{
+				System.Text.Json.JsonElement name;
+				if (!doc.RootElement.TryGetProperty("m_Script", out name))
+				{
+					return null;
+				}
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type t = a.GetType(name.GetString());
+					if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
+					{
+						return t;
+					}
+				}
+			}
+			return null;
 		}
 
 		public static Object Load(string path)
