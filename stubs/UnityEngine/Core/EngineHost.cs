@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static bool IsEditor;
 
 		/// <summary>Application.platform as the host sets it.</summary>
-		public static RuntimePlatform Platform = RuntimePlatform.IPhonePlayer;
+		public static RuntimePlatform Platform = RuntimePlatform.Android;
 
 		/// <summary>Application.systemLanguage as the host sets it.</summary>
 		public static SystemLanguage Language = SystemLanguage.English;
