@@ -26,6 +26,9 @@ namespace Game.Tests
 		{
 			EngineHost.IsDebugBuild = false;
 			EngineHost.Reset();
+			// A restart is a new process: the sound loops and voice-overs the game keeps in static lists are gone.
+			((System.Collections.IList)typeof(com.eltetro.SoundGlobalizer).GetField("activeLoops", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+			com.eltetro.PlaySoundCommand.ClearPlayingVOList();
 			Example.Scenes.Open();
 			return Example.Scenes.BuildMain();
 		}
