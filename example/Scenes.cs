@@ -34,7 +34,7 @@ namespace Example
 
 		/// <summary>
 		/// The main scene: the object with MainRoot (kept across scene loads, as the scene keeps it),
-		/// the sound channels found by name, and the SoundView under the root.
+		/// the sound channels found by name, the SoundView under the root, and the AppSettings object.
 		/// </summary>
 		public static GameObject BuildMain()
 		{
@@ -50,6 +50,7 @@ namespace Example
 			GameObject sound = new GameObject("SoundView");
 			sound.transform.parent = root.transform;
 			sound.AddComponent<SoundView>();
+			BuildAppSettings(Plugin<DiagnosticsSettings>());
 			return root;
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,8 @@ namespace Game.Tests
 		public static GameObject Restart()
 		{
 			EngineHost.IsDebugBuild = false;
+			// A new launch: AppSettings runs its plugins again.
+			typeof(AppSettings).GetField("IsFirstLaunch", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 			EngineHost.Reset();
 			Example.Scenes.Open();
 			return Example.Scenes.BuildMain();

@@ -122,7 +122,7 @@ namespace HiDPI {
                 matchCount += 1;
             }
 
-            if (matchCount == 1) {
+            if (matchCount == 0) {
                 resultPath += string.Format("@{0}x", displayScale);
             }
 

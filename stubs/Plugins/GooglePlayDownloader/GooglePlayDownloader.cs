@@ -33,8 +33,15 @@ public static class GooglePlayDownloader
 		return found[0];
 	}
 
+	/// <summary>
+	/// The downloads the game asked for. No store is here: the host or a test plays the store's
+	/// part by placing the main expansion file in the folder.
+	/// </summary>
+	public static int fetchRequests;
+
 	public static void FetchOBB()
 	{
+		fetchRequests++;
 		Debug.Log("GooglePlayDownloader: no download service is present; the expansion file is not fetched.");
 	}
 }

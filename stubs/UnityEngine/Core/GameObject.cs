@@ -143,6 +143,29 @@ namespace UnityEngine
 			components.Add(c);
 		}
 
+		// A RectTransform takes the place of the plain Transform, as the engine does: same parent,
+		// children and local values.
+		private void ReplaceTransform(Transform replacement)
+		{
+			Transform old = transformComponent;
+			replacement.owner = this;
+			replacement.localPosition = old.localPosition;
+			replacement.localRotation = old.localRotation;
+			replacement.localScale = old.localScale;
+			replacement.parentTransform = old.parentTransform;
+			if (old.parentTransform != null)
+			{
+				old.parentTransform.children[old.parentTransform.children.IndexOf(old)] = replacement;
+			}
+			replacement.children = old.children;
+			foreach (Transform child in replacement.children)
+			{
+				child.parentTransform = replacement;
+			}
+			components[components.IndexOf(old)] = replacement;
+			transformComponent = replacement;
+		}
+
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -152,6 +175,10 @@ namespace UnityEngine
 		{
 			if (typeof(Transform).IsAssignableFrom(componentType))
 			{
+				if (componentType == typeof(RectTransform) && !(transformComponent is RectTransform))
+				{
+					ReplaceTransform(new RectTransform());
+				}
 				return transformComponent;
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);

@@ -1,0 +1,424 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Example;
+using HiDPI;
+using Prime31;
+using RemoteHierarchy;
+using UnityEngine;
+using UnityEngine.UI;
+using com.eltetro;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 22 to 25: the OBB check, analytics, screen and DPI adaptation, developer aids; the legacy scripts.</summary>
+	public class PlatformServicesTests
+	{
+		// ---- job 22: the Android OBB check ----
+
+		[Fact]
+		public void TheObbCheckGoesOnToTheNextLevelWhenTheExpansionFileIsThere()
+		{
+			PlaceObbScene();
+			string file = PlaceExpansionFile();
+			int fetches = GooglePlayDownloader.fetchRequests;
+
+			EngineHost.Step(3);
+
+			Assert.True(File.Exists(file));
+			Assert.Equal("main", Application.loadedLevelName);
+			Assert.Equal(fetches, GooglePlayDownloader.fetchRequests);
+			Assert.Null(EtceteraAndroid.currentAlert);
+		}
+
+		[Fact]
+		public void WithoutTheExpansionFileTheObbCheckFetchesItAndWaitsForIt()
+		{
+			PlaceObbScene();
+			int fetches = GooglePlayDownloader.fetchRequests;
+
+			EngineHost.Step(3);
+
+			Assert.Equal(fetches + 1, GooglePlayDownloader.fetchRequests);
+			Assert.Equal("obb", Application.loadedLevelName);
+			PlaceExpansionFile();
+			EngineHost.Step(3);
+			Assert.Equal("main", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void AnUnreadableExpansionFileShowsTheLocalizedAlertAndItsButtonQuits()
+		{
+			EngineHost.Language = SystemLanguage.German;
+			try
+			{
+				PlaceObbScene();
+				using (new FileStream(PlaceExpansionFile(), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				{
+					EngineHost.Step(3);
+				}
+
+				Assert.Equal("obb", Application.loadedLevelName);
+				Assert.Equal("Speicher", EtceteraAndroid.currentAlert.title);
+				Assert.Equal("Kein Zugriff", EtceteraAndroid.currentAlert.message);
+				EtceteraAndroidManager.clickAlertButton();
+				Assert.True(EngineHost.QuitRequested);
+			}
+			finally
+			{
+				EngineHost.Language = SystemLanguage.English;
+			}
+		}
+
+		// ---- job 23: analytics ----
+
+		[Fact]
+		public void TheMainSceneStartsTheAnalyticsSessionAndEventsKeepTheirParameters()
+		{
+			FlurryAnalytics.sessionApiKey = null;
+			Boot.Start();
+			EngineHost.Step(1);
+			int before = FlurryAnalytics.loggedEvents.Count;
+
+			Analytics.LogEventWithParameters("Puzzle finished (reef)", new Dictionary<string, string>() { { "duration", "42" } });
+			Analytics.LogEvent("Entered Puzzle reef");
+
+			Assert.Equal("YOUR_FLURRY_API_KEY", FlurryAnalytics.sessionApiKey);
+			FlurryEvent finished = FlurryAnalytics.loggedEvents[before];
+			Assert.Equal("Puzzle finished (reef)", finished.name);
+			Assert.Equal("42", finished.parameters["duration"]);
+			Assert.False(finished.isTimed);
+			Assert.Equal("Entered Puzzle reef", FlurryAnalytics.loggedEvents[before + 1].name);
+		}
+
+		// ---- job 24: screen and DPI adaptation ----
+
+		[Fact]
+		public void TheAssetsTheScaleAndTheLayoutFollowTheScreenTheHostSets()
+		{
+			Boot.UseNewDataFolder();
+			EngineHost.Reset();
+			EngineHost.SetScreen(2048, 1536);
+			NewDevice();
+			Scenes.Open();
+			Scenes.BuildMain();
+			ActiveOniPad pad = Place<ActiveOniPad>("ipad.layout", null);
+			ActiveOniPhone phone = Place<ActiveOniPhone>("iphone.layout", p => p.ToCompareTo = pad);
+
+			Assert.Equal("2x", tk2dSystem.CurrentPlatform);
+			Assert.Equal(2f, HiDPIScreen.Scale);
+			Assert.Equal(ScreenClass.Regular, HiDPIScreen.ScreenClass);
+			Assert.Equal("ui/button@2x", HiDPISprite.ScaledPathFromPath("ui/button"));
+			Assert.Equal("ui/button@2x", HiDPISprite.ScaledPathFromPath("ui/button@1x"));
+			Assert.True(pad.gameObject.activeSelf);
+			Assert.False(phone.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void OnlyAnExtraLargeScreenOfAListedDensityIsRegular()
+		{
+			EngineHost.Reset();
+
+			// 1024x768 dp at 160 dpi: extra large; 960x540 dp at 320 dpi: large only; 1024x768 dp
+			// at 480 dpi: extra large, but of a density the rule does not list.
+			Assert.Equal(ScreenClass.Regular, ScreenClassOf(1024, 768));
+			Assert.Equal(ScreenClass.Compact, ScreenClassOf(1920, 1080));
+			Assert.Equal(ScreenClass.Compact, ScreenClassOf(3072, 2304));
+		}
+
+		[Fact]
+		public void AScreenNoLayoutClaimsShowsThePhoneLayout()
+		{
+			EngineHost.Reset();
+			EngineHost.SetScreen(2560, 1080);
+
+			ActiveOniPad pad = Place<ActiveOniPad>("ipad.layout", null);
+			ActiveOniPhone phone = Place<ActiveOniPhone>("iphone.layout", p => p.ToCompareTo = pad);
+
+			Assert.False(pad.gameObject.activeSelf);
+			Assert.True(phone.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheImageFitterFitsOrCoversItsParentKeepingTheSpriteAspect()
+		{
+			EngineHost.Reset();
+			GameObject panel = new GameObject("panel", typeof(RectTransform));
+			((RectTransform)panel.transform).sizeDelta = new Vector2(400f, 300f);
+			ImageFitter fitter = Place<ImageFitter>("picture", f =>
+			{
+				f.transform.parent = panel.transform;
+				f.aspectMode = ImageFitter.AspectMode.FitInParent;
+				f.gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0f, 0f, 200f, 100f), new Vector2(0.5f, 0.5f));
+			}, typeof(RectTransform));
+			RectTransform picture = (RectTransform)fitter.transform;
+
+			Assert.Equal(new Vector2(400f, 200f), picture.rect.size);
+			fitter.aspectMode = ImageFitter.AspectMode.EnvelopeParent;
+			Assert.Equal(new Vector2(600f, 300f), picture.rect.size);
+		}
+
+		[Fact]
+		public void ResizePrefabCentresItsContainerAndScalesItToThePixelBox()
+		{
+			EngineHost.Reset();
+			EngineHost.SetScreen(1024, 512);
+			GameObject camera = new GameObject("camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographicSize = 4f;
+			ResizePrefab prefab = Place<ResizePrefab>("picture", p =>
+			{
+				p.transform.position = new Vector3(10f, 0f, 0f);
+				AddQuad(p.gameObject);
+				GameObject container = new GameObject("container");
+				container.transform.SetParent(p.transform, false);
+				AddQuad(new GameObject("left")).transform.SetParent(container.transform, false);
+				GameObject right = AddQuad(new GameObject("right"));
+				right.transform.SetParent(container.transform, false);
+				right.transform.localPosition = new Vector3(4f, 2f, 0f);
+				p.swapYandZ = false;
+				p.pixelWidth = 100f;
+				p.pixelHeight = 60f;
+			});
+
+			EngineHost.Step(1);
+
+			Assert.Equal(new Vector3(20f, 20f, 1f), prefab.transform.localScale);
+			Assert.Equal(new Vector3(-2f, -1f, 0f), prefab.transform.Find("container").localPosition);
+		}
+
+		// ---- job 25: developer aids ----
+
+		[Fact]
+		public void TheRemoteHierarchyServerAnswersAClientWithTheSceneAsJsonAndStops()
+		{
+			Boot.Start();
+			GameObject panel = new GameObject("panel", typeof(RectTransform));
+			GameObject label = new GameObject("label", typeof(FPS));
+			label.transform.SetParent(panel.transform, false);
+			RemoteHierarchySettings settings = Scenes.Plugin<RemoteHierarchySettings>();
+			int port = FreePort();
+			Scenes.SetField(settings, "port", port);
+			settings.ApplicationDidFinishLaunching();
+
+			string json;
+			using (TcpClient client = new TcpClient())
+			{
+				client.Connect(IPAddress.Loopback, port);
+				client.GetStream().Write(new byte[] { 0, 0, 0, 1, (byte)'?' }, 0, 5);
+				json = ReadAnswer(client);
+			}
+			UnityEngine.Object.DestroyImmediate(settings);
+
+			Assert.Throws<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, port));
+			EngineHost.Reset();
+			DebugHolder.ExpandStatic(JsonUtility.FromJson<HierarchyData>(json).gameObjects);
+			Transform rebuilt = GameObject.Find("panel").transform;
+			Assert.IsType<RectTransform>(rebuilt);
+			StubBehaviour stub = rebuilt.Find("label").GetComponent<StubBehaviour>();
+			Assert.Equal("FPS", stub.behaviourName);
+			Assert.Contains(stub.fields, f => f.name == "updateInterval" && f.value == "0.5");
+		}
+
+		[Fact]
+		public void TheMainSceneAppSettingsLaunchesItsPluginsOnlyFromTheFirstCopy()
+		{
+			Boot.Start();
+			DiagnosticsSettings diagnostics = AppSettings.GetSettingOfType<DiagnosticsSettings>();
+
+			Scenes.BuildAppSettings(Scenes.Plugin<DiagnosticsSettings>());
+
+			Assert.NotNull(diagnostics);
+			Assert.Same(diagnostics, AppSettings.GetSettingOfType<DiagnosticsSettings>());
+			Assert.Null(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
+		}
+
+		[Fact]
+		public void ADebugBuildShowsTheFramesPerSecond()
+		{
+			Boot.UseNewDataFolder();
+			EngineHost.IsDebugBuild = true;
+			try
+			{
+				EngineHost.Reset();
+				Scenes.Open();
+				Scenes.BuildMain();
+
+				EngineHost.RunFor(1f);
+
+				Assert.Equal("60.0 FPS", GameObject.Find("FPS").GetComponent<GUIText>().text);
+			}
+			finally
+			{
+				EngineHost.IsDebugBuild = false;
+				GameProperties.debug = false;
+			}
+		}
+
+		[Fact]
+		public void AWebViewMessageParsesItsSchemePathAndEscapedArguments()
+		{
+			EngineHost.Reset();
+
+			UniWebViewMessage message = new UniWebViewMessage("uniwebview://store/open/?url=https%3A%2F%2Fstore.example%2Fapp%3Fid%3D7&title=Blue+Whale&flag");
+			UniWebViewMessage bad = new UniWebViewMessage("store/open");
+
+			Assert.Equal("uniwebview", message.scheme);
+			Assert.Equal("store/open", message.path);
+			Assert.Equal("https://store.example/app?id=7", message.args["url"]);
+			Assert.Equal("Blue Whale", message.args["title"]);
+			Assert.False(message.args.ContainsKey("flag"));
+			Assert.Null(bad.args);
+			Assert.Equal(1, EngineHost.ErrorCount);
+		}
+
+		// ---- the legacy scripts of 002_part ----
+
+		[Fact]
+		public void TheLegacySceneScriptsRunOnObjectsTheHostPlaces()
+		{
+			EngineHost.Reset();
+			GameObject camera = new GameObject("camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			FishMotion fish = Place<FishMotion>("fish", f => AddGrid(f.gameObject));
+			Jellyfish jelly = Place<Jellyfish>("jelly", j => { AddGrid(j.gameObject); j.vertHor = 2f; j.vertVert = 2f; });
+			dolphin dolphin = Place<dolphin>("dolphin", d => { AddGrid(d.gameObject); d.vertHor = 2f; d.vertVert = 2f; d.curvature = 0.5f; });
+			TimedObjectDestructor bubbles = Place<TimedObjectDestructor>("bubbles", b => b.detachChildren = true);
+			new GameObject("bubble").transform.parent = bubbles.transform;
+
+			EngineHost.RunFor(1.1f);
+
+			foreach (MonoBehaviour creature in new MonoBehaviour[] { fish, jelly, dolphin })
+			{
+				Assert.NotEqual(Grid(), creature.GetComponent<MeshFilter>().mesh.vertices);
+				Assert.NotEqual(0f, creature.transform.position.y);
+			}
+			Assert.True(bubbles == null);
+			Assert.Null(GameObject.Find("bubble").transform.parent);
+		}
+
+		// ---- helpers: what the scenes hold ----
+
+		private static OBBDownloadController PlaceObbScene()
+		{
+			Boot.UseNewDataFolder();
+			EngineHost.Reset();
+			EngineHost.StartScene("obb");
+			return Place<OBBDownloadController>("obb", obb =>
+			{
+				Scenes.SetField(obb, "nextLevelName", "main");
+				Scenes.SetField(obb, "titleText", Texts("Storage", "Speicher"));
+				Scenes.SetField(obb, "detailText", Texts("No access", "Kein Zugriff"));
+				Scenes.SetField(obb, "acceptText", Texts("OK", "OK"));
+			});
+		}
+
+		private static OBBDownloadController.LocalizedString[] Texts(string english, string german)
+		{
+			OBBDownloadController.LocalizedString en = new OBBDownloadController.LocalizedString();
+			en.language = SystemLanguage.English;
+			en.text = english;
+			OBBDownloadController.LocalizedString de = new OBBDownloadController.LocalizedString();
+			de.language = SystemLanguage.German;
+			de.text = german;
+			return new OBBDownloadController.LocalizedString[] { en, de };
+		}
+
+		// The main expansion file, as the store's download leaves it.
+		private static string PlaceExpansionFile()
+		{
+			string folder = GooglePlayDownloader.GetExpansionFilePath();
+			Directory.CreateDirectory(folder);
+			string file = Path.Combine(folder, "main.1.game.obb");
+			File.WriteAllBytes(file, new byte[16]);
+			return file;
+		}
+
+		// A scene object with T, its inspector values set before it wakes.
+		private static T Place<T>(string name, Action<T> inspector, params Type[] components) where T : MonoBehaviour
+		{
+			GameObject go = new GameObject(name, components);
+			go.SetActive(false);
+			T behaviour = go.AddComponent<T>();
+			if (inspector != null)
+			{
+				inspector(behaviour);
+			}
+			go.SetActive(true);
+			return behaviour;
+		}
+
+		// Another device: the HiDPI utilities read the display once per launch.
+		private static void NewDevice()
+		{
+			typeof(ScreenScaleUtility).GetField("cachedScale", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(ScreenClassUtility).GetField("cachedScreenClass", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		}
+
+		private static ScreenClass ScreenClassOf(int width, int height)
+		{
+			EngineHost.SetScreen(width, height);
+			return AndroidScreenClassProvider.ScreenClass;
+		}
+
+		private static GameObject AddQuad(GameObject go)
+		{
+			Mesh quad = new Mesh();
+			quad.vertices = new Vector3[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
+			go.AddComponent<MeshFilter>().sharedMesh = quad;
+			go.AddComponent<MeshRenderer>();
+			return go;
+		}
+
+		// A 3x3 vertex grid, rows of three, as the creature meshes are laid out.
+		private static Vector3[] Grid()
+		{
+			Vector3[] grid = new Vector3[9];
+			for (int i = 0; i < 9; i++)
+			{
+				grid[i] = new Vector3(i % 3, i / 3, 0f);
+			}
+			return grid;
+		}
+
+		private static void AddGrid(GameObject go)
+		{
+			Mesh mesh = new Mesh();
+			mesh.vertices = Grid();
+			go.AddComponent<MeshFilter>().sharedMesh = mesh;
+		}
+
+		private static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		// Runs frames (the server answers from the main thread) until a whole answer has come.
+		private static string ReadAnswer(TcpClient client)
+		{
+			for (int frame = 0; frame < 500 && client.Available < 4; frame++)
+			{
+				EngineHost.Step();
+				Thread.Sleep(2);
+			}
+			NetworkStream stream = client.GetStream();
+			stream.ReadTimeout = 5000;
+			byte[] header = new byte[4];
+			stream.ReadExactly(header, 0, 4);
+			byte[] body = new byte[(header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3]];
+			stream.ReadExactly(body, 0, body.Length);
+			return Encoding.UTF8.GetString(body);
+		}
+	}
+}
