@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,8 @@ namespace Game.Tests
 		public static GameObject Restart()
 		{
 			EngineHost.IsDebugBuild = false;
+			// A new launch: AppSettings runs its plugins again.
+			typeof(AppSettings).GetField("IsFirstLaunch", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 			EngineHost.Reset();
 			// A restart is a new process: the sound loops and voice-overs the game keeps in static lists are gone.
 			((System.Collections.IList)typeof(com.eltetro.SoundGlobalizer).GetField("activeLoops", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
