@@ -25,6 +25,7 @@ namespace Game.Tests
 		public static GameObject Restart()
 		{
 			EngineHost.IsDebugBuild = false;
+			com.eltetro.SoundGlobalizer.KillEverything(); // its static list of loops would outlive the reset
 			EngineHost.Reset();
 			Example.Scenes.Open();
 			return Example.Scenes.BuildMain();

@@ -751,11 +751,8 @@ public class IntroUIController : MonoBehaviour
 			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.ToString());
 		} else {
 			var time = System.Convert.ToDateTime(lastTimeSaved);
-			// The stored time minus now is positive only when the stored time lies ahead, so this
-			// passes only if the saved time is more than timeSpan in the future. With the 14 day
-			// seed that is true right after seeding and false once the value has been rewritten as
-			// now.
-			if(time.Subtract(DateTime.UtcNow).CompareTo(timeSpan) > 0) {
+			// The action runs once more than timeSpan has passed since the saved time.
+			if(DateTime.UtcNow.Subtract(time).CompareTo(timeSpan) > 0) {
 				action();
 				PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.ToString());
 			}
@@ -914,12 +911,10 @@ public class IntroUIController : MonoBehaviour
 	{
 		var configFilePath = Path.Combine(Application.persistentDataPath, "config.txt");
 		
-		// Only on the first run with this key is LastConfigUpdate seeded 14 days ahead of now, and
-		// the 24 hour timer below compares that stored time minus now. It fires only while the
-		// stored time lies more than 24 hours in the future, so the seeded value clears the cache
-		// once and is then rewritten as the current time.
+		// Only on the first run with this key is LastConfigUpdate seeded 14 days back, so the 24
+		// hour timer below fires at once: the cache is cleared once and the time rewritten as now.
 		if (!PlayerPrefs.HasKey("UsesLocalizedCrossPromoPreviews")) {
-			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.AddDays(14).ToString());
+			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.AddDays(-14).ToString());
 			PlayerPrefs.SetString("UsesLocalizedCrossPromoPreviews", true.ToString());
 		}
 		// When the timer fires, the cached config file and the whole image cache folder are

@@ -1,5 +1,7 @@
-// Engine stand-in: WWW. file:// URLs are read from disk; any other address is a server that is not
-// here, so the request ends at once with an error.
+// Engine stand-in: WWW. file:// URLs are read from disk. http(s) URLs are answered from this
+// machine when the setting GAME_WEB_ROOT names a folder: https://host/path is served from
+// <root>/host/path (a missing file answers 404). Without it, or for any other address, the server
+// is not here, so the request ends at once with an error.
 using System;
 using System.IO;
 using System.Text;
@@ -8,6 +10,9 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
+		/// <summary>Environment variable naming the folder that http(s) URLs are served from.</summary>
+		public const string WebRootVariable = "GAME_WEB_ROOT";
+
 		private string urlValue;
 		private byte[] data;
 		private string errorValue;
@@ -30,7 +35,24 @@ namespace UnityEngine
 			}
 			else
 			{
-				errorValue = "Cannot connect to destination host";
+				string root = Environment.GetEnvironmentVariable(WebRootVariable);
+				Uri uri;
+				if (!string.IsNullOrEmpty(root) && Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == "http" || uri.Scheme == "https"))
+				{
+					string path = Path.Combine(root, uri.Host, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'));
+					if (File.Exists(path))
+					{
+						data = File.ReadAllBytes(path);
+					}
+					else
+					{
+						errorValue = "404 Not Found";
+					}
+				}
+				else
+				{
+					errorValue = "Cannot connect to destination host";
+				}
 			}
 			if (errorValue != null)
 			{

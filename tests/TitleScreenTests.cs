@@ -1,0 +1,274 @@
+using System;
+using System.IO;
+using UnityEngine;
+using com.eltetro;
+using strange.extensions.dispatcher.eventdispatcher.api;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 3, 4, 5: the title screen's parents' corner, language choice and other apps.</summary>
+	public class TitleScreenTests : IDisposable
+	{
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable(WWW.WebRootVariable, null);
+			EngineHost.Language = SystemLanguage.English;
+		}
+
+		/// <summary>Runs the start until the title screen ("intro") is up, loading it as LOAD_START_SCREEN does.</summary>
+		private static IntroUIController OpenTitle()
+		{
+			EngineHost.Step(5);
+			if (Application.loadedLevelName != GameScene.STARTSCREEN.id)
+			{
+				GameScene.MAIN.contextDispatcher.Dispatch(MainEvent.LOAD_START_SCREEN);
+				EngineHost.Step(5);
+			}
+			return UnityEngine.Object.FindObjectOfType<IntroUIController>();
+		}
+
+		private static T Find<T>(string name) where T : Component
+		{
+			return GameObject.Find(name).GetComponent<T>();
+		}
+
+		/// <summary>Answers the shown riddle as a grown-up would (or picks a wrong number).</summary>
+		private static void AnswerRiddle(bool right)
+		{
+			ParentsRiddle riddle = UnityEngine.Object.FindObjectOfType<ParentsRiddle>();
+			string[] q = riddle.Question.Split(' ');
+			int a = int.Parse(q[0]), b = int.Parse(q[2]);
+			string answer = (q[1] == "+" ? a + b : a * b).ToString();
+			string[] labels = riddle.AnswerLabels;
+			string pressed = right ? answer : labels[(Array.IndexOf(labels, answer) + 1) % labels.Length];
+			foreach (tk2dButton button in riddle.GetComponentsInChildren<tk2dButton>())
+			{
+				if (button.GetComponent<TextMesh>().text == pressed)
+				{
+					button.SimulatePress();
+				}
+			}
+			EngineHost.RunFor(0.5f);
+		}
+
+		private static void OpenParentsCorner()
+		{
+			Find<tk2dButton>("parents.button").SimulatePress();
+			AnswerRiddle(true);
+		}
+
+		/// <summary>Serves the promotion config (one category with one app) and its images from a folder.</summary>
+		private static void ServePromotion(string appName)
+		{
+			string root = Path.Combine(Path.GetTempPath(), "ocean-game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(root, "promo.example", "hd"));
+			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(appName));
+			File.WriteAllBytes(Path.Combine(root, "promo.example", "hd", "image.png"), new Texture2D(4, 4).EncodeToPNG());
+			Environment.SetEnvironmentVariable(WWW.WebRootVariable, root);
+		}
+
+		private static string PromotionConfig(string appName)
+		{
+			string image = "https://promo.example/hd/image.png";
+			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'background': {'en': '" + image + "'}},"
+				+ " 'featured': {'name': 'Featured', 'banner': '" + image + "', 'icon': '" + image + "', 'trailerIcon': '" + image + "',"
+				+ " 'appStoreLink': 'https://store.example/featured', 'trailerLink': 'https://store.example/trailer'},"
+				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "',"
+				+ " 'apps': [{'name': '" + appName + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + appName + "'}]}]}").Replace('\'', '"');
+		}
+
+		/// <summary>The button of the promoted app shown under that name, or null.</summary>
+		private static tk2dBetterButton PromotedApp(IntroUIController intro, string appName)
+		{
+			foreach (TextMesh text in intro.OtherAppsScrollviewContent.GetComponentsInChildren<TextMesh>())
+			{
+				if (text.text == appName)
+				{
+					return text.GetComponentInParent<tk2dBetterButton>();
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void TheParentsCornerOpensAfterTheRiddleAndItsTogglesWriteThePrefs()
+		{
+			Boot.Start();
+			IntroUIController intro = OpenTitle();
+			Assert.NotNull(GameObject.Find("SoundFX").transform.Find("surf"));
+
+			OpenParentsCorner();
+
+			Assert.True(intro.Visible);
+			Assert.False(intro.parentsRiddle.activeSelf);
+			Assert.Equal(intro.titleMenu.transform.position.y, intro.parentsMenu.transform.position.y);
+			Assert.True(intro.musicButton.State);
+			Assert.False(intro.saveButton.State);
+			Find<tk2dButton>("music.toggle").SimulatePress();
+			EngineHost.Step(2);
+			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.PlayMusicKey));
+			Assert.Null(GameObject.Find("SoundFX").transform.Find("surf"));
+			Find<tk2dButton>("feedback.tap").SimulatePress();
+			Assert.Equal(1f, Find<tkViewCollection>("feedback.collection").Alpha);
+			Assert.Equal(0f, Find<tkViewCollection>("play.collection").Alpha);
+		}
+
+		[Fact]
+		public void ChoosingALanguageStoresTheOverrideAndTheCornerFollowsIt()
+		{
+			Boot.Start();
+			OpenTitle();
+			OpenParentsCorner();
+
+			Find<tk2dButton>("German.button").SimulatePress();
+
+			Assert.Equal(SystemLanguage.German, Localization.DefaultLanguage);
+			Assert.Equal("True", PlayerPrefs.GetString("OverrideSystemLanguageKey"));
+			Assert.Equal("German", PlayerPrefs.GetString("OverridenLanguageIndexKey"));
+			Assert.False(Find<tkToggleButton>("English.button").State);
+			Assert.Equal("settings-german", Find<tk2dSprite>("music.label").Collection.name);
+			Find<tk2dButton>("back.button").SimulatePress();
+			Assert.Equal("Zurück", Find<TextMesh>("label").text);
+			Find<tk2dButton>("English.button").SimulatePress();
+			Assert.False(PlayerPrefs.HasKey("OverrideSystemLanguageKey"));
+			Assert.False(PlayerPrefs.HasKey("OverridenLanguageIndexKey"));
+		}
+
+		[Fact]
+		public void TheOtherAppsViewShowsTheFetchedAppsAndOpensAStoreLinkOnlyAfterTheRiddle()
+		{
+			ServePromotion("Tides");
+			Boot.Start();
+			IntroUIController intro = OpenTitle();
+			EngineHost.Step(10);
+
+			Find<tk2dButton>("otherapps.button").SimulatePress();
+			EngineHost.RunFor(0.5f);
+
+			Assert.True(intro.OtherAppsViewAppsLayer.gameObject.activeSelf);
+			Assert.True(PromotedApp(intro, "Tides").SimulatePress());
+			EngineHost.Step(2);
+			Assert.Empty(EngineHost.OpenedURLs);
+			AnswerRiddle(true);
+			Assert.Equal(new[] { "https://store.example/Tides" }, EngineHost.OpenedURLs);
+		}
+
+		[Fact]
+		public void ARefusedRiddleKeepsTheCornerClosedAndOpensNoLink()
+		{
+			ServePromotion("Tides");
+			Boot.Start();
+			IntroUIController intro = OpenTitle();
+			EngineHost.Step(10);
+
+			Find<tk2dButton>("parents.button").SimulatePress();
+			AnswerRiddle(false);
+			Assert.False(intro.Visible);
+			Assert.False(intro.parentsRiddle.activeSelf);
+			Assert.NotEqual(intro.titleMenu.transform.position.y, intro.parentsMenu.transform.position.y);
+
+			PromotedApp(intro, "Tides").SimulatePress();
+			EngineHost.Step(2);
+			AnswerRiddle(false);
+			Assert.Empty(EngineHost.OpenedURLs);
+		}
+
+		[Fact]
+		public void TheFirstStartSeedsTheSettingsAndALaterStartKeepsThem()
+		{
+			Boot.Start();
+			OpenTitle();
+			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.PlayMusicKey));
+			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.PlayVoiceOverKey));
+			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.ShowFactsKey));
+			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.SaveOceanKey));
+			Assert.Equal("None", PlayerPrefs.GetString("ParentsCornerTabTransitionAnimation"));
+
+			PlayerPrefs.SetString(IntroUIController.PlayMusicKey, "False");
+			PlayerPrefs.Save();
+			Boot.Restart();
+			OpenTitle();
+
+			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.PlayMusicKey));
+			Assert.Null(GameObject.Find("SoundFX").transform.Find("surf"));
+		}
+
+		[Fact]
+		public void TurningSaveOceanOffClearsTheSavedOcean()
+		{
+			Boot.Start();
+			OpenTitle();
+			OpenParentsCorner();
+			Find<tk2dButton>("save.toggle").SimulatePress();
+			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.SaveOceanKey));
+			PlayerPrefs.SetString("fishcollection", ",reef");
+
+			Find<tk2dButton>("save.toggle").SimulatePress();
+
+			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.SaveOceanKey));
+			Assert.Equal("", PlayerPrefs.GetString("fishcollection"));
+		}
+
+		[Fact]
+		public void AnUnsupportedDeviceLanguageFallsBackToEnglishAndADeviceChangeDropsTheOverride()
+		{
+			EngineHost.Language = SystemLanguage.Italian;
+			Boot.Start();
+			OpenTitle();
+			Assert.Equal(SystemLanguage.English, Localization.DefaultLanguage);
+			Assert.True(Find<tkToggleButton>("English.button").State);
+			OpenParentsCorner();
+			Find<tk2dButton>("German.button").SimulatePress();
+			Assert.Equal("Italian", PlayerPrefs.GetString("OverridenBaseLanguageIndexKey"));
+
+			Boot.Restart();
+			Assert.Equal(SystemLanguage.German, Localization.DefaultLanguage);
+			EngineHost.Language = SystemLanguage.French;
+			Boot.Restart();
+
+			Assert.Equal(SystemLanguage.French, Localization.DefaultLanguage);
+			Assert.False(PlayerPrefs.HasKey("OverrideSystemLanguageKey"));
+			Assert.False(PlayerPrefs.HasKey("OverridenLanguageIndexKey"));
+		}
+
+		[Fact]
+		public void TheCachedPromotionConfigIsReusedWithinADayAndFetchedAgainAfter()
+		{
+			ServePromotion("Fresh");
+			Boot.Start();
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "config.txt"), PromotionConfig("Cached"));
+			PlayerPrefs.SetString("UsesLocalizedCrossPromoPreviews", "True");
+			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.AddHours(-1).ToString());
+			PlayerPrefs.Save();
+			IntroUIController intro = OpenTitle();
+			EngineHost.Step(10);
+			Assert.NotNull(PromotedApp(intro, "Cached"));
+
+			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.AddHours(-25).ToString());
+			PlayerPrefs.Save();
+			Boot.Restart();
+			intro = OpenTitle();
+			EngineHost.Step(10);
+
+			Assert.NotNull(PromotedApp(intro, "Fresh"));
+		}
+
+		[Fact]
+		public void PlayPlaysItsSoundAndShowsTheGameMenu()
+		{
+			Boot.Start();
+			OpenTitle();
+			string sound = null;
+			bool showMenu = false;
+			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, (IEvent e) => sound = ((SoundEventData)e.data).SoundID);
+			GameScene.MAIN.contextDispatcher.AddListener(MainEvent.SHOW_GAME_MENU, (IEvent e) => showMenu = sound == "title_play");
+
+			Find<tk2dButton>("play.button").SimulatePress();
+			EngineHost.Step(1);
+
+			Assert.True(showMenu);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<IntroUIController>());
+		}
+	}
+}
