@@ -211,11 +211,5 @@ namespace Example
 		{
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		}
-
-		/// <summary>An inspector value of a serialized private field.</summary>
-		private static void SetField(object target, string name, object value)
-		{
-			Field(target, name).SetValue(target, value);
-		}
 	}
 }
