@@ -47,6 +47,10 @@ namespace Example
 				source.AddComponent<AudioSource>();
 			}
 			root.AddComponent<MainRoot>();
+			// The loading marker, shown on PRELOAD (it listens on the main context, so it comes after MainRoot).
+			GameObject loading = new GameObject("VisualLoadingObject");
+			loading.AddComponent<MeshRenderer>().enabled = false;
+			loading.AddComponent<VisualLoadingObject>();
 			GameObject sound = new GameObject("SoundView");
 			sound.transform.parent = root.transform;
 			sound.AddComponent<SoundView>();

@@ -13,11 +13,7 @@ public class DontDestroyOnLoad : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 	}
 
-    /// <summary>
-    /// Unity does not call this name itself; it runs only if something else invokes it with the
-    /// loaded scene index.
-    /// </summary>
-    void OnSceneWasLoaded(int index)
+    void OnLevelWasLoaded(int index)
     {
         switch (caseToDestroy)
         {

@@ -187,9 +187,13 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
+		/// <summary>The array is of the type asked for, as the engine's is (callers cast it: "as T[]").</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return EngineHost.FindLiveObjects(type).ToArray();
+			List<Object> found = EngineHost.FindLiveObjects(type);
+			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -1,0 +1,27 @@
+using UnityEngine;
+using com.eltetro;
+
+namespace Example
+{
+	public static partial class Scenes
+	{
+		/// <summary>
+		/// The "menu" scene (the ocean), as far as moving between scenes needs it: the GameMenuRoot
+		/// (its context hides the whole scene until the menu is shown) holding the menu camera
+		/// "menu.mainCamera" (tagged MainCamera) with its anchors and its input manager, and the
+		/// aquarium camera. The puzzle tray, the fish tray and the ocean are placed here by their
+		/// own jobs.
+		/// </summary>
+		public static GameObject PlaceMenu()
+		{
+			GameObject root = new GameObject("GameMenuRoot");
+			root.AddComponent<GameMenuRoot>();
+			GameObject camera = AddCamera(root, "menu.mainCamera");
+			camera.tag = "MainCamera";
+			AddInputManager(camera);
+			AddAnchors(camera, "anchorTL", "anchorTR", "anchorBL", "anchorBR", "anchorMC");
+			AddCamera(root, "aquarium.camera");
+			return root;
+		}
+	}
+}
