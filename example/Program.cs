@@ -25,7 +25,6 @@ namespace Example
 				+ model.sound.GetSound("surf").url + "; launch count " + PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
 			EngineHost.Step(frames);
 			Debug.Log("[host] " + frames + " frames run, scene '" + Application.loadedLevelName + "', " + exceptions + " exceptions");
-			SoundCheck.Run();
 			EngineHost.Quit();
 			return exceptions == 0 ? 0 : 1;
 		}

@@ -34,14 +34,7 @@ namespace Game.Tests
 		private void ToTitle()
 		{
 			Boot.Start();
-			// A new process: the loops an earlier test left in the game's static list are gone.
-			((System.Collections.IList)typeof(SoundGlobalizer).GetField("activeLoops", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			Prime31.FlurryAnalytics.loggedEvents.Clear();
-			// The settings the title screen seeds on a first start (voice-overs off: their clips are art).
-			PlayerPrefs.SetString(IntroUIController.PlayMusicKey, "True");
-			PlayerPrefs.SetString("PlayerVoiceOver", "False");
-			PlayerPrefs.SetString(IntroUIController.SaveOceanKey, "False");
-			PlayerPrefs.SetFloat("DurationSpendInSuspentionNeededToReturnToTitleScreen", float.MaxValue);
 			SceneManager.sceneLoaded += onLoaded;
 			GameScene.crossContextDispatcher.AddListener(MainEvent.GAME_MENU_ACTIVE, onCross);
 			GameScene.crossContextDispatcher.AddListener(MainEvent.GAME_BOARD_ACTIVE, onCross);
