@@ -21,7 +21,19 @@ namespace Example
 			AddInputManager(camera);
 			AddAnchors(camera, "anchorTL", "anchorTR", "anchorBL", "anchorBR", "anchorMC");
 			AddCamera(root, "aquarium.camera");
+			PlaceOcean(root);
+			PlacePuzzleTray(root);
+			PlaceFactsBubbles(root);
 			return root;
 		}
+
+		/// <summary>The ocean: the aquarium, its camera's controls and the fish tray.</summary>
+		static partial void PlaceOcean(GameObject root);
+
+		/// <summary>The puzzle tray (GameMenuView) and what the purchase of the puzzle pack needs.</summary>
+		static partial void PlacePuzzleTray(GameObject root);
+
+		/// <summary>The facts bubbles' spawner.</summary>
+		static partial void PlaceFactsBubbles(GameObject root);
 	}
 }

@@ -41,7 +41,17 @@ namespace Example
 		static partial void PlaceIntro();
 
 		/// <summary>A puzzle's additive preload scene ("reefPreload" ...), loaded by the board.</summary>
-		static partial void PlacePreload(string name);
+		private static void PlacePreload(string name)
+		{
+			PlacePuzzlePreload(name);
+			PlacePayoffPreload(name);
+		}
+
+		/// <summary>The puzzle's art that the preload scene holds.</summary>
+		static partial void PlacePuzzlePreload(string name);
+
+		/// <summary>The puzzle's payoff view that the preload scene holds.</summary>
+		static partial void PlacePayoffPreload(string name);
 
 		/// <summary>An orthographic camera (one world unit a pixel) with its 2D Toolkit camera, 10 units back.</summary>
 		private static GameObject AddCamera(GameObject parent, string name)
