@@ -1,9 +1,14 @@
 using System;
+using Assets.scripts.core.utils;
+using Assets.scripts.game.service;
 using com.eltetro;
 using UnityEngine;
 
 /// <summary>
-/// Spawner with timing fields; each Update first reads the ShowFacts preference.
+/// Lets a facts bubble rise now and then while the ShowFacts preference is on: the first after 30
+/// seconds, each next one once the previous bubble is gone and SpawnTime has passed. A bubble
+/// carries an unused fact of the zone the ocean camera is in, placed at the fact's position kept
+/// within that zone and below MaxSpawningHeight.
 /// </summary>
 public class FactsBubbleSpawner : MonoBehaviour
 {
@@ -28,5 +33,32 @@ public class FactsBubbleSpawner : MonoBehaviour
         {
             return;
         }
+
+        if (_lastBubble != null || Time.realtimeSinceStartup < _nextBubble)
+        {
+            return;
+        }
+
+        FingerCam fingerCam = FindObjectOfType(typeof(FingerCam)) as FingerCam;
+        if (fingerCam == null || FactsZones.Instance == null || fingerCam.CurrentZone == FactsZone.None)
+        {
+            return;
+        }
+
+        FactsZone zone = fingerCam.CurrentZone;
+        Fact fact = XMLFactsService.Instance.GetUnusedFact(zone);
+        if (fact == null)
+        {
+            return;
+        }
+
+        BoundRectangle bounds = FactsZones.Instance.ZoneToBounds[zone];
+        Vector3 position = new Vector3(
+            Mathf.Clamp(fact.XPos, bounds.MinX, bounds.MaxX),
+            Mathf.Clamp(fact.YPos, bounds.MinY, Mathf.Min(bounds.MaxY, MaxSpawningHeight)),
+            BubbleZ);
+        _lastBubble = Instantiate(FactsBubblePrefab, position, Quaternion.identity) as GameObject;
+        _lastBubble.GetComponent<FactsBubble>().Fact = fact;
+        _nextBubble = Time.realtimeSinceStartup + SpawnTime;
 	}
 }
