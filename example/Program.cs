@@ -19,6 +19,7 @@ namespace Example
 			EngineHost.Reset();
 			Scenes.Open();
 			Scenes.BuildMain();
+			PuzzleTrayPlayer.Begin();
 			GameScene.MAIN.contextDispatcher.AddListener(CoreEvent.SCENE_LOADED, OnSceneLoaded);
 			IGameModel model = GameScene.MAIN.context.GetComponent<IGameModel>();
 			Debug.Log("[host] GameScene.MAIN holds " + GameScene.MAIN.context.GetType().Name + "; sound 'surf' plays "

@@ -54,7 +54,7 @@ namespace Example
 			GameObject sound = new GameObject("SoundView");
 			sound.transform.parent = root.transform;
 			sound.AddComponent<SoundView>();
-			BuildAppSettings(Plugin<DiagnosticsSettings>());
+			BuildAppSettings(Plugin<DiagnosticsSettings>(), PurchasesPlugin());
 			return root;
 		}
 	}

@@ -32,6 +32,8 @@ namespace Game.Tests
 			// A restart is a new process: the sound loops and voice-overs the game keeps in static lists are gone.
 			((System.Collections.IList)typeof(com.eltetro.SoundGlobalizer).GetField("activeLoops", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 			com.eltetro.PlaySoundCommand.ClearPlayingVOList();
+			// ... and so is the billing connection the purchase settings keep.
+			typeof(PurchasesSettings).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Example.Scenes.Open();
 			return Example.Scenes.BuildMain();
 		}

@@ -5,13 +5,16 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
 	/// <summary>
-	/// A parameterless event. Listeners added at run time are not copied with the object (the
-	/// engine keeps only the inspector's persistent calls, and there are none here).
+	/// A parameterless event. Listeners added at run time are not copied with the object; the
+	/// inspector's persistent calls (a method by name on an object, which the host adds with
+	/// EngineHost.AddPersistentCall) are, pointing at the copied objects.
 	/// </summary>
 	[Serializable]
 	public class UnityEvent
 	{
 		[NonSerialized] private List<UnityAction> listeners;
+		private List<Object> callTargets = new List<Object>();
+		private List<string> callMethods = new List<string>();
 
 		public UnityEvent()
 		{
@@ -39,9 +42,22 @@ namespace UnityEngine.Events
 			listeners = null;
 		}
 
-		/// <summary>Calls every listener in the order added.</summary>
+		internal void AddPersistentCall(Object target, string methodName)
+		{
+			callTargets.Add(target);
+			callMethods.Add(methodName);
+		}
+
+		/// <summary>Calls the persistent calls, then every listener in the order added.</summary>
 		public void Invoke()
 		{
+			for (int i = 0; i < callTargets.Count; i++)
+			{
+				if (callTargets[i] != null)
+				{
+					EngineHost.CallMessage(callTargets[i], callMethods[i]);
+				}
+			}
 			if (listeners == null)
 			{
 				return;
@@ -50,6 +66,18 @@ namespace UnityEngine.Events
 			{
 				call();
 			}
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public static partial class EngineHost
+	{
+		/// <summary>Adds a persistent call to the event (a method by name on an object), as the inspector stores it in a scene or prefab.</summary>
+		public static void AddPersistentCall(Events.UnityEvent unityEvent, Object target, string methodName)
+		{
+			unityEvent.AddPersistentCall(target, methodName);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Engine stand-in, the billing stand-in (UnityEngine.Purchasing): products and their collection. It is no store: purchases answer unpaid,
-// and no price is made up (localizedPriceString stays empty).
+// and no price is made up (localizedPriceString stays empty unless a test sets BillingStandIn.LocalizedPriceString).
 
 namespace UnityEngine.Purchasing
 {
@@ -48,7 +48,7 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	/// <summary>What the store says about a product. The stand-in knows no prices or texts: all are empty and the price is 0.</summary>
+	/// <summary>What the store says about a product. The stand-in knows no prices or texts: all are empty (but a price text a test sets) and the price is 0.</summary>
 	public class ProductMetadata
 	{
 		private readonly string priceString;

@@ -14,6 +14,9 @@ namespace UnityEngine.Purchasing
 	{
 		/// <summary>False by default; reset to false after one purchase uses it.</summary>
 		public static bool PayNextPurchase;
+
+		/// <summary>The price text the store gives its products when it initializes; empty (no price is made up) unless a test sets one.</summary>
+		public static string LocalizedPriceString = "";
 	}
 
 	public static class UnityPurchasing
@@ -21,7 +24,7 @@ namespace UnityEngine.Purchasing
 		/// <summary>
 		/// Builds the products from the builder and, at once (synchronously, before this returns),
 		/// calls listener.OnInitialized; with no products it calls OnInitializeFailed(NoProductsAvailable).
-		/// Product metadata is empty: no price is made up (localizedPriceString is "").
+		/// Product metadata is empty but for the price text a test may set (BillingStandIn.LocalizedPriceString).
 		/// </summary>
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
@@ -39,7 +42,7 @@ namespace UnityEngine.Purchasing
 			Product[] products = new Product[definitions.Count];
 			for (int i = 0; i < products.Length; i++)
 			{
-				products[i] = new Product(definitions[i], new ProductMetadata("", "", "", "", 0m));
+				products[i] = new Product(definitions[i], new ProductMetadata(BillingStandIn.LocalizedPriceString, "", "", "", 0m));
 			}
 			StandInStoreController controller = new StandInStoreController(listener, new ProductCollection(products));
 			Debug.Log("Billing stand-in: initialized with " + products.Length + " product(s); purchases answer unpaid.");

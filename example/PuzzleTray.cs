@@ -1,0 +1,158 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using com.eltetro;
+using Assets.scripts.game.view.menu;
+using KeyValueStorage;
+
+namespace Example
+{
+	/// <summary>
+	/// The puzzle tray and the purchase of the puzzle pack (jobs 7, 8): the menu scene's GameMenuView
+	/// (it builds the tray button, the puzzle icons and the home button at the menu camera's anchors),
+	/// the prefabs the purchase loads by name ("AndroidOnly/IAPCanvas" with the purchase view,
+	/// "ui/ParentsRiddle"), and the main scene's PurchasesSettings asset with the stores it refers to.
+	/// </summary>
+	public static partial class Scenes
+	{
+		/// <summary>The id of the puzzle pack: the character store's item and the purchase view's product.</summary>
+		private const string PuzzlePack = "puzzlepack";
+
+		static partial void PlacePuzzleTray(GameObject root)
+		{
+			AddChild(root, "menu.view").AddComponent<GameMenuView>();
+			EngineHost.CreatePrefab("ui/ParentsRiddle").AddComponent<ParentsRiddle>();
+			RegisterPurchaseView();
+		}
+
+		/// <summary>
+		/// The purchase view prefab: a hidden panel (canvas group) with the buy button and the price
+		/// label, the close button and the loading dots; the buttons call the view as the inspector wires them.
+		/// </summary>
+		private static void RegisterPurchaseView()
+		{
+			GameObject panel = AddChild(EngineHost.CreatePrefab("AndroidOnly/IAPCanvas"), "iap.view");
+			CanvasGroup group = Group(panel);
+			IAPViewBehaviour view = panel.AddComponent<IAPViewBehaviour>();
+			GameObject interactions = AddChild(panel, "interactions");
+			SetField(view, "interactionsCanvasGroup", interactions.AddComponent<CanvasGroup>());
+			EngineHost.AddPersistentCall(UIButton(interactions, "buy.button").onClick, view, "BeginPurchase");
+			SetField(view, "priceText", AddChild(interactions, "price").AddComponent<Text>());
+			Button close = UIButton(panel, "close.button");
+			close.interactable = false;
+			EngineHost.AddPersistentCall(close.onClick, view, "FadeOut");
+			GameObject loading = AddChild(panel, "loading");
+			LoadingIndicator dots = loading.AddComponent<LoadingIndicator>();
+			dots.enabled = false;
+			SetField(dots, "canvasGroup", Group(loading));
+			for (int i = 1; i <= 3; i++)
+			{
+				SetField(dots, "dot" + i, AddChild(loading, "dot" + i).AddComponent<Image>());
+			}
+			SetField(view, "canvasGroup", group);
+			SetField(view, "closeButton", close);
+			SetField(view, "loadingIndicator", dots);
+			SetField(view, "productID", PuzzlePack);
+		}
+
+		/// <summary>A hidden canvas group (faded out, taking no taps).</summary>
+		private static CanvasGroup Group(GameObject go)
+		{
+			CanvasGroup group = go.AddComponent<CanvasGroup>();
+			group.alpha = 0f;
+			group.interactable = false;
+			group.blocksRaycasts = false;
+			return group;
+		}
+
+		private static Button UIButton(GameObject parent, string name)
+		{
+			GameObject button = AddChild(parent, name);
+			button.AddComponent<Image>();
+			return button.AddComponent<Button>();
+		}
+
+		/// <summary>
+		/// The PurchasesSettings plugin asset of the main scene's AppSettings: the settings store with
+		/// the store-id wildcard, the character store with the puzzle pack sold once, and the delegate
+		/// that keeps what is owned in the persistent store "Game".
+		/// </summary>
+		public static PurchasesSettings PurchasesPlugin()
+		{
+			PurchasesSettings purchases = Plugin<PurchasesSettings>();
+			KeyValueStore settings = AssetStore("Settings", "Purchases Settings");
+			settings["Purchases Settings"].SetField("iTunes purchase wildcard", "com.example.ocean.");
+			KeyValueStore characters = AssetStore("Characters", PuzzlePack);
+			characters[PuzzlePack].SetField("purchase-type", PurchaseType.NonConsumable);
+			KeyValueStorePurchaseDelegate owned = ScriptableObject.CreateInstance<KeyValueStorePurchaseDelegate>();
+			owned.name = "KeyValueStorePurchaseDelegate";
+			SetField(purchases, "settingsStore", settings);
+			SetField(purchases, "characterStore", characters);
+			SetField(purchases, "purchasesDelegate", owned);
+			return purchases;
+		}
+
+		/// <summary>A KeyValueStore asset holding the named items.</summary>
+		private static KeyValueStore AssetStore(string name, params string[] itemNames)
+		{
+			KeyValueStore store = ScriptableObject.CreateInstance<KeyValueStore>();
+			store.name = name;
+			List<Item> items = new List<Item>();
+			foreach (string itemName in itemNames)
+			{
+				Item item = new Item();
+				item.name = itemName;
+				items.Add(item);
+			}
+			SetField(store, "items", items);
+			return store;
+		}
+	}
+
+	/// <summary>
+	/// A host step of the start (no part of a scene): a player's way into the puzzle tray. On the
+	/// title it presses Play; in the ocean it taps the locked herring puzzle (the purchase view opens;
+	/// the start answers no riddle and buys nothing), closes that view and taps the free reef puzzle.
+	/// </summary>
+	public class PuzzleTrayPlayer : MonoBehaviour
+	{
+		public static void Begin()
+		{
+			DontDestroyOnLoad(new GameObject("[host] puzzle tray player").AddComponent<PuzzleTrayPlayer>().gameObject);
+		}
+
+		IEnumerator Start()
+		{
+			while (GameObject.Find("play.button") == null)
+			{
+				yield return null;
+			}
+			yield return new WaitForSeconds(1f);
+			Debug.Log("[host] Play pressed");
+			GameObject.Find("play.button").GetComponent<tk2dButton>().SimulatePress();
+			while (FindObjectOfType<GameMenuItem>() == null)
+			{
+				yield return null;
+			}
+			yield return new WaitForSeconds(1f);
+			yield return Tap("herring");
+			IAPViewBehaviour view = FindObjectOfType<IAPViewBehaviour>();
+			Debug.Log("[host] purchase view alpha " + view.GetComponent<CanvasGroup>().alpha + ", price label '" + view.GetComponentInChildren<Text>().text + "'");
+			view.transform.Find("close.button").GetComponent<Button>().SimulateClick();
+			yield return new WaitForSeconds(1f);
+			yield return Tap("reef");
+		}
+
+		/// <summary>A finger taps the tray's puzzle icon where the menu camera shows it.</summary>
+		IEnumerator Tap(string puzzle)
+		{
+			GameObject item = System.Array.Find(FindObjectsOfType<GameMenuItem>(), i => i.name == puzzle).gameObject;
+			Debug.Log("[host] tapping the tray's " + puzzle + " icon");
+			EngineHost.TouchDown(0, GameMenuCamera.main.WorldToScreenPoint(item.transform.position));
+			yield return null;
+			EngineHost.TouchUp(0);
+			yield return new WaitForSeconds(1f);
+		}
+	}
+}
