@@ -6,13 +6,13 @@ namespace Example
 	public static partial class Scenes
 	{
 		/// <summary>
-		/// The "board" scene, as far as moving between scenes needs it: the GameBoardRoot (its
-		/// context hides the whole scene until the board is shown) holding the board view
-		/// "board.view" and the four board cameras: the main camera (tagged MainCamera) with its
-		/// input manager, the background camera, the UI background camera with the piece trays
-		/// "anchorTR/pieceBg0..2", and the UI foreground camera with its input manager, the
-		/// continue button "anchorTR/continuebutton", the navigation view at its top left corner,
-		/// the fade plane and the "feedback01" particles.
+		/// The "board" scene: the GameBoardRoot (its context hides the whole scene until the board
+		/// is shown) holding the board view "board.view" and the four board cameras: the main camera
+		/// (tagged MainCamera) with its input manager, the background camera, the UI background
+		/// camera with the piece trays "anchorTR/pieceBg0..2" in its top right corner, and the UI
+		/// foreground camera with its input manager, the continue button "anchorTR/continuebutton",
+		/// the navigation view at its top left corner, the fade plane and the "feedback01"
+		/// particles; and the puzzle prefabs the project ships.
 		/// </summary>
 		public static GameObject PlaceBoard()
 		{
@@ -26,7 +26,9 @@ namespace Example
 			AddAnchors(uiBg, "anchorTR");
 			for (int i = 0; i < 3; i++)
 			{
-				AddChild(uiBg.transform.Find("anchorTR").gameObject, "pieceBg" + i).AddComponent<tk2dSprite>();
+				GameObject tray = AddChild(uiBg.transform.Find("anchorTR").gameObject, "pieceBg" + i);
+				tray.transform.localPosition = new Vector3(-128f, -128f, 0f);
+				tray.AddComponent<tk2dSprite>();
 			}
 			GameObject uiFg = AddCamera(root, "board.uiFgCamera");
 			AddInputManager(uiFg);
@@ -43,6 +45,7 @@ namespace Example
 			AddChild(feedback, "sparkles").AddComponent<ParticleSystem>();
 			feedback.AddComponent<testParticleActivate>();
 			AddChild(root, "board.view").AddComponent<GameBoardView>();
+			RegisterPuzzleArt();
 			return root;
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit (not the plug-in): sprites. The art is blank: a sprite keeps its collection, sprite id/name,
 // colour, scale and flips, and keeps a quad mesh on its MeshFilter sized from its sprite definition
-// and scale, so that renderer and collider bounds follow it. Nothing is drawn.
+// and scale (so that renderer and collider bounds follow it), its vertices coloured with the sprite's
+// colour. Nothing is drawn.
 using UnityEngine;
 
 public abstract class tk2dBaseSprite : MonoBehaviour
@@ -54,7 +55,14 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	public Color color
 	{
 		get { return _color; }
-		set { _color = value; }
+		set
+		{
+			_color = value;
+			if (mesh != null)
+			{
+				mesh.colors = new Color[] { value, value, value, value };
+			}
+		}
 	}
 
 	// Scale of the sprite mesh (not of the transform).
@@ -126,6 +134,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		};
 		mesh.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
 		mesh.triangles = new int[] { 0, 3, 1, 2, 3, 0 };
+		mesh.colors = new Color[] { _color, _color, _color, _color };
 		mesh.bounds = b;
 	}
 

@@ -261,7 +261,6 @@ namespace UnityEngine.SceneManagement
 				activeHandle = scene.handle;
 				Time.LevelLoaded();
 				Debug.Log("[engine] Loaded scene '" + load.name + "'");
-				EngineHost.Broadcast("OnLevelWasLoaded", scene.buildIndex);
 			}
 			else
 			{
@@ -277,6 +276,11 @@ namespace UnityEngine.SceneManagement
 			if (load.mode == LoadSceneMode.Additive)
 			{
 				activeHandle = previous;
+			}
+			else
+			{
+				// After the scene's objects (placed by the host on sceneLoaded) have woken.
+				EngineHost.Broadcast("OnLevelWasLoaded", scene.buildIndex);
 			}
 			load.operation.progressValue = 1f;
 			load.operation.done = true;
