@@ -26,7 +26,9 @@ namespace Example
 			AddAnchors(uiBg, "anchorTR");
 			for (int i = 0; i < 3; i++)
 			{
-				AddChild(uiBg.transform.Find("anchorTR").gameObject, "pieceBg" + i).AddComponent<tk2dSprite>();
+				GameObject tray = AddChild(uiBg.transform.Find("anchorTR").gameObject, "pieceBg" + i);
+				tray.AddComponent<tk2dSprite>();
+				tray.transform.localPosition = new Vector3(-150f, -150f - 250f * i, 0f);
 			}
 			GameObject uiFg = AddCamera(root, "board.uiFgCamera");
 			AddInputManager(uiFg);
@@ -43,6 +45,7 @@ namespace Example
 			AddChild(feedback, "sparkles").AddComponent<ParticleSystem>();
 			feedback.AddComponent<testParticleActivate>();
 			AddChild(root, "board.view").AddComponent<GameBoardView>();
+			RegisterPayoffPrefabs();
 			return root;
 		}
 	}

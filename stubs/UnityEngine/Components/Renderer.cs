@@ -90,11 +90,12 @@ namespace UnityEngine
 				}
 				Vector3 min = local.min;
 				Vector3 max = local.max;
-				Bounds world = new Bounds(t.TransformPoint(min), Vector3.zero);
+				Matrix4x4 m = t.localToWorldMatrix;
+				Bounds world = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
 				for (int i = 1; i < 8; i++)
 				{
 					Vector3 corner = new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
-					world.Encapsulate(t.TransformPoint(corner));
+					world.Encapsulate(m.MultiplyPoint3x4(corner));
 				}
 				return world;
 			}

@@ -101,13 +101,13 @@ namespace UnityEngine
 		// World bounds of a local box.
 		internal Bounds WorldBox(Vector3 center, Vector3 size)
 		{
-			Transform t = transform;
+			Matrix4x4 t = transform.localToWorldMatrix;
 			Vector3 e = size * 0.5f;
-			Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
+			Bounds b = new Bounds(t.MultiplyPoint3x4(center), Vector3.zero);
 			for (int i = 0; i < 8; i++)
 			{
 				Vector3 corner = new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
-				b.Encapsulate(t.TransformPoint(center + corner));
+				b.Encapsulate(t.MultiplyPoint3x4(center + corner));
 			}
 			return b;
 		}

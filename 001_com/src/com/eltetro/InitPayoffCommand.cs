@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using strange.extensions.command.api;
 using strange.extensions.command.impl;
 using strange.extensions.context.api;
@@ -18,6 +19,20 @@ namespace com.eltetro
 
             GameObject view = new GameObject("payoff.view");
             view.transform.parent = board.transform;
+
+            // The puzzle's preload scene holds its payoff switched off: it comes on under payoff.view.
+            var preload = SceneManager.GetSceneByName(data.puzzleId + "Preload");
+            if (preload.isLoaded)
+            {
+                foreach (GameObject held in preload.GetRootGameObjects())
+                {
+                    if (!held.activeSelf)
+                    {
+                        held.transform.parent = view.transform;
+                        held.SetActive(true);
+                    }
+                }
+            }
         }
     }
 }

@@ -157,6 +157,9 @@ namespace com.eltetro {
         }
 
         private void Paint() {
+            SubmarinePayoffEventData data = new SubmarinePayoffEventData();
+            data.jellyView = this;
+            dispatcher.Dispatch(SubmarinePayoffEvent.PAINT, data);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace com.eltetro
 					GlowDude gd = (GlowDude)glowDot.AddComponent (typeof(GlowDude));
 					gd.setInitPos (pos);
 					gd.setupMorphTarget ();
-					gd.arrayPos = gridItems.Count-1;
+					gd.arrayPos = gridItems.Count;
 					gd.GridPos = new Vector2 ((float)column, (float)row);
 
 					// gridToArrayPos does no bounds check and wraps across rows, so the edge tests

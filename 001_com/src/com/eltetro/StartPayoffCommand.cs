@@ -18,10 +18,15 @@ namespace com.eltetro
 		{}
 
 		/// <summary>
-		/// Does nothing; handling this event has no effect.
+		/// Starts the payoff of each payoff view on the board.
 		/// </summary>
 		override public void Execute ()
 		{
+			foreach (PayoffBoatView view in contextView.GetComponentsInChildren<PayoffBoatView>()) view.startPayoff();
+			foreach (PayoffReefView view in contextView.GetComponentsInChildren<PayoffReefView>()) view.startPayoff();
+			foreach (PayoffSubmarineView view in contextView.GetComponentsInChildren<PayoffSubmarineView>()) view.startPayoff();
+			foreach (PayoffSinkView view in contextView.GetComponentsInChildren<PayoffSinkView>()) view.startPayoff();
+			foreach (PayoffBabyView view in contextView.GetComponentsInChildren<PayoffBabyView>()) view.startPayoff();
 		}
 	}
 }

@@ -1,0 +1,387 @@
+using System.Collections.Generic;
+using UnityEngine;
+using com.eltetro;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Job 11: the payoff mini-games after a puzzle, each with its view as the board holds it.</summary>
+	public class PayoffTests
+	{
+		/// <summary>
+		/// The boat and submarine puzzles' configs are the puzzle job's; these stand for them with
+		/// what the payoffs rely on (the background, the water, the last group).
+		/// </summary>
+		private const string BoatConfig = "<background id='background0'/><foreground id='foreground0'/><frames><frame id='frame0' x='1024' y='768' width='2048' height='1536'>"
+			+ "<group id='boat complete group' x='-4000' y='300'><piece id='rudder' x='-4000' y='300' order='0'/><piece id='crane' x='-4100' y='300' order='1'/></group></frame></frames>";
+		private const string SubmarineConfig = "<background id='background0'/><frames><frame id='frame0' x='2048' y='1536' width='4096' height='3072'>"
+			+ "<group id='last group' x='-4000' y='500'><piece id='engine' x='-4000' y='500' order='0'/><piece id='captain' x='-4100' y='500' order='1'/></group></frame></frames>";
+
+		private readonly List<string> played = new List<string>();
+
+		/// <summary>Starts the game, enters the ocean and opens the puzzle on the board, as the puzzle tray does.</summary>
+		private void ToBoard(string puzzle, string config = null)
+		{
+			Boot.Start();
+			EngineHost.RunFor(4f);
+			GameScene.MAIN.contextDispatcher.Dispatch(MainEvent.SHOW_GAME_MENU);
+			EngineHost.RunFor(1f);
+			if (config != null)
+			{
+				EngineHost.RegisterAsset("puzzles/" + puzzle + "/config", new TextAsset("<puzzle><resolution id='ipadhd'>" + config + "</resolution></puzzle>"));
+			}
+			GameScene.crossContextDispatcher.Dispatch(MainEvent.SHOW_PUZZLE, puzzle);
+			EngineHost.RunFor(1f);
+			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, evt => played.Add(((SoundEventData)evt.data).SoundID));
+		}
+
+		/// <summary>The payoff events the board sends for a finished puzzle.</summary>
+		private static void FinishPuzzle(string puzzle)
+		{
+			GameScene.BOARD.contextDispatcher.Dispatch(GameBoardEvent.PAYOUT_INIT, new GameBoardEventData { puzzleId = puzzle });
+			EngineHost.Step();
+			GameScene.BOARD.contextDispatcher.Dispatch(GameBoardEvent.PAYOUT_START, new GameBoardEventData { puzzleId = puzzle });
+			EngineHost.Step();
+		}
+
+		private static Vector2 OnScreen(Vector3 world)
+		{
+			return GameBoardCamera.main.WorldToScreenPoint(world);
+		}
+
+		private static Vector2 OnScreen(Component target)
+		{
+			return OnScreen(target.transform.position);
+		}
+
+		private static void Tap(Component target)
+		{
+			EngineHost.TouchDown(0, OnScreen(target));
+			EngineHost.Step();
+			EngineHost.TouchUp(0);
+			EngineHost.Step();
+		}
+
+		private static void Drag(Component item, Component onto)
+		{
+			EngineHost.TouchDown(0, OnScreen(item));
+			EngineHost.Step();
+			EngineHost.TouchMove(0, OnScreen(onto));
+			EngineHost.Step();
+			EngineHost.TouchUp(0);
+			EngineHost.Step();
+		}
+
+		/// <summary>The text of the payoff's score HUD or of its scoreboard popup ("scoreHud", "scoreboardPopup").</summary>
+		private static string Score(string shown)
+		{
+			GameObject text = GameObject.Find(shown + "(Clone)/guitext");
+			return text == null ? null : text.GetComponent<GUIText>().text;
+		}
+
+		private static List<T> All<T>() where T : Object
+		{
+			return new List<T>(Object.FindObjectsOfType<T>());
+		}
+
+		[Fact]
+		public void ReefSharksScaredAwayScoreAndTheNextWaveComes()
+		{
+			ToBoard("reef");
+			Assert.Empty(All<SharkView>());
+			FinishPuzzle("reef");
+
+			List<SharkView> first = All<SharkView>();
+			Assert.Equal(2, first.Count);
+			Assert.Equal("00", Score("scoreHud"));
+			Tap(first[0]);
+			Assert.Equal("01", Score("scoreHud"));
+			Tap(first[1]);
+
+			Assert.Equal("02", Score("scoreHud"));
+			Assert.Equal(5, All<SharkView>().Count);
+			EngineHost.RunFor(3f);
+			Assert.Equal(3, All<SharkView>().Count);
+			Assert.Null(Score("scoreboardPopup"));
+
+			EngineHost.RunFor(60f);
+			Assert.Equal("your score is: " + int.Parse(Score("scoreHud")), Score("scoreboardPopup"));
+		}
+
+		[Fact]
+		public void ReefWavesComeInTwoThreeFourThenFivePlusTwoSharksAndStartOver()
+		{
+			ToBoard("reef");
+			FinishPuzzle("reef");
+
+			List<int> batches = new List<int>();
+			HashSet<SharkView> seen = new HashSet<SharkView>();
+			for (int frame = 0; frame < 1000 && batches.Count < 6; frame++)
+			{
+				List<SharkView> fresh = All<SharkView>().FindAll(shark => seen.Add(shark));
+				if (fresh.Count > 0)
+				{
+					batches.Add(fresh.Count);
+				}
+				if (batches.Count < 6)
+				{
+					fresh.ForEach(Tap);
+				}
+				EngineHost.Step();
+			}
+
+			Assert.Equal(new[] { 2, 3, 4, 5, 2, 2 }, batches);
+			Assert.Equal("16", Score("scoreHud"));
+		}
+
+		/// <summary>A bubble still to be popped (a popped one has lost its body).</summary>
+		private static BubbleView NextBubble()
+		{
+			BubbleView bubble;
+			while ((bubble = All<BubbleView>().Find(b => b.transform.Find("bubbleObject") != null && b.transform.position.x > 0f)) == null)
+			{
+				EngineHost.Step();
+			}
+			return bubble;
+		}
+
+		[Fact]
+		public void BoatRacePopsBubblesUntilTheFinishLine()
+		{
+			ToBoard("boat", BoatConfig);
+			FinishPuzzle("boat");
+			Assert.Contains("boatinstr", played);
+			Assert.Empty(All<BubbleView>());
+
+			// Pressing the boat starts the race; the finger then drags it onto the first bubble.
+			BoatView boat = Object.FindObjectOfType<BoatView>();
+			EngineHost.TouchDown(0, OnScreen(boat));
+			EngineHost.Step();
+			EngineHost.TouchMove(0, OnScreen(NextBubble()));
+			EngineHost.Step(2);
+			Assert.Equal("01", Score("scoreHud"));
+			EngineHost.TouchMove(0, OnScreen(new Vector3(-1500f, 0f, 0f)));
+			EngineHost.Step();
+			EngineHost.TouchUp(0);
+
+			// Parked off the course, the boat lets the next bubbles pass: they go without a score.
+			EngineHost.RunFor(20f);
+			Assert.Equal("01", Score("scoreHud"));
+			Assert.True(All<BubbleView>().TrueForAll(b => b.transform.position.x >= 0f));
+			Assert.Null(GameObject.Find("finishline"));
+			EngineHost.RunFor(40f);
+			Assert.NotNull(GameObject.Find("finishline"));
+			// The race then slows down step by step to a stop; finer physics steps take less clock time.
+			EngineHost.FixedTimeStep = 1f / 600f;
+			try
+			{
+				EngineHost.RunFor(6f);
+			}
+			finally
+			{
+				EngineHost.FixedTimeStep = 1f / 60f;
+			}
+			Assert.Equal("your score is: 1", Score("scoreboardPopup"));
+		}
+
+		[Fact]
+		public void EveryPoppedBubbleScoresAndTheThirdSpeedsTheRaceUp()
+		{
+			ToBoard("boat", BoatConfig);
+			FinishPuzzle("boat");
+			EngineHost.TouchDown(0, OnScreen(Object.FindObjectOfType<BoatView>()));
+			EngineHost.Step();
+
+			List<float> speeds = new List<float>();
+			for (int popped = 1; popped <= 3; popped++)
+			{
+				EngineHost.TouchMove(0, OnScreen(NextBubble()));
+				EngineHost.Step(2);
+				Assert.Equal("0" + popped, Score("scoreHud"));
+				Transform island = GameObject.Find("island").transform;
+				float x = island.position.x;
+				EngineHost.Step();
+				speeds.Add(x - island.position.x);
+			}
+			EngineHost.TouchUp(0);
+
+			Assert.Equal(new[] { 3f, 3f, 4f }, speeds);
+		}
+
+		[Fact]
+		public void SubmarineDivesCollectsCoinsPaintsWithTheJellyAndFinishes()
+		{
+			ToBoard("submarine", SubmarineConfig);
+			FinishPuzzle("submarine");
+			SubView sub = Object.FindObjectOfType<SubView>();
+			EngineHost.RunFor(5.5f);
+			Assert.Equal(new Vector3(0.3f, 0.3f, 1f), sub.transform.localScale);
+			Assert.True(sub.animate);
+
+			// The finger steers the sub's height towards what comes next: a jelly still to paint, else a coin.
+			EngineHost.SetMouse(OnScreen(sub), true);
+			JellyfishView painted = null;
+			for (int frame = 0; frame < 4000 && painted == null; frame++)
+			{
+				List<Component> ahead = new List<Component>(All<BubbleView>().FindAll(c => c.transform.position.x > sub.transform.position.x));
+				ahead.AddRange(All<JellyfishView>().FindAll(j => j.transform.position.x > sub.transform.position.x && j.transform.Find("Paint") == null));
+				ahead.Sort((a, b) => (b is JellyfishView).CompareTo(a is JellyfishView) * 10 + a.transform.position.x.CompareTo(b.transform.position.x));
+				if (ahead.Count > 0)
+				{
+					EngineHost.SetMouse(new Vector2(OnScreen(sub).x, OnScreen(ahead[0]).y), true);
+				}
+				EngineHost.Step();
+				painted = All<JellyfishView>().Find(j => j.transform.Find("Paint") != null);
+			}
+			EngineHost.SetMouse(Vector3.zero, false);
+
+			Assert.True(int.Parse(Score("scoreHud")) > 0);
+			TrailRenderer trail = painted.transform.Find("Paint").GetComponent<TrailRenderer>();
+			Assert.Same(painted.colorMaterial[0], trail.sharedMaterial);
+			EngineHost.Step(10);
+			Assert.Equal(painted.transform.position + new Vector3(0f, -4f, -4f), trail.transform.position);
+
+			EngineHost.RunFor(60f);
+			Assert.Equal("your score is: " + int.Parse(Score("scoreHud")), Score("scoreboardPopup"));
+		}
+
+		/// <summary>The dumbo quiz after its introduction: the row with its grey slot and the three answers.</summary>
+		private static void DumboParts(out DumboView slot, out DumboView right, out List<DumboView> wrong)
+		{
+			slot = null;
+			foreach (Transform element in GameObject.Find("pattern-container").transform)
+			{
+				if (element.GetComponent<DumboView>().data == null)
+				{
+					slot = element.GetComponent<DumboView>();
+				}
+			}
+			right = null;
+			wrong = new List<DumboView>();
+			foreach (Transform answer in GameObject.Find("answers-container").transform)
+			{
+				DumboView view = answer.GetComponent<DumboView>();
+				if (view.data.isCorrect)
+				{
+					right = view;
+				}
+				else
+				{
+					wrong.Add(view);
+				}
+			}
+		}
+
+		[Fact]
+		public void DumboRightAnswerCompletesThePatternAndTheNextComes()
+		{
+			ToBoard("dumbo");
+			EngineHost.RunFor(7f);
+			played.Clear();
+			DumboView slot, right;
+			List<DumboView> wrong;
+			DumboParts(out slot, out right, out wrong);
+			Assert.Equal(2, wrong.Count);
+
+			Drag(wrong[0], slot);
+			EngineHost.RunFor(0.5f);
+			Assert.Equal(wrong[0].initPos, wrong[0].transform.position);
+			Assert.Equal(new[] { "puzzle 65-Audio" }, played);
+
+			Drag(right, slot);
+			EngineHost.RunFor(0.5f);
+			Assert.True(slot == null);
+			Assert.Equal("pattern-container", right.transform.parent.name);
+			EngineHost.RunFor(5f);
+			DumboView nextSlot, nextRight;
+			DumboParts(out nextSlot, out nextRight, out wrong);
+			Assert.NotNull(nextSlot);
+			Assert.NotSame(right, nextRight);
+		}
+
+		[Fact]
+		public void DumboWrongAnswersGiveEverCloserHintsAndOnlyTheRightOneInTheSlotCounts()
+		{
+			ToBoard("dumbo");
+			EngineHost.RunFor(7f);
+			played.Clear();
+			DumboView slot, right;
+			List<DumboView> wrong;
+			DumboParts(out slot, out right, out wrong);
+
+			// Each wrong answer in the slot goes back with a closer hint: "wrong", then the missing colour's two hints.
+			for (int attempt = 0; attempt < 3; attempt++)
+			{
+				Drag(wrong[attempt % 2], slot);
+				EngineHost.RunFor(1.5f);
+				Assert.Equal(wrong[attempt % 2].initPos, wrong[attempt % 2].transform.position);
+			}
+			List<string> hints = right.data.color.hintSounds;
+			Assert.Equal(new[] { "puzzle 65-Audio", hints[0], hints[1] }, played);
+
+			// The right answer dropped beside the slot goes back too, without a word.
+			EngineHost.TouchDown(0, OnScreen(right));
+			EngineHost.Step();
+			EngineHost.TouchMove(0, OnScreen(right.transform.position + new Vector3(-1500f, 0f, 0f)));
+			EngineHost.Step();
+			EngineHost.TouchUp(0);
+			EngineHost.RunFor(1f);
+			Assert.Equal(right.initPos, right.transform.position);
+			Assert.Equal(3, played.Count);
+			Assert.True(slot != null);
+		}
+
+		[Fact]
+		public void DeepCreatureLightsUpUnderTheFingerAndTheRippleRunsOutward()
+		{
+			ToBoard("deep");
+			PayoffDeepView deep = Object.FindObjectOfType<PayoffDeepView>();
+			List<GlowDude> grid = All<GlowDude>();
+			Assert.Equal(100, grid.Count);
+			// A creature alone under the finger.
+			GlowDude touched = grid.Find(g => grid.FindAll(o => o.GetComponent<Renderer>().bounds.Contains(g.GetComponent<Renderer>().bounds.center)).Count == 1);
+			EngineHost.SetMouse(OnScreen(touched.GetComponent<Renderer>().bounds.center), false);
+			EngineHost.Step();
+
+			Assert.Equal(1f, touched.stimulation);
+			Assert.True(touched.mouseOn);
+			GlowDude right = deep.getGridItem(touched.arrayPos + 1);
+			Assert.Equal(touched.GridPos + Vector2.right, right.GridPos);
+			Assert.True(right.stimulation > right.defaultGlow);
+			Assert.Equal(grid.Count - 1, grid.FindAll(g => !g.mouseOn).Count);
+
+			// Once the finger goes, the light fades; the ripple runs on to the neighbours and does not come straight back.
+			EngineHost.SetMouse(new Vector3(-5000f, -5000f, 0f), false);
+			float glow = touched.stimulation;
+			for (int frame = 0; frame < 4; frame++)
+			{
+				EngineHost.Step();
+				Assert.True(touched.stimulation < glow);
+				glow = touched.stimulation;
+			}
+		}
+
+		[Fact]
+		public void SinkPayoffSwitchesItsWaterOn()
+		{
+			ToBoard("sink");
+
+			Assert.NotNull(Object.FindObjectOfType<PayoffSinkView>());
+			Assert.True(GameObject.Find("foreground0").GetComponent<Collider>().enabled);
+		}
+
+		[Fact]
+		public void BabyOrcasMotherSwimsInWhenThePuzzleIsDone()
+		{
+			ToBoard("baby");
+			Assert.Null(GameObject.Find("payoff.view"));
+			FinishPuzzle("baby");
+
+			Transform mother = GameObject.Find("payoff.view").transform.Find("static parent(Clone)");
+			Assert.NotEqual(new Vector3(16166f, -6340f, 548f), mother.position);
+			EngineHost.RunFor(3.1f);
+			Assert.Equal(new Vector3(16166f, -6340f, 548f), mother.position);
+			Assert.Contains("orcamother", played);
+		}
+	}
+}
