@@ -27,8 +27,8 @@ namespace Example
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject tray = AddChild(uiBg.transform.Find("anchorTR").gameObject, "pieceBg" + i);
-				tray.transform.localPosition = new Vector3(-128f, -128f, 0f);
 				tray.AddComponent<tk2dSprite>();
+				tray.transform.localPosition = new Vector3(-150f, -150f - 250f * i, 0f);
 			}
 			GameObject uiFg = AddCamera(root, "board.uiFgCamera");
 			AddInputManager(uiFg);
@@ -46,6 +46,7 @@ namespace Example
 			feedback.AddComponent<testParticleActivate>();
 			AddChild(root, "board.view").AddComponent<GameBoardView>();
 			RegisterPuzzleArt();
+			RegisterPayoffPrefabs();
 			return root;
 		}
 	}
