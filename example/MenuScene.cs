@@ -18,10 +18,11 @@ namespace Example
 			root.AddComponent<GameMenuRoot>();
 			GameObject camera = AddCamera(root, "menu.mainCamera");
 			camera.tag = "MainCamera";
-			AddInputManager(camera);
 			AddAnchors(camera, "anchorTL", "anchorTR", "anchorBL", "anchorBR", "anchorMC");
 			AddCamera(root, "aquarium.camera");
 			PlaceOcean(root);
+			// After the ocean's: the first input manager found (Parallax, the water) is the aquarium camera's.
+			AddInputManager(camera);
 			PlacePuzzleTray(root);
 			PlaceFactsBubbles(root);
 			return root;

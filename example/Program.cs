@@ -23,6 +23,7 @@ namespace Example
 			IGameModel model = GameScene.MAIN.context.GetComponent<IGameModel>();
 			Debug.Log("[host] GameScene.MAIN holds " + GameScene.MAIN.context.GetType().Name + "; sound 'surf' plays "
 				+ model.sound.GetSound("surf").url + "; launch count " + PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
+			OceanVisit.Join();
 			EngineHost.Step(frames);
 			Debug.Log("[host] " + frames + " frames run, scene '" + Application.loadedLevelName + "', " + exceptions + " exceptions");
 			EngineHost.Quit();

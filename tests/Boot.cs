@@ -32,6 +32,7 @@ namespace Game.Tests
 			// A restart is a new process: the sound loops and voice-overs the game keeps in static lists are gone.
 			((System.Collections.IList)typeof(com.eltetro.SoundGlobalizer).GetField("activeLoops", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 			com.eltetro.PlaySoundCommand.ClearPlayingVOList();
+			typeof(com.eltetro.AquariumSpaw).GetField("IsShuttingDown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			Example.Scenes.Open();
 			return Example.Scenes.BuildMain();
 		}

@@ -34,7 +34,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Answers the shown riddle as a grown-up would (or picks a wrong number).</summary>
-		private static void AnswerRiddle(bool right)
+		internal static void AnswerRiddle(bool right)
 		{
 			ParentsRiddle riddle = UnityEngine.Object.FindObjectOfType<ParentsRiddle>();
 			string[] q = riddle.Question.Split(' ');
@@ -52,7 +52,7 @@ namespace Game.Tests
 			EngineHost.RunFor(0.5f);
 		}
 
-		private static void OpenParentsCorner()
+		internal static void OpenParentsCorner()
 		{
 			Find<tk2dButton>("parents.button").SimulatePress();
 			AnswerRiddle(true);

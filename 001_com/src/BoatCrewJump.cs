@@ -59,8 +59,8 @@ public class BoatCrewJump : MonoBehaviour {
 		PlaySound("jumpCrew");
 		
 		float oldtime = Time.time;
-		Debug.Log(transform.localPosition.z+">="+oldLocal.z);
-		while(transform.localPosition.z >= oldLocal.z)
+		Debug.Log(transform.localPosition.y+">="+oldLocal.y);
+		while(transform.localPosition.y >= oldLocal.y)
 		{
 			Vector3 _distance = GetDistance();
 			Vector3 futurepos = transform.position + _distance;

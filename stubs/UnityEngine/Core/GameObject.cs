@@ -183,6 +183,10 @@ namespace UnityEngine
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(c);
+			if (c is BoxCollider)
+			{
+				((BoxCollider)c).FitToRenderer();
+			}
 			EngineHost.ComponentAdded(c);
 			return c;
 		}

@@ -145,6 +145,18 @@ namespace UnityEngine
 		{
 			get { return WorldBox(centerValue, sizeValue); }
 		}
+
+		// As the engine does, a box added to an object that shows a mesh takes the mesh's bounds.
+		internal void FitToRenderer()
+		{
+			Renderer renderer = GetComponent<Renderer>();
+			Bounds local;
+			if (renderer != null && renderer.TryGetLocalBounds(out local))
+			{
+				centerValue = local.center;
+				sizeValue = local.size;
+			}
+		}
 	}
 
 	public class SphereCollider : Collider

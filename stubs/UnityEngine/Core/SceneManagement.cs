@@ -261,7 +261,6 @@ namespace UnityEngine.SceneManagement
 				activeHandle = scene.handle;
 				Time.LevelLoaded();
 				Debug.Log("[engine] Loaded scene '" + load.name + "'");
-				EngineHost.Broadcast("OnLevelWasLoaded", scene.buildIndex);
 			}
 			else
 			{
@@ -273,6 +272,11 @@ namespace UnityEngine.SceneManagement
 			if (sceneLoaded != null)
 			{
 				sceneLoaded(new Scene(scene.handle), load.mode);
+			}
+			// As the engine does, after the scene's objects have woken (the host places them above).
+			if (load.mode == LoadSceneMode.Single)
+			{
+				EngineHost.Broadcast("OnLevelWasLoaded", scene.buildIndex);
 			}
 			if (load.mode == LoadSceneMode.Additive)
 			{

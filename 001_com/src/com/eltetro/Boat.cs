@@ -202,6 +202,7 @@ namespace com.eltetro {
 		private bool soundUnderwaterTrue = false;
 		
 		private void Update() {
+			AquariumSpaw.instance.LastShipPosition = transform.position;
 			if (IsUnderwater() && !soundUnderwaterTrue) {
 				PlaySoundLoop("shipunder");
 				soundUnderwaterTrue = true;
