@@ -7,19 +7,19 @@ namespace Example
 {
 	/// <summary>
 	/// Starts the game as the player does: builds the main scene's objects, runs frames of the
-	/// engine stand-in (600 by default, or the number given) and prints the log.
+	/// engine stand-in (1500 by default, or the number given) and prints the log.
 	/// </summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
 		{
-			int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+			int frames = args.Length > 0 ? int.Parse(args[0]) : 1500;
 			int exceptions = 0;
 			EngineHost.MessageLogged += (type, text) => { if (type == LogType.Exception) exceptions++; };
 			EngineHost.Reset();
 			Scenes.Open();
 			Scenes.BuildMain();
-			PuzzleTrayPlayer.Begin();
+			Player.Begin();
 			GameScene.MAIN.contextDispatcher.AddListener(CoreEvent.SCENE_LOADED, OnSceneLoaded);
 			IGameModel model = GameScene.MAIN.context.GetComponent<IGameModel>();
 			Debug.Log("[host] GameScene.MAIN holds " + GameScene.MAIN.context.GetType().Name + "; sound 'surf' plays "

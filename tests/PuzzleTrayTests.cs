@@ -177,7 +177,7 @@ namespace Game.Tests
 			Boot.Start();
 			ToMenu();
 			Transform slider = Item("reef").transform.parent;
-			GameObject button = GameObject.Find("tray.button");
+			GameObject button = GameObject.Find("menu.view/tray.button");
 			float collapsed = button.transform.position.x + 200f;
 			// Open on the first visit, until the tray button closes it.
 			Assert.True(slider.position.x < collapsed - 500f);

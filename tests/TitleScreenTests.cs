@@ -52,7 +52,7 @@ namespace Game.Tests
 			EngineHost.RunFor(0.5f);
 		}
 
-		private static void OpenParentsCorner()
+		internal static void OpenParentsCorner()
 		{
 			Find<tk2dButton>("parents.button").SimulatePress();
 			AnswerRiddle(true);
