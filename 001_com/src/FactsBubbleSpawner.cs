@@ -55,7 +55,7 @@ public class FactsBubbleSpawner : MonoBehaviour
         BoundRectangle bounds = FactsZones.Instance.ZoneToBounds[zone];
         Vector3 position = new Vector3(
             Mathf.Clamp(fact.XPos, bounds.MinX, bounds.MaxX),
-            Mathf.Clamp(fact.YPos, bounds.MinY, Mathf.Min(bounds.MaxY, MaxSpawningHeight)),
+            Mathf.Min(Mathf.Clamp(fact.YPos, bounds.MinY, bounds.MaxY), MaxSpawningHeight),
             BubbleZ);
         _lastBubble = Instantiate(FactsBubblePrefab, position, Quaternion.identity) as GameObject;
         _lastBubble.GetComponent<FactsBubble>().Fact = fact;
