@@ -69,11 +69,6 @@ namespace SmoothMoves
 			set { clipTime = value; }
 		}
 
-		public float normalizedTime
-		{
-			get { return clipLength > 0f ? clipTime / clipLength : 1f; }
-		}
-
 		// A fresh state with the same clip settings, for a cloned BoneAnimation.
 		internal AnimationStateSM CopyClip()
 		{

@@ -17,8 +17,6 @@ namespace UnityEngine
 		private float volumeValue = 1f;
 		private float pitchValue = 1f;
 		private bool loopValue;
-		private bool muteValue;
-		private bool playOnAwakeValue = true;
 
 		[NonSerialized] private bool playing;
 		[NonSerialized] private bool paused;
@@ -49,19 +47,6 @@ namespace UnityEngine
 		{
 			get { return loopValue; }
 			set { loopValue = value; }
-		}
-
-		public bool mute
-		{
-			get { return muteValue; }
-			set { muteValue = value; }
-		}
-
-		/// <summary>Kept as set; the stand-in plays only when Play() is called.</summary>
-		public bool playOnAwake
-		{
-			get { return playOnAwakeValue; }
-			set { playOnAwakeValue = value; }
 		}
 
 		public bool isPlaying

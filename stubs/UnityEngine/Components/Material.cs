@@ -17,7 +17,6 @@ namespace UnityEngine
 		private Dictionary<string, float> floats = new Dictionary<string, float>();
 		private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		private Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
-		private Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
 		private int renderQueueValue = -1;
 
 		// A blank material (Resources placeholder for a material asset).
@@ -41,7 +40,6 @@ namespace UnityEngine
 			floats = new Dictionary<string, float>(source.floats);
 			textures = new Dictionary<string, Texture>(source.textures);
 			textureScales = new Dictionary<string, Vector2>(source.textureScales);
-			textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets);
 			renderQueueValue = source.renderQueueValue;
 			name = source.name;
 		}
@@ -72,12 +70,6 @@ namespace UnityEngine
 			set { SetTextureScale(MainTexName, value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset(MainTexName); }
-			set { SetTextureOffset(MainTexName, value); }
-		}
-
 		/// <summary>The queue set by the code, else the usual geometry queue (2000).</summary>
 		public int renderQueue
 		{
@@ -93,7 +85,7 @@ namespace UnityEngine
 				return true;
 			}
 			return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName)
-				|| textureScales.ContainsKey(propertyName) || textureOffsets.ContainsKey(propertyName);
+				|| textureScales.ContainsKey(propertyName);
 		}
 
 		public void SetColor(string propertyName, Color value)
@@ -148,18 +140,6 @@ namespace UnityEngine
 		{
 			Vector2 value;
 			return textureScales.TryGetValue(propertyName, out value) ? value : new Vector2(1f, 1f);
-		}
-
-		private void SetTextureOffset(string propertyName, Vector2 value)
-		{
-			textureOffsets = With(textureOffsets, propertyName, value);
-		}
-
-		// The offset set under the name; (0, 0) until set.
-		private Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 value;
-			return textureOffsets.TryGetValue(propertyName, out value) ? value : new Vector2(0f, 0f);
 		}
 
 		// A new table holding the old entries and the new value.

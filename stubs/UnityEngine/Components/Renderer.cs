@@ -16,7 +16,6 @@ namespace UnityEngine
 		// The materials this renderer copied for itself; a copy made by Instantiate starts without
 		// any, so it makes its own on first use.
 		[NonSerialized] private Material[] ownedMaterials;
-		private int sortingOrderValue;
 
 		/// <summary>Set by the engine's frame loop (visibility pass): false until a camera sees it.</summary>
 		[NonSerialized] internal bool visible;
@@ -30,12 +29,6 @@ namespace UnityEngine
 		public bool isVisible
 		{
 			get { return visible; }
-		}
-
-		public int sortingOrder
-		{
-			get { return sortingOrderValue; }
-			set { sortingOrderValue = value; }
 		}
 
 		public Material sharedMaterial

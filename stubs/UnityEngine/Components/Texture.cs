@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal int widthValue;
 		internal int heightValue;
 		private TextureWrapMode wrapModeValue = TextureWrapMode.Repeat;
-		private FilterMode filterModeValue = FilterMode.Bilinear;
 
 		// A blank texture (Resources placeholder): 100 x 100 pixels.
 		internal Texture()
@@ -38,12 +37,6 @@ namespace UnityEngine
 		{
 			get { return wrapModeValue; }
 			set { wrapModeValue = value; }
-		}
-
-		public FilterMode filterMode
-		{
-			get { return filterModeValue; }
-			set { filterModeValue = value; }
 		}
 	}
 

@@ -37,11 +37,6 @@ namespace UnityEngine.Events
 			}
 		}
 
-		public void RemoveAllListeners()
-		{
-			listeners = null;
-		}
-
 		internal void AddPersistentCall(Object target, string methodName)
 		{
 			callTargets.Add(target);

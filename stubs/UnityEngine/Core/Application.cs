@@ -39,19 +39,9 @@ namespace UnityEngine
 			get { return AppContext.BaseDirectory; }
 		}
 
-		public static string streamingAssetsPath
-		{
-			get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-		}
-
 		public static bool isEditor
 		{
 			get { return EngineHost.IsEditor; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return EngineHost.Platform == RuntimePlatform.IPhonePlayer || EngineHost.Platform == RuntimePlatform.Android; }
 		}
 
 		public static RuntimePlatform platform
@@ -71,8 +61,6 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; }
 
-		public static bool runInBackground { get; set; }
-
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 
 		public static string loadedLevelName
@@ -83,11 +71,6 @@ namespace UnityEngine
 		public static int loadedLevel
 		{
 			get { return SceneManager.GetActiveScene().buildIndex; }
-		}
-
-		public static bool isLoadingLevel
-		{
-			get { return SceneManager.IsLoading; }
 		}
 
 		public static AsyncOperation LoadLevelAsync(string name)

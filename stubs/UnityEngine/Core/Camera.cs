@@ -27,12 +27,6 @@ namespace UnityEngine
 			set { orthographicSizeValue = value; }
 		}
 
-		public float fieldOfView
-		{
-			get { return fieldOfViewValue; }
-			set { fieldOfViewValue = value; }
-		}
-
 		public float nearClipPlane
 		{
 			get { return nearValue; }
@@ -175,11 +169,6 @@ namespace UnityEngine
 				return new Ray(near, transform.forward);
 			}
 			return new Ray(transform.position, near - transform.position);
-		}
-
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			return ScreenPointToRay(ViewportToScreenPoint(v));
 		}
 	}
 }

@@ -176,8 +176,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal bool onEnableCalled;
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return CoroutineScheduler.Start(this, routine, null);
@@ -199,11 +197,6 @@ namespace UnityEngine
 			return CoroutineScheduler.Start(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			CoroutineScheduler.Stop(this, methodName);
@@ -219,19 +212,9 @@ namespace UnityEngine
 			CoroutineScheduler.Stop(this, routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			CoroutineScheduler.StopAll(this);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineHost.ScheduleInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineHost.ScheduleInvoke(this, methodName, time, repeatRate);
 		}
 
 		public void CancelInvoke()

@@ -109,8 +109,6 @@ namespace UnityEngine
 			set { tagValue = value; }
 		}
 
-		public bool isStatic { get; set; }
-
 		public Scene scene
 		{
 			get { return new Scene(sceneHandle); }
@@ -377,11 +375,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return EngineHost.FindGameObject(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

@@ -32,15 +32,11 @@ namespace UnityEngine
 		private static bool hostMouseSet;
 		private static bool[] hostButtons = new bool[3];
 		private static bool[] buttons = new bool[3];
-		private static bool[] buttonsLastFrame = new bool[3];
-		private static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> keysPressedForNextFrame = new HashSet<KeyCode>();
 		private static Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static bool multiTouchEnabled { get; set; }
-
-		public static bool simulateMouseWithTouches { get; set; }
 
 		public static Touch[] touches
 		{
@@ -72,21 +68,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button)
 		{
 			return buttons[button];
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return buttons[button] && !buttonsLastFrame[button];
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return !buttons[button] && buttonsLastFrame[button];
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return keysHeld.Contains(key) || keysDown.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -139,7 +120,6 @@ namespace UnityEngine
 			frameTouches = list.ToArray();
 			for (int i = 0; i < 3; i++)
 			{
-				buttonsLastFrame[i] = buttons[i];
 				buttons[i] = hostButtons[i];
 			}
 			if (!hostMouseSet)
@@ -214,8 +194,6 @@ namespace UnityEngine
 			hostMouseSet = false;
 			hostButtons = new bool[3];
 			buttons = new bool[3];
-			buttonsLastFrame = new bool[3];
-			keysHeld.Clear();
 			keysDown.Clear();
 			keysPressedForNextFrame.Clear();
 			axes.Clear();

@@ -33,17 +33,11 @@ namespace UnityEngine
 			this.origin = origin;
 			this.direction = direction.normalized;
 		}
-
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + direction * distance;
-		}
 	}
 
 	public class Collision
 	{
 		internal Collider other;
-		internal Vector3 velocity;
 
 		public Collider collider
 		{
@@ -63,11 +57,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody
 		{
 			get { return other.attachedRigidbody; }
-		}
-
-		public Vector3 relativeVelocity
-		{
-			get { return velocity; }
 		}
 	}
 
@@ -110,11 +99,6 @@ namespace UnityEngine
 				b.Encapsulate(t.MultiplyPoint3x4(center + corner));
 			}
 			return b;
-		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			return bounds.ClosestPoint(position);
 		}
 	}
 
@@ -204,12 +188,6 @@ namespace UnityEngine
 			set { velocityValue = value; }
 		}
 
-		public Vector3 angularVelocity
-		{
-			get { return angularVelocityValue; }
-			set { angularVelocityValue = value; }
-		}
-
 		public float mass
 		{
 			get { return massValue; }
@@ -217,8 +195,6 @@ namespace UnityEngine
 		}
 
 		public float drag { get; set; }
-
-		public float angularDrag { get; set; }
 
 		public bool useGravity
 		{
@@ -284,11 +260,6 @@ namespace UnityEngine
 			{
 				angularVelocityValue += transform.TransformDirection(mode == ForceMode.Impulse || mode == ForceMode.Force ? torque / massValue : torque);
 			}
-		}
-
-		public void MovePosition(Vector3 p)
-		{
-			transform.position = p;
 		}
 
 		private bool Frozen(RigidbodyConstraints c)
@@ -393,13 +364,10 @@ namespace UnityEngine
 			}
 		}
 
-		private static Collision CollisionWith(Collider other, Collider self)
+		private static Collision CollisionWith(Collider other)
 		{
 			Collision c = new Collision();
 			c.other = other;
-			Rigidbody a = other.attachedRigidbody;
-			Rigidbody b = self.attachedRigidbody;
-			c.velocity = (a != null ? a.velocity : Vector3.zero) - (b != null ? b.velocity : Vector3.zero);
 			return c;
 		}
 
@@ -470,8 +438,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Send(p.Key, "OnCollisionEnter", CollisionWith(p.Value, p.Key));
-					Send(p.Value, "OnCollisionEnter", CollisionWith(p.Key, p.Value));
+					Send(p.Key, "OnCollisionEnter", CollisionWith(p.Value));
+					Send(p.Value, "OnCollisionEnter", CollisionWith(p.Key));
 				}
 			}
 			foreach (KeyValuePair<Collider, Collider> p in exited)
@@ -487,8 +455,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Send(p.Key, "OnCollisionExit", CollisionWith(p.Value, p.Key));
-					Send(p.Value, "OnCollisionExit", CollisionWith(p.Key, p.Value));
+					Send(p.Key, "OnCollisionExit", CollisionWith(p.Value));
+					Send(p.Value, "OnCollisionExit", CollisionWith(p.Key));
 				}
 			}
 		}

@@ -112,11 +112,6 @@ namespace UnityEngine
 			Values.Remove(key);
 		}
 
-		public static void DeleteAll()
-		{
-			Values.Clear();
-		}
-
 		public static void Save()
 		{
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));

@@ -21,11 +21,6 @@ namespace UnityEngine.SceneManagement
 			handleValue = handle;
 		}
 
-		internal int handle
-		{
-			get { return handleValue; }
-		}
-
 		public string name
 		{
 			get
@@ -51,16 +46,6 @@ namespace UnityEngine.SceneManagement
 				SceneManager.SceneData d = SceneManager.Data(handleValue);
 				return d != null && d.loaded;
 			}
-		}
-
-		public bool IsValid()
-		{
-			return SceneManager.Data(handleValue) != null;
-		}
-
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
 		}
 
 		public GameObject[] GetRootGameObjects()
@@ -93,16 +78,6 @@ namespace UnityEngine.SceneManagement
 		internal static int activeHandle;
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static int sceneCount
-		{
-			get { return scenes.Count; }
-		}
-
-		internal static bool IsLoading
-		{
-			get { return pending.Count > 0; }
-		}
 
 		internal static SceneData Data(int handle)
 		{
@@ -175,16 +150,6 @@ namespace UnityEngine.SceneManagement
 				}
 			}
 			return new Scene(0);
-		}
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.IsValid())
-			{
-				return false;
-			}
-			activeHandle = scene.handle;
-			return true;
 		}
 
 		public static void LoadScene(string sceneName)

@@ -25,11 +25,6 @@ namespace UnityEngine
 			get { return deltaTimeValue; }
 		}
 
-		public static float unscaledDeltaTime
-		{
-			get { return EngineHost.FixedTimeStep; }
-		}
-
 		public static float smoothDeltaTime
 		{
 			get { return deltaTimeValue; }
@@ -39,11 +34,6 @@ namespace UnityEngine
 		{
 			get { return EngineHost.FixedTimeStep * scale; }
 			set { }
-		}
-
-		public static float fixedTime
-		{
-			get { return timeValue; }
 		}
 
 		public static float maximumDeltaTime

@@ -122,21 +122,6 @@ namespace UnityEngine
 			return rotation * d;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return localToWorldMatrix.MultiplyVector(v);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			return worldToLocalMatrix.MultiplyVector(v);
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -201,13 +186,6 @@ namespace UnityEngine
 			{
 				rotation = q * rotation;
 			}
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		public void LookAt(Transform target)
@@ -282,11 +260,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
@@ -296,11 +269,6 @@ namespace UnityEngine
 			List<Transform> list = parentTransform.children;
 			list.Remove(this);
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
 		}
 
 		public void SetAsLastSibling()
@@ -370,14 +338,6 @@ namespace UnityEngine
 		{
 			Horizontal,
 			Vertical
-		}
-
-		public enum Edge
-		{
-			Left,
-			Right,
-			Top,
-			Bottom
 		}
 
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);

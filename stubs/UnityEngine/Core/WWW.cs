@@ -115,11 +115,6 @@ namespace UnityEngine
 			return Uri.UnescapeDataString(s.Replace('+', ' '));
 		}
 
-		public static string EscapeURL(string s)
-		{
-			return Uri.EscapeDataString(s);
-		}
-
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			return new WWW(url);

@@ -58,22 +58,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		private readonly string m_AddComponentMenu;
-		private readonly int m_Ordering;
-
 		public AddComponentMenu(string menuName)
 		{
-			m_AddComponentMenu = menuName;
 		}
 
 		public AddComponentMenu(string menuName, int order)
 		{
-			m_AddComponentMenu = menuName;
-			m_Ordering = order;
 		}
-
-		public string componentMenu { get { return m_AddComponentMenu; } }
-		public int componentOrder { get { return m_Ordering; } }
 	}
 
 	/// <summary>Names component types the host object must also have (up to three per attribute).</summary>

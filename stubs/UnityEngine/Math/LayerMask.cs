@@ -1,6 +1,4 @@
 // Engine stand-in: layer bit masks and the layer name table of the game's project settings.
-using System;
-
 namespace UnityEngine
 {
 	public struct LayerMask
@@ -52,28 +50,6 @@ namespace UnityEngine
 				if (layerNames[i] == layerName)
 					return i;
 			return -1;
-		}
-
-		/// <summary>The name of the layer, or an empty string for an unnamed one.</summary>
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= layerNames.Length || layerNames[layer] == null)
-				return "";
-			return layerNames[layer];
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			if (layerNames == null)
-				throw new ArgumentNullException("layerNames");
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 
 		public override string ToString()

@@ -33,10 +33,8 @@ namespace UnityEngine
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
@@ -125,43 +123,6 @@ namespace UnityEngine
 			return a + (b - a) * t;
 		}
 
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a == b)
-				return 0f;
-			return Clamp01((value - a) / (b - a));
-		}
-
-		/// <summary>Lerp that goes the short way round, in degrees.</summary>
-		public static float LerpAngle(float a, float b, float t)
-		{
-			return a + DeltaAngle(a, b) * Clamp01(t);
-		}
-
-		/// <summary>Shortest signed difference from current to target, in degrees (-180..180].</summary>
-		public static float DeltaAngle(float current, float target)
-		{
-			float d = Repeat(target - current, 360f);
-			if (d > 180f)
-				d -= 360f;
-			return d;
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-				return target;
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float d = DeltaAngle(current, target);
-			if (-maxDelta < d && d < maxDelta)
-				return target;
-			return MoveTowards(current, current + d, maxDelta);
-		}
-
 		public static float SmoothStep(float from, float to, float t)
 		{
 			t = Clamp01(t);
@@ -212,24 +173,6 @@ namespace UnityEngine
 		{
 			t = Repeat(t, length * 2f);
 			return length - Math.Abs(t - length);
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
-		public static bool IsPowerOfTwo(int value)
-		{
-			return value > 0 && (value & (value - 1)) == 0;
-		}
-
-		public static int NextPowerOfTwo(int value)
-		{
-			int p = 1;
-			while (p < value)
-				p <<= 1;
-			return p;
 		}
 	}
 }

@@ -89,27 +89,6 @@ namespace UnityEngine
 			return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
 		}
 
-		public Vector4 GetRow(int i)
-		{
-			return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-		}
-
-		public void SetColumn(int i, Vector4 v)
-		{
-			this[0, i] = v.x;
-			this[1, i] = v.y;
-			this[2, i] = v.z;
-			this[3, i] = v.w;
-		}
-
-		public void SetRow(int i, Vector4 v)
-		{
-			this[i, 0] = v.x;
-			this[i, 1] = v.y;
-			this[i, 2] = v.z;
-			this[i, 3] = v.w;
-		}
-
 		/// <summary>Translation * Rotation * Scale.</summary>
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -131,11 +110,6 @@ namespace UnityEngine
 			m.m23 = pos.z;
 			m.m33 = 1f;
 			return m;
-		}
-
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
 		}
 
 		public static Matrix4x4 Scale(Vector3 v)
@@ -160,43 +134,6 @@ namespace UnityEngine
 		public static Matrix4x4 Rotate(Quaternion q)
 		{
 			return TRS(Vector3.zero, q, Vector3.one);
-		}
-
-		public bool isIdentity
-		{
-			get { return this == identity; }
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[c, r] = this[r, c];
-				return t;
-			}
-		}
-
-		public float determinant
-		{
-			get
-			{
-				float s0 = m00 * m11 - m10 * m01;
-				float s1 = m00 * m12 - m10 * m02;
-				float s2 = m00 * m13 - m10 * m03;
-				float s3 = m01 * m12 - m11 * m02;
-				float s4 = m01 * m13 - m11 * m03;
-				float s5 = m02 * m13 - m12 * m03;
-				float c5 = m22 * m33 - m32 * m23;
-				float c4 = m21 * m33 - m31 * m23;
-				float c3 = m21 * m32 - m31 * m22;
-				float c2 = m20 * m33 - m30 * m23;
-				float c1 = m20 * m32 - m30 * m22;
-				float c0 = m20 * m31 - m30 * m21;
-				return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
-			}
 		}
 
 		/// <summary>General inverse by cofactors; a singular matrix gives zero.</summary>
@@ -246,11 +183,6 @@ namespace UnityEngine
 			return m.inverse;
 		}
 
-		public static Matrix4x4 Transpose(Matrix4x4 m)
-		{
-			return m.transpose;
-		}
-
 		/// <summary>Transforms a point, with the projective divide.</summary>
 		public Vector3 MultiplyPoint(Vector3 p)
 		{
@@ -277,15 +209,6 @@ namespace UnityEngine
 				m20 * p.x + m21 * p.y + m22 * p.z + m23);
 		}
 
-		/// <summary>Transforms a direction (no translation).</summary>
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 r = new Matrix4x4();
@@ -309,19 +232,6 @@ namespace UnityEngine
 				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
 				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
 				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-		{
-			for (int i = 0; i < 16; i++)
-				if (a[i] != b[i])
-					return false;
-			return true;
-		}
-
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b)
-		{
-			return !(a == b);
 		}
 
 		public bool Equals(Matrix4x4 other)

@@ -138,19 +138,6 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			if (s < 0.0001f)
-				axis = Vector3.right;
-			else
-				axis = new Vector3(q.x / s, q.y / s, q.z / s);
-		}
-
 		public static Quaternion LookRotation(Vector3 forward)
 		{
 			return LookRotation(forward, Vector3.up);
@@ -221,11 +208,6 @@ namespace UnityEngine
 			}
 			Vector3 c = Vector3.Cross(a, b);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			this = FromToRotation(fromDirection, toDirection);
 		}
 
 		public void SetLookRotation(Vector3 view)
@@ -308,14 +290,6 @@ namespace UnityEngine
 			float wa = (float)(Math.Sin((1.0 - t) * theta) / sinTheta);
 			float wb = (float)(Math.Sin(t * theta) / sinTheta);
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

@@ -78,36 +78,5 @@ namespace UnityEngine
 		{
 			return Range(min, max);
 		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double angle = value * 2.0 * Math.PI;
-				double radius = Math.Sqrt(value);
-				return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				double z = value * 2.0 - 1.0;
-				double angle = value * 2.0 * Math.PI;
-				double r = Math.Sqrt(Math.Max(0.0, 1.0 - z * z));
-				return new Vector3((float)(r * Math.Cos(angle)), (float)(r * Math.Sin(angle)), (float)z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 dir = onUnitSphere;
-				float radius = (float)Math.Pow(value, 1.0 / 3.0);
-				return dir * radius;
-			}
-		}
 	}
 }

@@ -21,11 +21,4 @@ namespace UnityEngine
 		Repeat = 0,
 		Clamp = 1
 	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
 }

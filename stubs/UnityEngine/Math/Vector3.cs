@@ -103,16 +103,6 @@ namespace UnityEngine
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
-		public static float Magnitude(Vector3 v)
-		{
-			return v.magnitude;
-		}
-
-		public static float SqrMagnitude(Vector3 v)
-		{
-			return v.sqrMagnitude;
-		}
-
 		public static float Distance(Vector3 a, Vector3 b)
 		{
 			return (a - b).magnitude;
@@ -123,24 +113,6 @@ namespace UnityEngine
 		{
 			float d = Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f);
 			return (float)Math.Acos(d) * Mathf.Rad2Deg;
-		}
-
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float n = Dot(onNormal, onNormal);
-			if (n < Mathf.Epsilon)
-				return zero;
-			return onNormal * (Dot(vector, onNormal) / n);
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			return vector - Project(vector, planeNormal);
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-		{
-			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
 		}
 
 		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)

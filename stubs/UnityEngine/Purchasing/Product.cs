@@ -53,16 +53,12 @@ namespace UnityEngine.Purchasing
 	{
 		private readonly string priceString;
 		private readonly string title;
-		private readonly string description;
-		private readonly string currencyCode;
 		private readonly decimal price;
 
 		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
 		{
 			this.priceString = priceString;
 			this.title = title;
-			this.description = description;
-			this.currencyCode = currencyCode;
 			price = localizedPrice;
 		}
 
@@ -74,16 +70,6 @@ namespace UnityEngine.Purchasing
 		public string localizedTitle
 		{
 			get { return title; }
-		}
-
-		public string localizedDescription
-		{
-			get { return description; }
-		}
-
-		public string isoCurrencyCode
-		{
-			get { return currencyCode; }
 		}
 
 		public decimal localizedPrice
@@ -98,8 +84,6 @@ namespace UnityEngine.Purchasing
 		private readonly ProductDefinition definitionValue;
 		private readonly ProductMetadata metadataValue;
 		private bool availableValue = true;
-		private string receiptValue;
-		private string transactionIdValue;
 
 		internal Product(ProductDefinition definition, ProductMetadata metadata)
 		{
@@ -123,26 +107,8 @@ namespace UnityEngine.Purchasing
 			internal set { availableValue = value; }
 		}
 
-		/// <summary>True only after a purchase the test hook let the stand-in pay.</summary>
-		public bool hasReceipt
-		{
-			get { return !string.IsNullOrEmpty(receiptValue); }
-		}
-
-		public string receipt
-		{
-			get { return receiptValue; }
-		}
-
-		public string transactionID
-		{
-			get { return transactionIdValue; }
-		}
-
 		internal void Paid(string transactionId)
 		{
-			transactionIdValue = transactionId;
-			receiptValue = "{\"Store\":\"BillingStandIn\",\"TransactionID\":\"" + transactionId + "\",\"Payload\":\"\"}";
 		}
 	}
 
