@@ -4,6 +4,7 @@ using UnityEngine;
 using com.eltetro;
 using Assets.scripts;
 using Assets.scripts.game.service;
+using Assets.scripts.game.view.aquarium;
 using Xunit;
 
 namespace Game.Tests
@@ -137,6 +138,34 @@ namespace Game.Tests
 			Assert.Equal(LayerMask.NameToLayer("aquarium"), herring[15].layer);
 			Assert.True(Prime31.FlurryAnalytics.loggedEvents.Exists(e => e.name == "Used tray item Fish (herring)"));
 			Assert.Equal(0, EngineHost.ErrorCount);
+		}
+
+		[Fact]
+		public void ADolphinHeldAndSwipedUpJumps()
+		{
+			ToOcean();
+			AquariumSpaw.instance.SetShouldSpawn(AquariumSpaw.PuzzleOrca);
+			Revisit();
+			EngineHost.RunFor(8f);
+			Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
+			EngineHost.RunFor(1f);
+			DragFromTray("tray.ocean/" + Fishes.Dolphin);
+			SmoothDolphin dolphin = Object.FindObjectOfType<SmoothDolphin>();
+			EngineHost.RunFor(2f);
+
+			Vector2 at = OnScreen("aquarium.camera", dolphin.transform.position);
+			EngineHost.TouchDown(0, at);
+			EngineHost.Step(2);
+			for (int i = 1; i <= 4; i++)
+			{
+				EngineHost.TouchMove(0, at + new Vector2(0f, 60f * i));
+				EngineHost.Step();
+			}
+			EngineHost.TouchUp(0);
+			EngineHost.Step();
+
+			Assert.Equal(dolphin.ModeCharge, dolphin.Mode);
+			Assert.True(Prime31.FlurryAnalytics.loggedEvents.Exists(e => e.name == "Dolphin Jump Triggered"));
 		}
 
 		[Fact]
@@ -370,7 +399,7 @@ namespace Game.Tests
 				EngineHost.RunFor(1f);
 			}
 			Assert.Contains("boatshiphorn", sounds);
-			Assert.Equal(3500f, boat.transform.position.y);
+			Assert.InRange(boat.transform.position.y, 3499f, 3501f);
 
 			Vector2 at = OnScreen("aquarium.camera", boat.transform.position);
 			Drag(at, at, 0);

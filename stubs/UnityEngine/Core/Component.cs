@@ -214,7 +214,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			EngineHost.ScheduleInvoke(this, methodName, time, -1f);
+			EngineHost.ScheduleInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke()

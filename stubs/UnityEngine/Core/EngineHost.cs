@@ -52,7 +52,6 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
 		internal static void Logged(LogType type, string text)
@@ -620,13 +619,12 @@ namespace UnityEngine
 
 		// ---- invoke ----
 
-		internal static void ScheduleInvoke(MonoBehaviour mb, string method, float time, float repeat)
+		internal static void ScheduleInvoke(MonoBehaviour mb, string method, float time)
 		{
 			InvokeEntry e = new InvokeEntry();
 			e.target = mb;
 			e.method = method;
 			e.time = Time.time + Mathf.Max(0f, time);
-			e.repeat = repeat;
 			invokes.Add(e);
 		}
 
@@ -653,14 +651,7 @@ namespace UnityEngine
 					invokes.Remove(e);
 					continue;
 				}
-				if (e.repeat > 0f)
-				{
-					e.time += e.repeat;
-				}
-				else
-				{
-					invokes.Remove(e);
-				}
+				invokes.Remove(e);
 				CallMessage(e.target, e.method);
 			}
 		}

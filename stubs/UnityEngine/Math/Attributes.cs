@@ -61,10 +61,6 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName)
 		{
 		}
-
-		public AddComponentMenu(string menuName, int order)
-		{
-		}
 	}
 
 	/// <summary>Names component types the host object must also have (up to three per attribute).</summary>

@@ -162,17 +162,5 @@ namespace UnityEngine
 			}
 			return result;
 		}
-
-		/// <summary>Wraps t into 0..length.</summary>
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-		}
-
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
-		}
 	}
 }

@@ -48,33 +48,19 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	/// <summary>What the store says about a product. The stand-in knows no prices or texts: all are empty (but a price text a test sets) and the price is 0.</summary>
+	/// <summary>What the store says about a product. The stand-in knows no prices: the price text is empty unless a test sets one.</summary>
 	public class ProductMetadata
 	{
 		private readonly string priceString;
-		private readonly string title;
-		private readonly decimal price;
 
-		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+		public ProductMetadata(string priceString)
 		{
 			this.priceString = priceString;
-			this.title = title;
-			price = localizedPrice;
 		}
 
 		public string localizedPriceString
 		{
 			get { return priceString; }
-		}
-
-		public string localizedTitle
-		{
-			get { return title; }
-		}
-
-		public decimal localizedPrice
-		{
-			get { return price; }
 		}
 	}
 
@@ -105,10 +91,6 @@ namespace UnityEngine.Purchasing
 		{
 			get { return availableValue; }
 			internal set { availableValue = value; }
-		}
-
-		internal void Paid(string transactionId)
-		{
 		}
 	}
 

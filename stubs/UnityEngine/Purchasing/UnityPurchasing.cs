@@ -42,7 +42,7 @@ namespace UnityEngine.Purchasing
 			Product[] products = new Product[definitions.Count];
 			for (int i = 0; i < products.Length; i++)
 			{
-				products[i] = new Product(definitions[i], new ProductMetadata(BillingStandIn.LocalizedPriceString, "", "", "", 0m));
+				products[i] = new Product(definitions[i], new ProductMetadata(BillingStandIn.LocalizedPriceString));
 			}
 			StandInStoreController controller = new StandInStoreController(listener, new ProductCollection(products));
 			Debug.Log("Billing stand-in: initialized with " + products.Length + " product(s); purchases answer unpaid.");
@@ -56,7 +56,6 @@ namespace UnityEngine.Purchasing
 		private readonly IStoreListener listener;
 		private readonly ProductCollection productCollection;
 		private readonly List<Product> pending = new List<Product>();
-		private static int transactionCounter;
 
 		internal StandInStoreController(IStoreListener listener, ProductCollection products)
 		{
@@ -99,8 +98,6 @@ namespace UnityEngine.Purchasing
 				return;
 			}
 			BillingStandIn.PayNextPurchase = false;
-			transactionCounter++;
-			product.Paid("standin-" + transactionCounter);
 			Debug.Log("Billing stand-in: purchase of '" + product.definition.id + "' paid by the test hook.");
 			PurchaseProcessingResult result = listener.ProcessPurchase(new PurchaseEventArgs(product));
 			if (result == PurchaseProcessingResult.Pending)

@@ -9,8 +9,10 @@ namespace com.eltetro
 	/// InputItems its camera sees. A touch that begins presses the nearest item whose colliders the
 	/// touch ray crosses, among active, enabled items on a layer in the camera's culling mask, and
 	/// the parents that take presses from that item. The item's events follow the touch until it
-	/// ends, wherever it moves; OnInputUpdate is raised after that every frame. Every item that
-	/// wakes is added to every manager, so each one filters by its own camera.
+	/// ends, wherever it moves; OnInputUpdate is raised after that every frame. The frame's touches
+	/// are handled after the scripts' Update (in LateUpdate), so a script reading the raw touches
+	/// in Update (a swipe on a held creature) still sees its item pressed. Every item that wakes is
+	/// added to every manager, so each one filters by its own camera.
 	/// </summary>
 	public class InputManager : MonoBehaviour
 	{
@@ -120,7 +122,7 @@ namespace com.eltetro
 			managers.Remove(this);
 		}
 
-		private void Update()
+		private void LateUpdate()
 		{
 			_inputTime.Update();
 			Camera camera = inputCamera;
