@@ -17,7 +17,7 @@ namespace UnityEngine
 		private static List<Object> destroyQueue = new List<Object>();
 		private static List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
 		private static List<InvokeEntry> invokes = new List<InvokeEntry>();
-		private static Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
+		private static Dictionary<ValueTuple<Type, string, int>, MethodInfo> messageCache = new Dictionary<ValueTuple<Type, string, int>, MethodInfo>();
 		private static int startCounter;
 
 		/// <summary>Seconds each frame advances the simulated clock (1/60 s unless the host sets another).</summary>
@@ -88,7 +88,7 @@ namespace UnityEngine
 		{
 			List<Object> found = new List<Object>();
 			bool component = typeof(Component).IsAssignableFrom(type) || type.IsInterface;
-			foreach (Object o in liveObjects.ToArray())
+			foreach (Object o in liveObjects)
 			{
 				if (o.destroyed || !type.IsInstanceOfType(o))
 				{
@@ -500,7 +500,7 @@ namespace UnityEngine
 
 		private static MethodInfo FindMessage(Type type, string name, int argCount)
 		{
-			string key = type.FullName + ":" + name + ":" + argCount;
+			ValueTuple<Type, string, int> key = ValueTuple.Create(type, name, argCount);
 			MethodInfo found;
 			if (messageCache.TryGetValue(key, out found))
 			{
