@@ -34,10 +34,7 @@ namespace Game.Tests
 		private static void Tap(FactsBubble bubble)
 		{
 			Vector2 at = GameObject.Find("aquarium.camera").GetComponent<Camera>().WorldToScreenPoint(bubble.transform.position);
-			EngineHost.TouchDown(0, at);
-			EngineHost.Step();
-			EngineHost.TouchUp(0);
-			EngineHost.Step();
+			Finger.Drag(at, at, 0);
 		}
 
 		[Fact]
@@ -46,13 +43,7 @@ namespace Game.Tests
 			ToOcean("True");
 			FingerCam view = GameObject.Find("aquarium.camera").GetComponent<FingerCam>();
 			// The view is dragged down from the beach to the reef.
-			EngineHost.TouchDown(0, new Vector2(500f, 200f));
-			for (int i = 1; i <= 20; i++)
-			{
-				EngineHost.Step();
-				EngineHost.TouchMove(0, new Vector2(500f, 200f + 20f * i));
-			}
-			EngineHost.TouchUp(0);
+			Finger.Drag(new Vector2(500f, 200f), new Vector2(500f, 600f));
 			EngineHost.RunFor(30f);
 			Assert.Equal(FactsZone.Reef, view.CurrentZone);
 			FactsBubble bubble = Object.FindObjectOfType<FactsBubble>();

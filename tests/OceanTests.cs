@@ -52,7 +52,7 @@ namespace Game.Tests
 		/// <summary>Drags the view from the beach down to the reef (the camera goes 2000 lower).</summary>
 		private static void ToReef()
 		{
-			Drag(new Vector2(500f, 200f), new Vector2(500f, 600f));
+			Finger.Drag(new Vector2(500f, 200f), new Vector2(500f, 600f));
 			EngineHost.RunFor(1.5f);
 		}
 
@@ -71,24 +71,10 @@ namespace Game.Tests
 			return GameObject.Find(camera).GetComponent<Camera>().WorldToScreenPoint(position);
 		}
 
-		/// <summary>A finger down at from, moved to to over the given frames, then lifted.</summary>
-		private static void Drag(Vector2 from, Vector2 to, int frames = 20)
-		{
-			EngineHost.TouchDown(0, from);
-			EngineHost.Step();
-			for (int i = 1; i <= frames; i++)
-			{
-				EngineHost.TouchMove(0, Vector2.Lerp(from, to, (float)i / frames));
-				EngineHost.Step();
-			}
-			EngineHost.TouchUp(0);
-			EngineHost.Step();
-		}
-
 		private static void OpenTray()
 		{
 			Vector2 button = OnScreen("menu.mainCamera", GameObject.Find("fishtray/tray.button").transform.position);
-			Drag(button, button, 0);
+			Finger.Drag(button, button, 0);
 			EngineHost.RunFor(1f);
 		}
 
@@ -97,7 +83,7 @@ namespace Game.Tests
 		{
 			OpenTray();
 			Vector2 from = OnScreen("menu.mainCamera", GameObject.Find(icon).transform.position);
-			Drag(from, from + new Vector2(0f, 300f));
+			Finger.Drag(from, from + new Vector2(0f, 300f));
 			EngineHost.RunFor(0.5f);
 		}
 
@@ -116,7 +102,7 @@ namespace Game.Tests
 			Assert.Single(School(ocean, Fishes.Dumbo).Group);
 			Assert.Equal(FactsZone.Beach, view.CurrentZone);
 
-			Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
+			Finger.Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
 			EngineHost.RunFor(1f);
 
 			Assert.InRange(view.transform.position.x, 3500f, 5000f);
@@ -128,7 +114,7 @@ namespace Game.Tests
 		public void HerringDraggedFromTheTrayIntoTheWaterComeAsASchool()
 		{
 			aquariumController ocean = ToOcean();
-			Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
+			Finger.Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
 			EngineHost.RunFor(1f);
 
 			DragFromTray("tray.ocean/herring");
@@ -147,7 +133,7 @@ namespace Game.Tests
 			AquariumSpaw.instance.SetShouldSpawn(AquariumSpaw.PuzzleOrca);
 			Revisit();
 			EngineHost.RunFor(8f);
-			Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
+			Finger.Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
 			EngineHost.RunFor(1f);
 			DragFromTray("tray.ocean/" + Fishes.Dolphin);
 			SmoothDolphin dolphin = Object.FindObjectOfType<SmoothDolphin>();
@@ -218,7 +204,7 @@ namespace Game.Tests
 
 			EngineHost.Step(30);
 			at = OnScreen("aquarium.camera", fish.transform.position);
-			Drag(at, at, 0);
+			Finger.Drag(at, at, 0);
 			Assert.Equal(Fish.ModeContract, fish.Mode);
 			Assert.Equal(0, EngineHost.ErrorCount);
 		}
@@ -249,12 +235,12 @@ namespace Game.Tests
 			Vector2 icon = OnScreen("menu.mainCamera", GameObject.Find("tray.reef/fish_angel4").transform.position);
 			for (int i = 0; i < 3; i++)
 			{
-				Drag(icon, icon, 0);
+				Finger.Drag(icon, icon, 0);
 			}
 			EngineHost.RunFor(0.5f);
 			Assert.Null(GameObject.Find("HelpingHand(Clone)"));
 
-			Drag(icon, icon, 0);
+			Finger.Drag(icon, icon, 0);
 			EngineHost.RunFor(0.5f);
 			Assert.NotNull(GameObject.Find("HelpingHand(Clone)"));
 			Assert.Equal(2, School(ocean, Fishes.Angel4).Group.Count);
@@ -363,10 +349,10 @@ namespace Game.Tests
 			Assert.True(ocean.Boat.activeSelf);
 
 			Vector2 clear = OnScreen("menu.mainCamera", GameObject.Find("button.clear").transform.position);
-			Drag(clear, clear, 0);
+			Finger.Drag(clear, clear, 0);
 			EngineHost.RunFor(0.5f);
 			Vector2 confirm = OnScreen("menu.mainCamera", GameObject.Find("ClearOcean.alert/confirm").transform.position);
-			Drag(confirm, confirm, 0);
+			Finger.Drag(confirm, confirm, 0);
 			EngineHost.RunFor(4f);
 
 			Assert.Empty(ocean.SchoolManager.Schools);
@@ -386,7 +372,7 @@ namespace Game.Tests
 			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, e => sounds.Add(((SoundEventData)e.data).SoundID));
 			// The boat came down from the sky and stays there (the stand-in has no water to hold it
 			// up): look up, then hold it and bring it down, at most 1000 at a time.
-			Drag(new Vector2(500f, 600f), new Vector2(500f, 200f));
+			Finger.Drag(new Vector2(500f, 600f), new Vector2(500f, 200f));
 			EngineHost.RunFor(1f);
 			for (int i = 0; i < 2; i++)
 			{
@@ -402,7 +388,7 @@ namespace Game.Tests
 			Assert.InRange(boat.transform.position.y, 3499f, 3501f);
 
 			Vector2 at = OnScreen("aquarium.camera", boat.transform.position);
-			Drag(at, at, 0);
+			Finger.Drag(at, at, 0);
 			EngineHost.RunFor(0.5f);
 			Assert.Contains("jumpCrew", sounds);
 			Assert.Equal(3, boat.transform.parent.Cast<Transform>().Count(t => t.name == "smokeBoat(Clone)"));

@@ -55,20 +55,12 @@ namespace Game.Tests
 
 		private static void Tap(Component target)
 		{
-			EngineHost.TouchDown(0, OnScreen(target));
-			EngineHost.Step();
-			EngineHost.TouchUp(0);
-			EngineHost.Step();
+			Finger.Drag(OnScreen(target), OnScreen(target), 0);
 		}
 
 		private static void Drag(Component item, Component onto)
 		{
-			EngineHost.TouchDown(0, OnScreen(item));
-			EngineHost.Step();
-			EngineHost.TouchMove(0, OnScreen(onto));
-			EngineHost.Step();
-			EngineHost.TouchUp(0);
-			EngineHost.Step();
+			Finger.Drag(OnScreen(item), OnScreen(onto), 1);
 		}
 
 		/// <summary>The text of the payoff's score HUD or of its scoreboard popup ("scoreHud", "scoreboardPopup").</summary>
