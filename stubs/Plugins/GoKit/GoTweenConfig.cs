@@ -20,11 +20,6 @@ public class GoTweenConfig
 		return addTweenProperty(new PositionTweenProperty(endValue, isRelative, false));
 	}
 
-	public GoTweenConfig localPosition(Vector3 endValue, bool isRelative = false)
-	{
-		return addTweenProperty(new PositionTweenProperty(endValue, isRelative, true));
-	}
-
 	// Local scale; a float means the same value on all three axes.
 	public GoTweenConfig scale(float endValue, bool isRelative = false)
 	{
@@ -38,12 +33,7 @@ public class GoTweenConfig
 
 	public GoTweenConfig eulerAngles(Vector3 endValue, bool isRelative = false)
 	{
-		return addTweenProperty(new EulerAnglesTweenProperty(endValue, isRelative, false));
-	}
-
-	public GoTweenConfig localEulerAngles(Vector3 endValue, bool isRelative = false)
-	{
-		return addTweenProperty(new EulerAnglesTweenProperty(endValue, isRelative, true));
+		return addTweenProperty(new EulerAnglesTweenProperty(endValue, isRelative));
 	}
 
 	// World rotation, along the shortest arc.

@@ -175,14 +175,12 @@ public class RotationTweenProperty : AbstractTweenProperty
 internal class EulerAnglesTweenProperty : AbstractTweenProperty
 {
 	private Vector3 endValue;
-	private bool useLocalEulers;
 	private Vector3 from;
 	private Vector3 to;
 
-	public EulerAnglesTweenProperty(Vector3 endValue, bool isRelative, bool useLocalEulers) : base(isRelative)
+	public EulerAnglesTweenProperty(Vector3 endValue, bool isRelative) : base(isRelative)
 	{
 		this.endValue = endValue;
-		this.useLocalEulers = useLocalEulers;
 	}
 
 	internal override void Prepare(object target)
@@ -192,7 +190,7 @@ internal class EulerAnglesTweenProperty : AbstractTweenProperty
 		{
 			return;
 		}
-		from = useLocalEulers ? t.localEulerAngles : t.eulerAngles;
+		from = t.eulerAngles;
 		to = isRelative ? from + endValue : endValue;
 	}
 
@@ -203,15 +201,7 @@ internal class EulerAnglesTweenProperty : AbstractTweenProperty
 		{
 			return;
 		}
-		Vector3 value = Lerp(from, to, easedProgress);
-		if (useLocalEulers)
-		{
-			t.localEulerAngles = value;
-		}
-		else
-		{
-			t.eulerAngles = value;
-		}
+		t.eulerAngles = Lerp(from, to, easedProgress);
 	}
 }
 

@@ -49,8 +49,7 @@ namespace Prime31
 
 	/// <summary>
 	/// The events of the device dialog. A test or the host answers the open alert with
-	/// clickAlertButton (raises alertButtonClickedEvent with the button's text) or cancelAlert
-	/// (raises alertCancelledEvent); either closes it.
+	/// clickAlertButton (raises alertButtonClickedEvent with the button's text), which closes it.
 	/// </summary>
 	public static class EtceteraAndroidManager
 	{
@@ -72,23 +71,6 @@ namespace Prime31
 			if (handler != null)
 			{
 				handler(alert.positiveButton);
-			}
-		}
-
-		/// <summary>
-		/// Dismisses the open alert without pressing its button; does nothing when none is open.
-		/// </summary>
-		public static void cancelAlert()
-		{
-			if (EtceteraAndroid.currentAlert == null)
-			{
-				return;
-			}
-			EtceteraAndroid.currentAlert = null;
-			Action handler = alertCancelledEvent;
-			if (handler != null)
-			{
-				handler();
 			}
 		}
 	}

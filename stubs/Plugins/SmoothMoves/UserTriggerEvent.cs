@@ -11,12 +11,5 @@ namespace SmoothMoves
 	public class UserTriggerEvent
 	{
 		public string tag;
-		public string animationName;
-
-		public UserTriggerEvent(string tag, string animationName)
-		{
-			this.tag = tag;
-			this.animationName = animationName;
-		}
 	}
 }

@@ -13,30 +13,11 @@ namespace Spine
 			this.name = name;
 			this.duration = duration;
 		}
-
-		public string Name
-		{
-			get { return name; }
-		}
-
-		/// <summary>
-		/// Seconds; a host may set it to match the authored animation.
-		/// </summary>
-		public float Duration
-		{
-			get { return duration; }
-			set { duration = value < 0f ? 0f : value; }
-		}
 	}
 
 	public class EventData
 	{
 		internal string name;
-
-		public EventData(string name)
-		{
-			this.name = name;
-		}
 
 		public string Name
 		{
@@ -51,11 +32,6 @@ namespace Spine
 	public class Event
 	{
 		private EventData data;
-
-		public Event(EventData data)
-		{
-			this.data = data;
-		}
 
 		public EventData Data
 		{

@@ -18,7 +18,6 @@ namespace Spine
 		internal bool loop;
 		internal float delay;
 		internal float time;
-		internal float timeScale = 1f;
 		internal int completions;
 		internal TrackEntry next;
 
@@ -30,38 +29,6 @@ namespace Spine
 		{
 			this.animation = animation;
 			this.loop = loop;
-		}
-
-		public Animation Animation
-		{
-			get { return animation; }
-		}
-
-		public bool Loop
-		{
-			get { return loop; }
-			set { loop = value; }
-		}
-
-		/// <summary>
-		/// Seconds into the previous entry at which a queued entry starts.
-		/// </summary>
-		public float Delay
-		{
-			get { return delay; }
-			set { delay = value; }
-		}
-
-		public float Time
-		{
-			get { return time; }
-			set { time = value; }
-		}
-
-		public float TimeScale
-		{
-			get { return timeScale; }
-			set { timeScale = value; }
 		}
 
 		internal void OnStart(AnimationState state, int trackIndex)
@@ -93,7 +60,7 @@ namespace Spine
 	/// Tracks of animations advanced by Update. An entry plays for its animation's duration:
 	/// a looping entry raises Complete at the end of each loop; a non-looping one raises Complete
 	/// and then End at its end and leaves the track, unless a queued entry follows, which starts
-	/// (Start) once the time of the one before reaches its Delay. Setting an animation ends
+	/// (Start) once the time of the one before reaches its delay. Setting an animation ends
 	/// (End) the one it replaces and drops what was queued behind it. Entry handlers run before
 	/// the state's own. No timeline Event is raised, as no authored timelines exist.
 	/// </summary>
@@ -135,21 +102,6 @@ namespace Spine
 				return null;
 			}
 			return tracks[trackIndex];
-		}
-
-		/// <summary>
-		/// Ends the track's entry (End) and drops what was queued behind it.
-		/// </summary>
-		public void ClearTrack(int trackIndex)
-		{
-			TrackEntry entry = GetCurrent(trackIndex);
-			if (entry == null)
-			{
-				return;
-			}
-			tracks[trackIndex] = null;
-			entry.next = null;
-			RaiseEnd(trackIndex, entry);
 		}
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
@@ -200,7 +152,7 @@ namespace Spine
 				{
 					continue;
 				}
-				entry.time += delta * entry.timeScale;
+				entry.time += delta;
 				Advance(i, entry);
 			}
 		}

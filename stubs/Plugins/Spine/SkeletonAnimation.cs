@@ -6,17 +6,12 @@ using UnityEngine;
 /// <summary>
 /// Holds a skeleton and its AnimationState, built from skeletonDataAsset (an empty asset of its
 /// own when none is set) the first time either is used. Update advances the state by
-/// Time.deltaTime * timeScale. AnimationName with loop is the animation set on track 0 at start.
-/// Nothing is drawn.
+/// Time.deltaTime * timeScale. Nothing is drawn.
 /// </summary>
 public class SkeletonAnimation : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;
 	public float timeScale = 1f;
-	public bool loop;
-
-	[SerializeField]
-	private string _animationName;
 
 	// Runtime state belongs to one component: a copy made by Instantiate builds its own.
 	[NonSerialized]
@@ -41,33 +36,6 @@ public class SkeletonAnimation : MonoBehaviour
 		{
 			EnsureRuntime();
 			return runtimeSkeleton;
-		}
-	}
-
-	/// <summary>
-	/// The animation on track 0; setting it plays the animation (looping as loop says), and
-	/// setting an empty name clears the track.
-	/// </summary>
-	public string AnimationName
-	{
-		get
-		{
-			EnsureRuntime();
-			TrackEntry entry = animationState.GetCurrent(0);
-			return entry == null ? null : entry.Animation.Name;
-		}
-		set
-		{
-			_animationName = value;
-			EnsureRuntime();
-			if (string.IsNullOrEmpty(value))
-			{
-				animationState.ClearTrack(0);
-			}
-			else
-			{
-				animationState.SetAnimation(0, value, loop);
-			}
 		}
 	}
 
@@ -98,9 +66,5 @@ public class SkeletonAnimation : MonoBehaviour
 		SkeletonData data = skeletonDataAsset.GetSkeletonData(true);
 		runtimeSkeleton = new Skeleton(data);
 		animationState = new Spine.AnimationState(new AnimationStateData(data));
-		if (!string.IsNullOrEmpty(_animationName))
-		{
-			animationState.SetAnimation(0, _animationName, loop);
-		}
 	}
 }

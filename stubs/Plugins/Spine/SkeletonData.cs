@@ -6,28 +6,16 @@ namespace Spine
 {
 	/// <summary>
 	/// The animations of one skeleton asset. The stand-in holds no authored data: an animation
-	/// asked for by name is created on demand with DefaultDuration, and a host may set its Duration.
+	/// asked for by name is created on demand with DefaultDuration.
 	/// </summary>
 	public class SkeletonData
 	{
 		public const float DefaultDuration = 1f;
 
-		private string dataName;
 		private List<Animation> animations = new List<Animation>();
 
 		public SkeletonData(string name)
 		{
-			dataName = name;
-		}
-
-		public string Name
-		{
-			get { return dataName; }
-		}
-
-		public List<Animation> Animations
-		{
-			get { return animations; }
 		}
 
 		public Animation FindAnimation(string animationName)
@@ -65,23 +53,14 @@ namespace Spine
 	}
 
 	/// <summary>
-	/// The posed skeleton; only the flips are kept, as nothing is drawn.
+	/// The posed skeleton; only FlipX is kept, as nothing is drawn.
 	/// </summary>
 	public class Skeleton
 	{
-		private SkeletonData data;
-
 		public bool FlipX;
-		public bool FlipY;
 
 		public Skeleton(SkeletonData data)
 		{
-			this.data = data;
-		}
-
-		public SkeletonData Data
-		{
-			get { return data; }
 		}
 	}
 }

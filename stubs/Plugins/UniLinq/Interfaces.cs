@@ -1,5 +1,4 @@
 // Stand-in for the parts of UniLinq (LINQ for the engine's runtime) that the game does not ship: the interfaces and the sort direction its Grouping, Lookup and OrderedEnumerable use.
-using System;
 using System.Collections.Generic;
 
 namespace UniLinq
@@ -11,16 +10,10 @@ namespace UniLinq
 
 	public interface ILookup<TKey, TElement> : IEnumerable<IGrouping<TKey, TElement>>
 	{
-		int Count { get; }
-
-		IEnumerable<TElement> this[TKey key] { get; }
-
-		bool Contains(TKey key);
 	}
 
 	public interface IOrderedEnumerable<TElement> : IEnumerable<TElement>
 	{
-		IOrderedEnumerable<TElement> CreateOrderedEnumerable<TKey>(Func<TElement, TKey> keySelector, IComparer<TKey> comparer, bool descending);
 	}
 
 	public enum SortDirection

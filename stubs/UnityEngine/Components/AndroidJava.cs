@@ -49,17 +49,6 @@ namespace UnityEngine
 			return Cast<T>(Answer(methodName, args));
 		}
 
-		public void CallStatic(string methodName, params object[] args)
-		{
-			Record(methodName, args);
-		}
-
-		public T CallStatic<T>(string methodName, params object[] args)
-		{
-			Record(methodName, args);
-			return default(T);
-		}
-
 		public T Get<T>(string fieldName)
 		{
 			object value;

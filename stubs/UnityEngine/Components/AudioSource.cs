@@ -19,10 +19,8 @@ namespace UnityEngine
 		private bool loopValue;
 
 		[NonSerialized] private bool playing;
-		[NonSerialized] private bool paused;
 		[NonSerialized] private AudioClip playingClip;
 		[NonSerialized] private float playStart;
-		[NonSerialized] private float pausedAt;
 		[NonSerialized] private List<float> oneShotEnds;
 
 		public AudioClip clip
@@ -54,43 +52,10 @@ namespace UnityEngine
 			get { return ClipPlaying() || OneShotsPlaying(); }
 		}
 
-		/// <summary>Playback position in seconds within the clip.</summary>
-		public float time
-		{
-			get
-			{
-				if (!playing || playingClip == null)
-				{
-					return 0f;
-				}
-				float position = Elapsed() * Math.Abs(pitchValue);
-				float length = playingClip.length;
-				if (length <= 0f)
-				{
-					return 0f;
-				}
-				return loopValue ? position % length : Math.Min(position, length);
-			}
-			set
-			{
-				if (playing && pitchValue != 0f)
-				{
-					playStart = (paused ? pausedAt : Time.time) - value / Math.Abs(pitchValue);
-				}
-			}
-		}
-
-		/// <summary>Plays the clip from the start (a paused source resumes where it was).</summary>
+		/// <summary>Plays the clip from the start.</summary>
 		public void Play()
 		{
-			if (playing && paused && ReferenceEquals(playingClip, clipValue))
-			{
-				playStart += Time.time - pausedAt;
-				paused = false;
-				return;
-			}
 			playing = false;
-			paused = false;
 			if (clipValue == null)
 			{
 				return;
@@ -103,17 +68,7 @@ namespace UnityEngine
 		public void Stop()
 		{
 			playing = false;
-			paused = false;
 			oneShotEnds = null;
-		}
-
-		public void Pause()
-		{
-			if (playing && !paused)
-			{
-				paused = true;
-				pausedAt = Time.time;
-			}
 		}
 
 		public void PlayOneShot(AudioClip clip)
@@ -136,12 +91,12 @@ namespace UnityEngine
 
 		private float Elapsed()
 		{
-			return (paused ? pausedAt : Time.time) - playStart;
+			return Time.time - playStart;
 		}
 
 		private bool ClipPlaying()
 		{
-			if (!playing || paused || playingClip == null)
+			if (!playing || playingClip == null)
 			{
 				return false;
 			}
@@ -159,7 +114,7 @@ namespace UnityEngine
 
 		private bool OneShotsPlaying()
 		{
-			if (oneShotEnds == null || paused)
+			if (oneShotEnds == null)
 			{
 				return false;
 			}

@@ -7,10 +7,5 @@ namespace UnityEngine
 		{
 			name = "";
 		}
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
 	}
 }

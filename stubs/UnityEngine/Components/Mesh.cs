@@ -1,4 +1,4 @@
-// Engine stand-in: Mesh (nothing is drawn; keeps vertices, triangles, uvs, colours and normals, with real bounds and normals).
+// Engine stand-in: Mesh (nothing is drawn; keeps vertices, triangles, uvs and colours, with real bounds).
 using System;
 
 namespace UnityEngine
@@ -13,7 +13,6 @@ namespace UnityEngine
 		private int[] trianglesValue = new int[0];
 		private Vector2[] uvValue = new Vector2[0];
 		private Color[] colorsValue = new Color[0];
-		private Vector3[] normalsValue = new Vector3[0];
 		private Bounds boundsValue;
 
 		public Mesh()
@@ -28,7 +27,6 @@ namespace UnityEngine
 			trianglesValue = source.trianglesValue;
 			uvValue = source.uvValue;
 			colorsValue = source.colorsValue;
-			normalsValue = source.normalsValue;
 			boundsValue = source.boundsValue;
 			name = source.name;
 		}
@@ -74,12 +72,6 @@ namespace UnityEngine
 			set { colorsValue = value != null ? (Color[])value.Clone() : new Color[0]; }
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])normalsValue.Clone(); }
-			set { normalsValue = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-		}
-
 		/// <summary>Bounds of the vertices in the mesh's own space.</summary>
 		public Bounds bounds
 		{
@@ -102,23 +94,9 @@ namespace UnityEngine
 			boundsValue = b;
 		}
 
-		/// <summary>Vertex normals: the normalised sum of the normals of the triangles around each vertex.</summary>
+		/// <summary>Normals are not kept, as nothing is drawn.</summary>
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[verticesValue.Length];
-			for (int i = 0; i + 2 < trianglesValue.Length; i += 3)
-			{
-				int a = trianglesValue[i], b = trianglesValue[i + 1], c = trianglesValue[i + 2];
-				Vector3 face = Vector3.Cross(verticesValue[b] - verticesValue[a], verticesValue[c] - verticesValue[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-			{
-				n[i] = n[i].normalized;
-			}
-			normalsValue = n;
 		}
 	}
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
-		private Texture2D textureValue;
 		private Rect rectValue;
 		private Vector2 pivotPixels;
 		private float pixelsPerUnitValue;
@@ -28,25 +27,10 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			Sprite sprite = new Sprite();
-			sprite.textureValue = texture;
 			sprite.rectValue = rect;
 			sprite.pivotPixels = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
 			sprite.pixelsPerUnitValue = pixelsPerUnit;
 			return sprite;
-		}
-
-		/// <summary>The texture the sprite shows (a blank one of the rect's size for placeholder art).</summary>
-		public Texture2D texture
-		{
-			get
-			{
-				if (ReferenceEquals(textureValue, null))
-				{
-					textureValue = new Texture2D(Mathf.Max(1, (int)rectValue.width), Mathf.Max(1, (int)rectValue.height));
-					textureValue.name = name;
-				}
-				return textureValue;
-			}
 		}
 
 		/// <summary>Position and size in the texture, in pixels.</summary>

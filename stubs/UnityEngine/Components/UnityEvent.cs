@@ -29,14 +29,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			if (listeners != null)
-			{
-				listeners.Remove(call);
-			}
-		}
-
 		internal void AddPersistentCall(Object target, string methodName)
 		{
 			callTargets.Add(target);

@@ -34,11 +34,6 @@ namespace UnityEngine
 			get { return Folder(TemporaryCachePathVariable, "cache"); }
 		}
 
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
-		}
-
 		public static bool isEditor
 		{
 			get { return EngineHost.IsEditor; }
@@ -54,11 +49,6 @@ namespace UnityEngine
 			get { return EngineHost.Language; }
 		}
 
-		public static string version
-		{
-			get { return "1.0"; }
-		}
-
 		public static int targetFrameRate { get; set; }
 
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
@@ -66,11 +56,6 @@ namespace UnityEngine
 		public static string loadedLevelName
 		{
 			get { return SceneManager.GetActiveScene().name; }
-		}
-
-		public static int loadedLevel
-		{
-			get { return SceneManager.GetActiveScene().buildIndex; }
 		}
 
 		public static AsyncOperation LoadLevelAsync(string name)
@@ -86,11 +71,6 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
 		{
 			return SceneManager.LoadSceneAsync(name, LoadSceneMode.Additive);
-		}
-
-		public static void LoadLevel(string name)
-		{
-			SceneManager.LoadScene(name);
 		}
 
 		public static void OpenURL(string url)

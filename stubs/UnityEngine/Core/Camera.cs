@@ -57,12 +57,6 @@ namespace UnityEngine
 
 		public TransparencySortMode transparencySortMode { get; set; }
 
-		public Rect rect
-		{
-			get { return rectValue; }
-			set { rectValue = value; }
-		}
-
 		public Rect pixelRect
 		{
 			get { return new Rect(rectValue.x * Screen.width, rectValue.y * Screen.height, rectValue.width * Screen.width, rectValue.height * Screen.height); }

@@ -31,12 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public bool CompareTag(string t)
 		{
 			return owner.CompareTag(t);
@@ -62,11 +56,6 @@ namespace UnityEngine
 			return owner.GetComponents<T>();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return owner.GetComponents(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return owner.GetComponentInChildren<T>();
@@ -75,11 +64,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return owner.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return owner.GetComponentInChildren(type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -92,19 +76,9 @@ namespace UnityEngine
 			return owner.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return owner.GetComponentsInChildren(type, includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return owner.GetComponentInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return owner.GetComponentsInParent<T>();
 		}
 
 		public void SendMessage(string methodName)
@@ -125,11 +99,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			owner.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, value, options);
 		}
 
 		internal override void DestroyNow()
@@ -225,11 +194,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			EngineHost.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

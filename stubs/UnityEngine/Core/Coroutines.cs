@@ -23,10 +23,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -62,8 +58,6 @@ namespace UnityEngine
 		}
 
 		public bool allowSceneActivation { get; set; }
-
-		public int priority { get; set; }
 
 		internal AsyncOperation()
 		{

@@ -633,11 +633,6 @@ namespace UnityEngine
 			invokes.RemoveAll(e => ReferenceEquals(e.target, mb) && (method == null || e.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Exists(e => ReferenceEquals(e.target, mb) && e.method == method);
-		}
-
 		private static void RunInvokes()
 		{
 			foreach (InvokeEntry e in invokes.ToArray())

@@ -12,7 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool dontDestroyOnLoad;
 		[NonSerialized] internal bool isAsset;
 		[NonSerialized] internal int sceneHandle;
-		[NonSerialized] internal bool destroyQueued;
 		private bool activeSelfValue = true;
 		private int layerValue;
 		private string tagValue = "Untagged";
@@ -91,12 +90,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public int layer
 		{
 			get { return layerValue; }
@@ -107,11 +100,6 @@ namespace UnityEngine
 		{
 			get { return tagValue; }
 			set { tagValue = value; }
-		}
-
-		public Scene scene
-		{
-			get { return new Scene(sceneHandle); }
 		}
 
 		public bool CompareTag(string t)
@@ -232,19 +220,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && type.IsInstanceOfType(c))
-				{
-					list.Add(c);
-				}
-			}
-			return list.ToArray();
-		}
-
 		private static void CollectComponents<T>(GameObject go, List<T> list)
 		{
 			foreach (Component c in go.components)
@@ -267,12 +242,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -282,13 +251,6 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			WalkChildren(this, includeInactive, go => CollectComponents(go, list));
-			return list.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			WalkChildren(this, includeInactive, go => list.AddRange(go.GetComponents(type)));
 			return list.ToArray();
 		}
 
@@ -324,18 +286,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T>()
-		{
-			List<T> list = new List<T>();
-			Transform t = transformComponent;
-			while (t != null)
-			{
-				CollectComponents(t.gameObject, list);
-				t = t.parentTransform;
-			}
-			return list.ToArray();
-		}
-
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -365,11 +315,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			WalkChildren(this, false, go => go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver));
 		}
 
 		public static GameObject Find(string name)

@@ -1,5 +1,5 @@
-// Engine stand-in: the input device. The host sets touches, the mouse, keys and axes; Input
-// reports them for the frame (touch phases are worked out frame by frame).
+// Engine stand-in: the input device. The host sets touches, the mouse and keys; Input reports
+// them for the frame (touch phases are worked out frame by frame). No virtual axis moves.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,7 +34,6 @@ namespace UnityEngine
 		private static bool[] buttons = new bool[3];
 		private static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> keysPressedForNextFrame = new HashSet<KeyCode>();
-		private static Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static bool multiTouchEnabled { get; set; }
 
@@ -77,8 +76,7 @@ namespace UnityEngine
 
 		public static float GetAxis(string axisName)
 		{
-			float v;
-			return axes.TryGetValue(axisName, out v) ? v : 0f;
+			return 0f;
 		}
 
 		internal static void BeginFrame()
@@ -181,11 +179,6 @@ namespace UnityEngine
 			keysPressedForNextFrame.Add(key);
 		}
 
-		internal static void SetAxis(string name, float value)
-		{
-			axes[name] = value;
-		}
-
 		internal static void ResetDevice()
 		{
 			fingers.Clear();
@@ -196,7 +189,6 @@ namespace UnityEngine
 			buttons = new bool[3];
 			keysDown.Clear();
 			keysPressedForNextFrame.Clear();
-			axes.Clear();
 		}
 	}
 
@@ -230,12 +222,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.PressKey(key);
-		}
-
-		/// <summary>Sets a virtual axis value (GetAxis).</summary>
-		public static void SetAxis(string axisName, float value)
-		{
-			Input.SetAxis(axisName, value);
 		}
 	}
 }

@@ -31,11 +31,6 @@ namespace UnityEngine
 			return instanceId;
 		}
 
-		internal bool IsAlive
-		{
-			get { return !destroyed; }
-		}
-
 		public override string ToString()
 		{
 			return (destroyed ? "null" : name) + " (" + GetType().FullName + ")";

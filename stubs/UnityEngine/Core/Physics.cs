@@ -11,16 +11,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider != null ? collider.attachedRigidbody : null; }
-		}
 	}
 
 	public struct Ray
@@ -42,21 +32,6 @@ namespace UnityEngine
 		public Collider collider
 		{
 			get { return other; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return other.gameObject; }
-		}
-
-		public Transform transform
-		{
-			get { return other.transform; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return other.attachedRigidbody; }
 		}
 	}
 
@@ -218,12 +193,6 @@ namespace UnityEngine
 		{
 			get { return constraintsValue; }
 			set { constraintsValue = value; }
-		}
-
-		public Vector3 position
-		{
-			get { return transform.position; }
-			set { transform.position = value; }
 		}
 
 		public void AddForce(Vector3 force)

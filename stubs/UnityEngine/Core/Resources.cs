@@ -11,23 +11,19 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		private string textValue;
-		private byte[] bytesValue;
 
 		public TextAsset()
 		{
 			textValue = "";
-			bytesValue = new byte[0];
 		}
 
 		public TextAsset(string text)
 		{
 			textValue = text;
-			bytesValue = Encoding.UTF8.GetBytes(text);
 		}
 
 		internal TextAsset(byte[] bytes)
 		{
-			bytesValue = bytes;
 			textValue = Encoding.UTF8.GetString(bytes);
 			if (textValue.Length > 0 && textValue[0] == '\uFEFF')
 			{
@@ -38,11 +34,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return textValue; }
-		}
-
-		public byte[] bytes
-		{
-			get { return bytesValue; }
 		}
 	}
 
@@ -207,17 +198,6 @@ namespace UnityEngine
 			return LoadAll(path, typeof(Object));
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			Object[] all = LoadAll(path, typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
-		}
-
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			List<Object> found = new List<Object>();
@@ -271,11 +251,6 @@ namespace UnityEngine
 		public static Object GetBuiltinResource(Type type, string path)
 		{
 			return EngineHost.Placeholder("builtin/" + path, type, null);
-		}
-
-		public static T GetBuiltinResource<T>(string path) where T : Object
-		{
-			return (T)GetBuiltinResource(typeof(T), path);
 		}
 	}
 

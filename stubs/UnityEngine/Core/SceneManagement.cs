@@ -30,15 +30,6 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		public int buildIndex
-		{
-			get
-			{
-				SceneManager.SceneData d = SceneManager.Data(handleValue);
-				return d != null ? d.buildIndex : -1;
-			}
-		}
-
 		public bool isLoaded
 		{
 			get
@@ -257,7 +248,7 @@ namespace UnityEngine
 {
 	public static partial class EngineHost
 	{
-		/// <summary>Adds a scene to the build settings under its index (Application.loadedLevel, OnLevelWasLoaded).</summary>
+		/// <summary>Adds a scene to the build settings under its index (OnLevelWasLoaded).</summary>
 		public static void RegisterScene(string name, int buildIndex)
 		{
 			SceneManagement.SceneManager.RegisterBuildScene(name, buildIndex);

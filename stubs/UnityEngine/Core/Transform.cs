@@ -90,12 +90,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }

@@ -13,14 +13,12 @@ namespace UnityEngine
 		/// <summary>Environment variable naming the folder that http(s) URLs are served from.</summary>
 		public const string WebRootVariable = "GAME_WEB_ROOT";
 
-		private string urlValue;
 		private byte[] data;
 		private string errorValue;
 		private Texture2D textureValue;
 
 		public WWW(string url)
 		{
-			urlValue = url;
 			if (url.StartsWith("file://"))
 			{
 				string path = Uri.UnescapeDataString(url.Substring("file://".Length));
@@ -60,29 +58,14 @@ namespace UnityEngine
 			}
 		}
 
-		public string url
-		{
-			get { return urlValue; }
-		}
-
 		public bool isDone
 		{
 			get { return true; }
 		}
 
-		public float progress
-		{
-			get { return 1f; }
-		}
-
 		public string error
 		{
 			get { return errorValue; }
-		}
-
-		public byte[] bytes
-		{
-			get { return data != null ? data : new byte[0]; }
 		}
 
 		public string text

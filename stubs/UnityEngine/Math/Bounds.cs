@@ -62,17 +62,6 @@ namespace UnityEngine
 			Encapsulate(bounds.max);
 		}
 
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount)
-		{
-			m_Extents += amount * 0.5f;
-		}
-
 		/// <summary>True when the boxes overlap or touch.</summary>
 		public bool Intersects(Bounds bounds)
 		{

@@ -34,16 +34,6 @@ namespace UnityEngine
 			return (byte)Math.Round(Mathf.Clamp01(f) * 255f, MidpointRounding.ToEven);
 		}
 
-		public static Color32 Lerp(Color32 x, Color32 y, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color32(
-				(byte)(x.r + (y.r - x.r) * t),
-				(byte)(x.g + (y.g - x.g) * t),
-				(byte)(x.b + (y.b - x.b) * t),
-				(byte)(x.a + (y.a - x.a) * t));
-		}
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);

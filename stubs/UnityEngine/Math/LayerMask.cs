@@ -29,18 +29,6 @@ namespace UnityEngine
 			set { m_Mask = value; }
 		}
 
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_Mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask;
-			mask.m_Mask = intVal;
-			return mask;
-		}
-
 		/// <summary>The index of the named layer, or -1 when there is none.</summary>
 		public static int NameToLayer(string layerName)
 		{

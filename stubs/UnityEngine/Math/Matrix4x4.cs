@@ -14,19 +14,6 @@ namespace UnityEngine
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f;
-				m.m11 = 1f;
-				m.m22 = 1f;
-				m.m33 = 1f;
-				return m;
-			}
-		}
-
 		public float this[int row, int column]
 		{
 			get { return this[row + column * 4]; }
@@ -112,30 +99,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Scale(Vector3 v)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = v.x;
-			m.m11 = v.y;
-			m.m22 = v.z;
-			m.m33 = 1f;
-			return m;
-		}
-
-		public static Matrix4x4 Translate(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = v.x;
-			m.m13 = v.y;
-			m.m23 = v.z;
-			return m;
-		}
-
-		public static Matrix4x4 Rotate(Quaternion q)
-		{
-			return TRS(Vector3.zero, q, Vector3.one);
-		}
-
 		/// <summary>General inverse by cofactors; a singular matrix gives zero.</summary>
 		public Matrix4x4 inverse
 		{
@@ -176,11 +139,6 @@ namespace UnityEngine
 				r.m33 = (m20 * s3 - m21 * s1 + m22 * s0) * k;
 				return r;
 			}
-		}
-
-		public static Matrix4x4 Inverse(Matrix4x4 m)
-		{
-			return m.inverse;
 		}
 
 		/// <summary>Transforms a point, with the projective divide.</summary>

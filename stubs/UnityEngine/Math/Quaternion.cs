@@ -25,41 +25,7 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-				}
-				throw new IndexOutOfRangeException("Invalid Quaternion index!");
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
 
 		public Vector3 eulerAngles
 		{
@@ -210,16 +176,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
 
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up)
-		{
-			this = LookRotation(view, up);
-		}
-
 		public static float Dot(Quaternion a, Quaternion b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -248,11 +204,6 @@ namespace UnityEngine
 			if (m < Mathf.Epsilon)
 				return identity;
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-
-		public Quaternion normalized
-		{
-			get { return Normalize(this); }
 		}
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)

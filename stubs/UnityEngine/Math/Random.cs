@@ -8,7 +8,6 @@ namespace UnityEngine
 		public const int DefaultSeed = 1;
 
 		private static uint s0, s1, s2, s3;
-		private static int currentSeed;
 
 		static Random()
 		{
@@ -18,7 +17,6 @@ namespace UnityEngine
 		/// <summary>Restarts the sequence from the given seed.</summary>
 		public static void InitState(int seed)
 		{
-			currentSeed = seed;
 			// Spread the seed over the xorshift128 state.
 			s0 = (uint)seed;
 			s1 = s0 * 1812433253u + 1u;
@@ -26,12 +24,6 @@ namespace UnityEngine
 			s3 = s2 * 1812433253u + 1u;
 			if ((s0 | s1 | s2 | s3) == 0u)
 				s3 = 1u;
-		}
-
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { InitState(value); }
 		}
 
 		private static uint NextUInt()

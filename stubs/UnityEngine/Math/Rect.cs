@@ -35,19 +35,9 @@ namespace UnityEngine
 			m_Height = source.m_Height;
 		}
 
-		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
 		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
 		{
 			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
-		public void Set(float x, float y, float width, float height)
-		{
-			m_XMin = x;
-			m_YMin = y;
-			m_Width = width;
-			m_Height = height;
 		}
 
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
@@ -55,34 +45,10 @@ namespace UnityEngine
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
-		public Vector2 position
-		{
-			get { return new Vector2(m_XMin, m_YMin); }
-			set { m_XMin = value.x; m_YMin = value.y; }
-		}
-
 		public Vector2 size
 		{
 			get { return new Vector2(m_Width, m_Height); }
 			set { m_Width = value.x; m_Height = value.y; }
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(m_XMin + m_Width * 0.5f, m_YMin + m_Height * 0.5f); }
-			set { m_XMin = value.x - m_Width * 0.5f; m_YMin = value.y - m_Height * 0.5f; }
-		}
-
-		public Vector2 min
-		{
-			get { return new Vector2(xMin, yMin); }
-			set { xMin = value.x; yMin = value.y; }
-		}
-
-		public Vector2 max
-		{
-			get { return new Vector2(xMax, yMax); }
-			set { xMax = value.x; yMax = value.y; }
 		}
 
 		/// <summary>Moving the left edge keeps the right edge in place.</summary>

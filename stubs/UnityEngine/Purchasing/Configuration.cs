@@ -38,12 +38,6 @@ namespace UnityEngine.Purchasing
 			return new ConfigurationBuilder();
 		}
 
-		/// <summary>The products added so far.</summary>
-		public HashSet<ProductDefinition> products
-		{
-			get { return new HashSet<ProductDefinition>(productList); }
-		}
-
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
 			return AddProduct(id, type, null);

@@ -23,8 +23,6 @@ namespace UnityEngine.Purchasing
 		void InitiatePurchase(Product product);
 
 		void InitiatePurchase(Product product, string payload);
-
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	/// <summary>Gives the store-specific extensions.</summary>

@@ -7,13 +7,11 @@ namespace UnityEngine.Purchasing
 	{
 		private readonly string idValue;
 		private readonly string storeSpecificIdValue;
-		private readonly ProductType typeValue;
 
 		public ProductDefinition(string id, string storeSpecificId, ProductType type)
 		{
 			idValue = id;
 			storeSpecificIdValue = storeSpecificId;
-			typeValue = type;
 		}
 
 		public ProductDefinition(string id, ProductType type)
@@ -29,11 +27,6 @@ namespace UnityEngine.Purchasing
 		public string storeSpecificId
 		{
 			get { return storeSpecificIdValue; }
-		}
-
-		public ProductType type
-		{
-			get { return typeValue; }
 		}
 
 		public override bool Equals(object obj)
@@ -114,11 +107,6 @@ namespace UnityEngine.Purchasing
 				}
 			}
 			return null;
-		}
-
-		public Product[] all
-		{
-			get { return (Product[])allProducts.Clone(); }
 		}
 	}
 

@@ -105,11 +105,6 @@ namespace UnityEngine.Purchasing
 				pending.Add(product);
 			}
 		}
-
-		public void ConfirmPendingPurchase(Product product)
-		{
-			pending.Remove(product);
-		}
 	}
 
 	// The extensions handed to OnInitialized.

@@ -113,11 +113,6 @@ namespace strange.extensions.injector.impl
 			return binding;
 		}
 
-		public T GetInstance<T>()
-		{
-			return (T)GetInstance(typeof(T), null);
-		}
-
 		/// <summary>What the binding for the type and name gives, or null when there is none.</summary>
 		public object GetInstance(Type type, object name)
 		{

@@ -18,8 +18,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 		object type { get; set; }
 
 		object data { get; set; }
-
-		object target { get; set; }
 	}
 
 	public interface IEventDispatcher : IDispatcher
@@ -31,10 +29,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 		void RemoveListener(object eventType, EventCallback callback);
 
 		void RemoveListener(object eventType, EmptyCallback callback);
-
-		bool HasListener(object eventType, EventCallback callback);
-
-		bool HasListener(object eventType, EmptyCallback callback);
 
 		/// <summary>Sends an event again, under its own type and with its current data.</summary>
 		void Dispatch(IEvent evt);

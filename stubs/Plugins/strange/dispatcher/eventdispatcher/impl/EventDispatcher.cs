@@ -42,16 +42,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 			removeCallback(eventType, callback);
 		}
 
-		public bool HasListener(object eventType, EventCallback callback)
-		{
-			return hasCallback(eventType, callback);
-		}
-
-		public bool HasListener(object eventType, EmptyCallback callback)
-		{
-			return hasCallback(eventType, callback);
-		}
-
 		public void Dispatch(object eventType)
 		{
 			Dispatch(eventType, null);
@@ -70,7 +60,7 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 			{
 				return;
 			}
-			send(new DispatcherEvent(eventType, data, this));
+			send(new DispatcherEvent(eventType, data));
 		}
 
 		public void Dispatch(IEvent evt)
@@ -180,18 +170,15 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
 		/// </summary>
 		private class DispatcherEvent : IEvent
 		{
-			public DispatcherEvent(object type, object data, object target)
+			public DispatcherEvent(object type, object data)
 			{
 				this.type = type;
 				this.data = data;
-				this.target = target;
 			}
 
 			public object type { get; set; }
 
 			public object data { get; set; }
-
-			public object target { get; set; }
 		}
 	}
 }
