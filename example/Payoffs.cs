@@ -76,7 +76,7 @@ namespace Example
 			// A cloud drifting at the race's speed.
 			GameObject cloud = PayoffSprite("cloud", new GameObject("clouds"), new Vector3(400f, 200f, 1f));
 			cloud.transform.position = new Vector3(1500f, 0f, 50f);
-			PayoffPart("rain", cloud).AddComponent<ParticleSystem>();
+			AddChild(cloud, "rain").AddComponent<ParticleSystem>();
 			cloud.AddComponent<CloudView>();
 		}
 
@@ -152,7 +152,7 @@ namespace Example
 			GameObject bubble = EngineHost.CreatePrefab("payoffs/prefab/boat/bubble");
 			Trigger(bubble, new Vector3(150f, 150f, 400f));
 			PayoffSprite("bubbleObject", bubble, new Vector3(150f, 150f, 1f));
-			PayoffPart("stars", bubble).AddComponent<ParticleSystem>();
+			AddChild(bubble, "stars").AddComponent<ParticleSystem>();
 			bubble.AddComponent<BubbleView>();
 			foreach (string game in new string[] { "boat", "submarine" })
 			{
@@ -175,7 +175,7 @@ namespace Example
 			level.yOffScreen = -6000f;
 			GameObject background = EngineHost.CreatePrefab("puzzles/boat/backgrounds/background0");
 			background.AddComponent<tk2dSprite>().scale = new Vector3(2048f, 1536f, 1f);
-			PayoffPart("BoatBack", background);
+			AddChild(background, "BoatBack");
 		}
 
 		/// <summary>The cave dive: the jelly that paints, the puzzle's background the sub dives past.</summary>
@@ -208,8 +208,8 @@ namespace Example
 				character.AddComponent<tk2dSpriteAnimator>();
 				character.AddComponent<Draggable>();
 				PayoffSprite("Eyes", character, new Vector3(150f, 60f, 1f));
-				PayoffPart("Particle System", character).AddComponent<ParticleSystem>();
-				PayoffPart("star", character).AddComponent<ParticleSystem>();
+				AddChild(character, "Particle System").AddComponent<ParticleSystem>();
+				AddChild(character, "star").AddComponent<ParticleSystem>();
 				character.AddComponent<DumboView>();
 			}
 			GameObject wall = EngineHost.CreatePrefab("payoffs/prefab/wall");
@@ -226,8 +226,8 @@ namespace Example
 		{
 			EngineHost.CreatePrefab("puzzles/dumbo/backgrounds/background0").AddComponent<PayoffDumboView>();
 			GameObject deep = EngineHost.CreatePrefab("puzzles/deep/backgrounds/background0");
-			PayoffPart("aquarium.camera", deep).AddComponent<Camera>().enabled = false;
-			PayoffPart("avoidlayer", deep);
+			AddChild(deep, "aquarium.camera").AddComponent<Camera>().enabled = false;
+			AddChild(deep, "avoidlayer");
 			deep.AddComponent<PayoffDeepView>();
 			EngineHost.CreatePrefab("puzzles/sink/backgrounds/background0").AddComponent<PayoffSinkView>();
 			GameObject sinkWater = EngineHost.CreatePrefab("puzzles/sink/foregrounds/foreground0");
@@ -240,7 +240,7 @@ namespace Example
 		/// <summary>The "guitext" child with the GUIText a score HUD or popup shows.</summary>
 		private static void ScoreText(GameObject prefab)
 		{
-			PayoffPart("guitext", prefab).AddComponent<GUIText>();
+			AddChild(prefab, "guitext").AddComponent<GUIText>();
 		}
 
 		private static void Trigger(GameObject owner, Vector3 size)
@@ -250,17 +250,10 @@ namespace Example
 			box.isTrigger = true;
 		}
 
-		private static GameObject PayoffPart(string name, GameObject parent)
-		{
-			GameObject part = new GameObject(name);
-			part.transform.parent = parent.transform;
-			return part;
-		}
-
 		/// <summary>A blank sprite of the given size (its sprite scale).</summary>
 		private static GameObject PayoffSprite(string name, GameObject parent, Vector3 size)
 		{
-			GameObject part = PayoffPart(name, parent);
+			GameObject part = AddChild(parent, name);
 			part.AddComponent<tk2dSprite>().scale = size;
 			return part;
 		}
