@@ -30,6 +30,9 @@ namespace Example
 			intro.camera = camera;
 			intro.notifyOnSceneEnd = new List<GameObject>();
 			intro.OtherAppsDownloadFinished = new Callback();
+			intro.OtherAppsDownloadFinished.Target = root.transform;
+			intro.OtherAppsDownloadFinished.ComponentName = "IntroUIController";
+			intro.OtherAppsDownloadFinished.MethodName = "SetLocalizedOtherAppsButtonTitle";
 
 			// The title: play, the parents' button and the other-apps button with its preview.
 			intro.titleMenu = Part("title.menu", root, Vector3.zero);

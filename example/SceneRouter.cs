@@ -11,7 +11,11 @@ namespace Example
 	{
 		static partial void PlaceScene(string name)
 		{
-			if (name == GameScene.INTROMOVIE.id)
+			if (name == GameScene.MAIN.id)
+			{
+				BuildMain();
+			}
+			else if (name == GameScene.INTROMOVIE.id)
 			{
 				PlaceMovie();
 			}

@@ -11,7 +11,10 @@ namespace Example
 	/// </summary>
 	public static partial class Scenes
 	{
-		/// <summary>Registers the build settings (scene names and indexes) and opens the main scene.</summary>
+		/// <summary>
+		/// Registers the build settings (scene names and indexes) and opens the first scene, the
+		/// expansion check, which loads the main scene.
+		/// </summary>
 		public static void Open()
 		{
 			string main = GameScene.MAIN.id;
@@ -21,7 +24,8 @@ namespace Example
 			}
 			SceneManager.sceneLoaded -= Place;
 			SceneManager.sceneLoaded += Place;
-			EngineHost.StartScene(main);
+			EngineHost.StartScene(ExpansionCheck);
+			PlaceExpansionCheck(main);
 		}
 
 		private static void Place(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
@@ -54,7 +58,7 @@ namespace Example
 			GameObject sound = new GameObject("SoundView");
 			sound.transform.parent = root.transform;
 			sound.AddComponent<SoundView>();
-			BuildAppSettings(Plugin<DiagnosticsSettings>(), PurchasesPlugin());
+			BuildAppSettings(Plugin<DiagnosticsSettings>(), PurchasesPlugin(), Plugin<RemoteHierarchy.RemoteHierarchySettings>());
 			return root;
 		}
 	}

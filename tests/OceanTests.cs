@@ -101,6 +101,8 @@ namespace Game.Tests
 			Assert.Equal(3, ocean.SchoolManager.Schools.Count(s => s.TagName.StartsWith(Fishes.Jelly)));
 			Assert.Single(School(ocean, Fishes.Dumbo).Group);
 			Assert.Equal(FactsZone.Beach, view.CurrentZone);
+			// The ocean's music plays at the volume the menu asks for.
+			Assert.Equal(0.1f, GameObject.Find("SoundFX").transform.Find("highlife2").GetComponent<AudioSource>().volume);
 
 			Finger.Drag(new Vector2(700f, 500f), new Vector2(400f, 500f));
 			EngineHost.RunFor(1f);

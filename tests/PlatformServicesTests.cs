@@ -23,33 +23,19 @@ namespace Game.Tests
 		// ---- job 22: the Android OBB check ----
 
 		[Fact]
-		public void TheObbCheckGoesOnToTheNextLevelWhenTheExpansionFileIsThere()
+		public void TheStartsFirstSceneFetchesAMissingExpansionFileAndLoadsTheMainSceneOnceItIsThere()
 		{
-			PlaceObbScene();
-			string file = PlaceExpansionFile();
-			int fetches = GooglePlayDownloader.fetchRequests;
-
-			EngineHost.Step(3);
-
-			Assert.True(File.Exists(file));
-			Assert.Equal("main", Application.loadedLevelName);
-			Assert.Equal(fetches, GooglePlayDownloader.fetchRequests);
-			Assert.Null(EtceteraAndroid.currentAlert);
-		}
-
-		[Fact]
-		public void WithoutTheExpansionFileTheObbCheckFetchesItAndWaitsForIt()
-		{
-			PlaceObbScene();
+			OpenWithoutExpansionFile();
 			int fetches = GooglePlayDownloader.fetchRequests;
 
 			EngineHost.Step(3);
 
 			Assert.Equal(fetches + 1, GooglePlayDownloader.fetchRequests);
 			Assert.Equal("obb", Application.loadedLevelName);
-			PlaceExpansionFile();
+			Scenes.PlaceExpansionFile();
 			EngineHost.Step(3);
 			Assert.Equal("main", Application.loadedLevelName);
+			Assert.NotNull(GameObject.Find("MainRoot"));
 		}
 
 		[Fact]
@@ -58,15 +44,15 @@ namespace Game.Tests
 			EngineHost.Language = SystemLanguage.German;
 			try
 			{
-				PlaceObbScene();
-				using (new FileStream(PlaceExpansionFile(), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				OpenWithoutExpansionFile();
+				using (new FileStream(Scenes.PlaceExpansionFile(), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
 				{
 					EngineHost.Step(3);
 				}
 
 				Assert.Equal("obb", Application.loadedLevelName);
 				Assert.Equal("Speicher", EtceteraAndroid.currentAlert.title);
-				Assert.Equal("Kein Zugriff", EtceteraAndroid.currentAlert.message);
+				Assert.Equal("Die Daten des Spiels sind nicht lesbar.", EtceteraAndroid.currentAlert.message);
 				EtceteraAndroidManager.clickAlertButton();
 				Assert.True(EngineHost.QuitRequested);
 			}
@@ -74,6 +60,21 @@ namespace Game.Tests
 			{
 				EngineHost.Language = SystemLanguage.English;
 			}
+		}
+
+		[Fact]
+		public void AFetchedExpansionFileThatCannotBeReadShowsTheAlert()
+		{
+			OpenWithoutExpansionFile();
+			EngineHost.Step(1);
+
+			// The download leaves a link to a file that is not there.
+			Directory.CreateDirectory(GooglePlayDownloader.GetExpansionFilePath());
+			File.CreateSymbolicLink(Path.Combine(GooglePlayDownloader.GetExpansionFilePath(), "main.1.game.obb"), "gone.obb");
+			EngineHost.Step(3);
+
+			Assert.Equal("obb", Application.loadedLevelName);
+			Assert.Equal("Storage", EtceteraAndroid.currentAlert.title);
 		}
 
 		// ---- job 23: analytics ----
@@ -106,8 +107,7 @@ namespace Game.Tests
 			EngineHost.Reset();
 			EngineHost.SetScreen(2048, 1536);
 			NewDevice();
-			Scenes.Open();
-			Scenes.BuildMain();
+			Boot.Open();
 			ActiveOniPad pad = Place<ActiveOniPad>("ipad.layout", null);
 			ActiveOniPhone phone = Place<ActiveOniPhone>("iphone.layout", p => p.ToCompareTo = pad);
 
@@ -196,34 +196,33 @@ namespace Game.Tests
 		// ---- job 25: developer aids ----
 
 		[Fact]
-		public void TheRemoteHierarchyServerAnswersAClientWithTheSceneAsJsonAndStops()
+		public void TheMainScenesRemoteHierarchyServerAnswersWithTheScriptsFieldsAndStops()
 		{
 			Boot.Start();
 			GameObject panel = new GameObject("panel", typeof(RectTransform));
 			GameObject label = new GameObject("label", typeof(FPS));
 			label.transform.SetParent(panel.transform, false);
-			RemoteHierarchySettings settings = Scenes.Plugin<RemoteHierarchySettings>();
-			int port = FreePort();
-			Scenes.SetField(settings, "port", port);
-			settings.ApplicationDidFinishLaunching();
 
 			string json;
 			using (TcpClient client = new TcpClient())
 			{
-				client.Connect(IPAddress.Loopback, port);
+				client.Connect(IPAddress.Loopback, 20000);
 				client.GetStream().Write(new byte[] { 0, 0, 0, 1, (byte)'?' }, 0, 5);
 				json = ReadAnswer(client);
 			}
-			UnityEngine.Object.DestroyImmediate(settings);
+			UnityEngine.Object.DestroyImmediate(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
 
-			Assert.Throws<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, port));
+			Assert.Throws<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, 20000));
 			EngineHost.Reset();
 			DebugHolder.ExpandStatic(JsonUtility.FromJson<HierarchyData>(json).gameObjects);
 			Transform rebuilt = GameObject.Find("panel").transform;
 			Assert.IsType<RectTransform>(rebuilt);
 			StubBehaviour stub = rebuilt.Find("label").GetComponent<StubBehaviour>();
 			Assert.Equal("FPS", stub.behaviourName);
-			Assert.Contains(stub.fields, f => f.name == "updateInterval" && f.value == "0.5");
+			// Only the script's own field: none of the engine's bookkeeping.
+			FieldData field = Assert.Single(stub.fields);
+			Assert.Equal("updateInterval", field.name);
+			Assert.Equal("0.5", field.value);
 		}
 
 		[Fact]
@@ -236,7 +235,7 @@ namespace Game.Tests
 
 			Assert.NotNull(diagnostics);
 			Assert.Same(diagnostics, AppSettings.GetSettingOfType<DiagnosticsSettings>());
-			Assert.Null(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
+			Assert.NotNull(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
 		}
 
 		[Fact]
@@ -247,8 +246,7 @@ namespace Game.Tests
 			try
 			{
 				EngineHost.Reset();
-				Scenes.Open();
-				Scenes.BuildMain();
+				Boot.Open();
 
 				EngineHost.RunFor(1f);
 
@@ -306,39 +304,12 @@ namespace Game.Tests
 
 		// ---- helpers: what the scenes hold ----
 
-		private static OBBDownloadController PlaceObbScene()
+		// The start's first scene on a new device, without the expansion file.
+		private static void OpenWithoutExpansionFile()
 		{
 			Boot.UseNewDataFolder();
 			EngineHost.Reset();
-			EngineHost.StartScene("obb");
-			return Place<OBBDownloadController>("obb", obb =>
-			{
-				Scenes.SetField(obb, "nextLevelName", "main");
-				Scenes.SetField(obb, "titleText", Texts("Storage", "Speicher"));
-				Scenes.SetField(obb, "detailText", Texts("No access", "Kein Zugriff"));
-				Scenes.SetField(obb, "acceptText", Texts("OK", "OK"));
-			});
-		}
-
-		private static OBBDownloadController.LocalizedString[] Texts(string english, string german)
-		{
-			OBBDownloadController.LocalizedString en = new OBBDownloadController.LocalizedString();
-			en.language = SystemLanguage.English;
-			en.text = english;
-			OBBDownloadController.LocalizedString de = new OBBDownloadController.LocalizedString();
-			de.language = SystemLanguage.German;
-			de.text = german;
-			return new OBBDownloadController.LocalizedString[] { en, de };
-		}
-
-		// The main expansion file, as the store's download leaves it.
-		private static string PlaceExpansionFile()
-		{
-			string folder = GooglePlayDownloader.GetExpansionFilePath();
-			Directory.CreateDirectory(folder);
-			string file = Path.Combine(folder, "main.1.game.obb");
-			File.WriteAllBytes(file, new byte[16]);
-			return file;
+			Scenes.Open();
 		}
 
 		// A scene object with T, its inspector values set before it wakes.
@@ -393,15 +364,6 @@ namespace Game.Tests
 			Mesh mesh = new Mesh();
 			mesh.vertices = Grid();
 			go.AddComponent<MeshFilter>().sharedMesh = mesh;
-		}
-
-		private static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
 		}
 
 		// Runs frames (the server answers from the main thread) until a whole answer has come.

@@ -17,9 +17,10 @@ namespace Game.Tests
 		/// From the start to the board showing the puzzle, as the ocean's puzzle tray sends it. The
 		/// ocean keeps the AquariumSpaw (the tray reads it, in the ocean, before it offers a puzzle).
 		/// </summary>
-		private void ToBoard(string puzzle)
+		private void ToBoard(string puzzle, int frame = 0)
 		{
 			Boot.Start();
+			GameProperties.defaultPuzzleFrameIndex = frame;
 			EngineHost.RunFor(4f);
 			GameScene.MAIN.contextDispatcher.Dispatch(MainEvent.SHOW_GAME_MENU);
 			EngineHost.RunFor(1f);
@@ -130,6 +131,16 @@ namespace Game.Tests
 
 			Drag(lionfish, slot.transform.position);
 			Assert.Equal(GameBoardEvent.PIECE_COMPLETE, events[7]);
+			Assert.Equal(0, EngineHost.ErrorCount);
+		}
+
+		[Fact]
+		public void ADefaultFrameIndexFastForwardsTheBoardToThatFramesFirstPiece()
+		{
+			ToBoard("reef", 1);
+
+			Assert.Equal("puffer_fish", Offered().name);
+			Assert.Equal(new Vector3(2048f, -1536f, -10f), camera.transform.position);
 			Assert.Equal(0, EngineHost.ErrorCount);
 		}
 

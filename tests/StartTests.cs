@@ -34,8 +34,7 @@ namespace Game.Tests
 			Boot.UseNewDataFolder();
 			EngineHost.IsDebugBuild = true;
 			EngineHost.Reset();
-			Example.Scenes.Open();
-			Example.Scenes.BuildMain();
+			Boot.Open();
 
 			Assert.Equal(60, Application.targetFrameRate);
 			Assert.Equal("boat", GameProperties.defaultPuzzleId);

@@ -71,7 +71,7 @@ namespace Game.Tests
 		private static string PromotionConfig(string appName)
 		{
 			string image = "https://promo.example/hd/image.png";
-			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'background': {'en': '" + image + "'}},"
+			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'title': {'en': 'More apps', 'de': 'Mehr Apps'}, 'background': {'en': '" + image + "'}},"
 				+ " 'featured': {'name': 'Featured', 'banner': '" + image + "', 'icon': '" + image + "', 'trailerIcon': '" + image + "',"
 				+ " 'appStoreLink': 'https://store.example/featured', 'trailerLink': 'https://store.example/trailer'},"
 				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "',"
@@ -152,6 +152,18 @@ namespace Game.Tests
 			Assert.Empty(EngineHost.OpenedURLs);
 			AnswerRiddle(true);
 			Assert.Equal(new[] { "https://store.example/Tides" }, EngineHost.OpenedURLs);
+		}
+
+		[Fact]
+		public void TheOtherAppsButtonShowsThePromotionsTitleInTheDevicesLanguage()
+		{
+			EngineHost.Language = SystemLanguage.German;
+			ServePromotion("Tides");
+			Boot.Start();
+			IntroUIController intro = OpenTitle();
+			EngineHost.Step(10);
+
+			Assert.Equal("Mehr Apps", intro.otherAppsButtonTitle.text);
 		}
 
 		[Fact]

@@ -8,30 +8,26 @@ using UnityEngine;
 
 namespace RemoteHierarchy {
 	/// <summary>
-	/// Debug server for the scene hierarchy. It listens on the loopback interface only, so just
-	/// tools on the same machine (or forwarded to it) reach it. A client sends a request as a
-	/// message and gets the hierarchy JSON built by RemoteHierarchySettings.HierarchyJSON() back as
-	/// a message; a connection may ask again and again. A message is a 4-byte big-endian length
+	/// Debug server for the scene hierarchy. It listens on every address of the device, so a tool
+	/// on another device reaches it at one of the addresses RemoteHierarchySettings logs. A client
+	/// sends a request as a message and gets the hierarchy JSON built by
+	/// RemoteHierarchySettings.HierarchyJSON() back as a message; a connection may ask again and
+	/// again. A message is a 4-byte big-endian length
 	/// followed by that many bytes (UTF-8 for the answer; the request's content is not read).
 	/// Clients are served on the main thread, from a hidden object's Update, because the hierarchy
 	/// may only be read there.
 	/// </summary>
 	public static class RemoteHierarchyServer {
-		// Requests longer than this are not requests: the client is dropped.
-		const int MaxRequestLength = 64 * 1024;
-		// A client that does not take its answer within this time is dropped.
-		const int SendTimeoutMilliseconds = 5000;
-
 		static readonly Dictionary<TcpListener, List<ClientContext>> servers = new Dictionary<TcpListener, List<ClientContext>>();
 		static RemoteHierarchyServerPump pump;
 		static RemoteHierarchySettings hierarchySource;
 
 		/// <summary>
-		/// Starts listening on 127.0.0.1 at the port. Returns the listener to give to Stop, or null
-		/// when the port cannot be opened (the app goes on without the tool).
+		/// Starts listening on every address at the port. Returns the listener to give to Stop, or
+		/// null when the port cannot be opened (the app goes on without the tool).
 		/// </summary>
 		public static TcpListener Start(int port) {
-			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+			TcpListener listener = new TcpListener(IPAddress.Any, port);
 			try {
 				listener.Start();
 			} catch (SocketException ex) {
@@ -87,7 +83,6 @@ namespace RemoteHierarchy {
 					while (listener.Pending()) {
 						TcpClient client = listener.AcceptTcpClient();
 						client.NoDelay = true;
-						client.SendTimeout = SendTimeoutMilliseconds;
 						clients.Add(new ClientContext { Client = client, Stream = client.GetStream() });
 					}
 				} catch (Exception ex) {
@@ -131,9 +126,6 @@ namespace RemoteHierarchy {
 			while (context.Message.Length >= 4) {
 				byte[] received = context.Message.ToArray();
 				int length = (received[0] << 24) | (received[1] << 16) | (received[2] << 8) | received[3];
-				if (length < 0 || length > MaxRequestLength) {
-					return false;
-				}
 				if (received.Length < 4 + length) {
 					break;
 				}

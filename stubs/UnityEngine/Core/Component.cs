@@ -7,7 +7,8 @@ namespace UnityEngine
 {
 	public class Component : Object
 	{
-		[NonSerialized] internal GameObject owner;
+		// Bookkeeping in properties, as in Object.
+		[field: NonSerialized] internal GameObject owner { get; set; }
 
 		public GameObject gameObject
 		{
@@ -141,9 +142,10 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		[NonSerialized] internal bool awoken;
-		[NonSerialized] internal bool started;
-		[NonSerialized] internal bool onEnableCalled;
+		// Bookkeeping in properties, as in Object.
+		[field: NonSerialized] internal bool awoken { get; set; }
+		[field: NonSerialized] internal bool started { get; set; }
+		[field: NonSerialized] internal bool onEnableCalled { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -8,8 +8,10 @@ namespace UnityEngine
 	{
 		private static int nextInstanceId = 1;
 
-		[NonSerialized] internal int instanceId;
-		[NonSerialized] internal bool destroyed;
+		// The engine keeps its bookkeeping out of the scripts' fields: here it is in properties,
+		// whose private backing fields reflection over a script's fields (GetFields) does not reach.
+		[field: NonSerialized] internal int instanceId { get; set; }
+		[field: NonSerialized] internal bool destroyed { get; set; }
 		[NonSerialized] private string objectName;
 
 		public Object()

@@ -22,12 +22,13 @@ namespace UnityEngine
 			if (url.StartsWith("file://"))
 			{
 				string path = Uri.UnescapeDataString(url.Substring("file://".Length));
-				if (File.Exists(path))
+				try
 				{
 					data = File.ReadAllBytes(path);
 				}
-				else
+				catch (Exception)
 				{
+					// Missing, a dangling link, no permission: the request ends with an error.
 					errorValue = "Couldn't open file " + path;
 				}
 			}

@@ -1205,6 +1205,7 @@ namespace com.eltetro {
 				while( puzzle.CurrentPiece != null && !puzzle.CurrentPiece.LastInFrame ) {
 					ForceNextPiece();
 				}
+				ForceNextPiece();
 			}
 		
 			for( int i = 0; i < pieceIndex; i++ ) {

@@ -131,12 +131,12 @@ namespace com.eltetro
 	   * Constructor
 	   */
 		/// <summary>
-		/// fadeInFrom and fadeTo are the volumes a fading loop starts and ends at; fadeInTime, when
-		/// given, is the fade's duration instead of fadingTime. The loop commands have no field for
-		/// fadeOutFrom, fadeOutTime and startPos: a loop fading out starts at its current volume
-		/// and fades for a second.
+		/// fadeInFrom and fadeTo are the volumes a fading loop starts and ends at (without fadeTo,
+		/// the fade ends at volume); fadeInTime, when given, is the fade's duration instead of
+		/// fadingTime. The loop commands have no field for fadeOutFrom, fadeOutTime and startPos: a
+		/// loop fading out starts at its current volume and fades for a second.
 		/// </summary>
-		public SoundLoopData (string id, System.Action canceled = null, float volume = 1, bool force = false, FadeMode fadeMode = FadeMode.None, float fadeInFrom=0.0f, float fadeTo = 1.0f, float fadingTime=1.0f, float fadeInTime = -1.0f, float fadeOutFrom = 0.0f, float fadeOutTime = 0.0f, float startPos = 0.0f)
+		public SoundLoopData (string id, System.Action canceled = null, float volume = 1, bool force = false, FadeMode fadeMode = FadeMode.None, float fadeInFrom=0.0f, float fadeTo = -1.0f, float fadingTime=1.0f, float fadeInTime = -1.0f, float fadeOutFrom = 0.0f, float fadeOutTime = 0.0f, float startPos = 0.0f)
 		{
 			this.soundID = id;
 
@@ -146,7 +146,7 @@ namespace com.eltetro
 
 			this.fademode = fadeMode;
 			startvalue = fadeInFrom;
-			endvalue = fadeTo;
+			endvalue = fadeTo >= 0.0f ? fadeTo : volume;
 			this.fadeDuration = fadeInTime >= 0.0f ? fadeInTime : fadingTime;
 
 			killmode = force;
