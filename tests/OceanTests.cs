@@ -261,7 +261,8 @@ namespace Game.Tests
 			// As a finished boat puzzle marks it.
 			AquariumSpaw.instance.SetShouldSpawn(AquariumSpaw.PuzzleBoat);
 			Vector3 boat = Revisit().Boat.transform.position;
-			Assert.NotEqual(new Vector3(2500f, 2500f, -10f), boat);
+			// The boat a finished puzzle brings drops in above the sea, not at the sea's default place.
+			Assert.Equal(new Vector3(2500f, 5500f, -10f), boat);
 			EngineHost.Quit();
 
 			Boot.Restart();

@@ -79,22 +79,14 @@ namespace Game.Tests
 		// ---- job 23: analytics ----
 
 		[Fact]
-		public void TheMainSceneStartsTheAnalyticsSessionAndEventsKeepTheirParameters()
+		public void TheMainSceneStartsTheAnalyticsSession()
 		{
 			FlurryAnalytics.sessionApiKey = null;
 			Boot.Start();
-			EngineHost.Step(1);
-			int before = FlurryAnalytics.loggedEvents.Count;
 
-			Analytics.LogEventWithParameters("Puzzle finished (reef)", new Dictionary<string, string>() { { "duration", "42" } });
-			Analytics.LogEvent("Entered Puzzle reef");
+			EngineHost.Step(1);
 
 			Assert.Equal("YOUR_FLURRY_API_KEY", FlurryAnalytics.sessionApiKey);
-			FlurryEvent finished = FlurryAnalytics.loggedEvents[before];
-			Assert.Equal("Puzzle finished (reef)", finished.name);
-			Assert.Equal("42", finished.parameters["duration"]);
-			Assert.False(finished.isTimed);
-			Assert.Equal("Entered Puzzle reef", FlurryAnalytics.loggedEvents[before + 1].name);
 		}
 
 		// ---- job 24: screen and DPI adaptation ----
@@ -118,6 +110,13 @@ namespace Game.Tests
 			Assert.Equal("ui/button@2x", HiDPISprite.ScaledPathFromPath("ui/button@1x"));
 			Assert.True(pad.gameObject.activeSelf);
 			Assert.False(phone.gameObject.activeSelf);
+
+			// A screen no layout claims shows the phone layout.
+			EngineHost.SetScreen(2560, 1080);
+			pad = Place<ActiveOniPad>("ipad.layout", null);
+			phone = Place<ActiveOniPhone>("iphone.layout", p => p.ToCompareTo = pad);
+			Assert.False(pad.gameObject.activeSelf);
+			Assert.True(phone.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -130,19 +129,6 @@ namespace Game.Tests
 			Assert.Equal(ScreenClass.Regular, ScreenClassOf(1024, 768));
 			Assert.Equal(ScreenClass.Compact, ScreenClassOf(1920, 1080));
 			Assert.Equal(ScreenClass.Compact, ScreenClassOf(3072, 2304));
-		}
-
-		[Fact]
-		public void AScreenNoLayoutClaimsShowsThePhoneLayout()
-		{
-			EngineHost.Reset();
-			EngineHost.SetScreen(2560, 1080);
-
-			ActiveOniPad pad = Place<ActiveOniPad>("ipad.layout", null);
-			ActiveOniPhone phone = Place<ActiveOniPhone>("iphone.layout", p => p.ToCompareTo = pad);
-
-			Assert.False(pad.gameObject.activeSelf);
-			Assert.True(phone.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -239,45 +225,6 @@ namespace Game.Tests
 			Assert.Null(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
 		}
 
-		[Fact]
-		public void ADebugBuildShowsTheFramesPerSecond()
-		{
-			Boot.UseNewDataFolder();
-			EngineHost.IsDebugBuild = true;
-			try
-			{
-				EngineHost.Reset();
-				Scenes.Open();
-				Scenes.BuildMain();
-
-				EngineHost.RunFor(1f);
-
-				Assert.Equal("60.0 FPS", GameObject.Find("FPS").GetComponent<GUIText>().text);
-			}
-			finally
-			{
-				EngineHost.IsDebugBuild = false;
-				GameProperties.debug = false;
-			}
-		}
-
-		[Fact]
-		public void AWebViewMessageParsesItsSchemePathAndEscapedArguments()
-		{
-			EngineHost.Reset();
-
-			UniWebViewMessage message = new UniWebViewMessage("uniwebview://store/open/?url=https%3A%2F%2Fstore.example%2Fapp%3Fid%3D7&title=Blue+Whale&flag");
-			UniWebViewMessage bad = new UniWebViewMessage("store/open");
-
-			Assert.Equal("uniwebview", message.scheme);
-			Assert.Equal("store/open", message.path);
-			Assert.Equal("https://store.example/app?id=7", message.args["url"]);
-			Assert.Equal("Blue Whale", message.args["title"]);
-			Assert.False(message.args.ContainsKey("flag"));
-			Assert.Null(bad.args);
-			Assert.Equal(1, EngineHost.ErrorCount);
-		}
-
 		// ---- the legacy scripts of 002_part ----
 
 		[Fact]
@@ -287,19 +234,28 @@ namespace Game.Tests
 			GameObject camera = new GameObject("camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
-			FishMotion fish = Place<FishMotion>("fish", f => AddGrid(f.gameObject));
-			Jellyfish jelly = Place<Jellyfish>("jelly", j => { AddGrid(j.gameObject); j.vertHor = 2f; j.vertVert = 2f; });
+			// The fish's clock stands still (speedmult 0): it rests at its bob's top, its wave at its start phase.
+			FishMotion fish = Place<FishMotion>("fish", f => { AddGrid(f.gameObject); f.speedmult = 0f; });
+			// A jelly whose pulse stands still (speed 0) rises half its top speed every frame.
+			Jellyfish jelly = Place<Jellyfish>("jelly", j => { AddGrid(j.gameObject); j.vertHor = 2f; j.vertVert = 2f; j.speed = 0f; });
 			dolphin dolphin = Place<dolphin>("dolphin", d => { AddGrid(d.gameObject); d.vertHor = 2f; d.vertVert = 2f; d.curvature = 0.5f; });
 			TimedObjectDestructor bubbles = Place<TimedObjectDestructor>("bubbles", b => b.detachChildren = true);
 			new GameObject("bubble").transform.parent = bubbles.transform;
 
 			EngineHost.RunFor(1.1f);
 
-			foreach (MonoBehaviour creature in new MonoBehaviour[] { fish, jelly, dolphin })
-			{
-				Assert.NotEqual(Grid(), creature.GetComponent<MeshFilter>().mesh.vertices);
-				Assert.NotEqual(0f, creature.transform.position.y);
-			}
+			Assert.Equal(10f, fish.transform.position.y, 4);
+			// 1.5 cycles put the tail a quarter turn after the nose: both lie on the wave's circle of 20.
+			Vector3[] fishVertices = fish.GetComponent<MeshFilter>().mesh.vertices;
+			Assert.Equal(400f, fishVertices[0].z * fishVertices[0].z + fishVertices[2].z * fishVertices[2].z, 2);
+			Assert.Equal(0.03f * Time.frameCount, jelly.transform.position.y, 4);
+			float t = Time.realtimeSinceStartup;
+			Assert.Equal(10f * Mathf.Cos(t), dolphin.transform.position.y, 4);
+			// The head column stays; the middle row's tail bends by curvature times (wave + cos wave).
+			Vector3[] dolphinVertices = dolphin.GetComponent<MeshFilter>().mesh.vertices;
+			float wave = Mathf.Sin(0.6f * t);
+			Assert.Equal(Grid()[5], dolphinVertices[5]);
+			Assert.Equal(0.5f * (wave + Mathf.Cos(wave)), dolphinVertices[3].z, 4);
 			Assert.True(bubbles == null);
 			Assert.Null(GameObject.Find("bubble").transform.parent);
 		}

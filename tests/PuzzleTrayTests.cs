@@ -110,7 +110,8 @@ namespace Game.Tests
 			Assert.True(OwnsThePack());
 			Assert.False(Locked("herring"));
 			Assert.Equal(0f, view.alpha);
-			// A new start reads the store from disk.
+			// The store is written encrypted, and a new start reads it from disk.
+			Assert.True(System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(StorePath())).IndexOf("puzzlepack") < 0);
 			Boot.Restart();
 			ToMenu();
 			Assert.False(Locked("herring"));
@@ -139,21 +140,6 @@ namespace Game.Tests
 			Tap(Item("orca"));
 			Assert.Null(shown);
 			Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<IAPViewBehaviour>().GetComponent<CanvasGroup>().alpha);
-		}
-
-		[Fact]
-		public void TheStoreIsWrittenEncryptedAndReadBackOnTheNextStart()
-		{
-			Boot.Start();
-			KeyValueStore store = KeyValueStore.PersistendStoreNamed("Game");
-			store["Purchases"].SetField("puzzlepack", true);
-			store.WriteToDisk();
-			byte[] file = File.ReadAllBytes(StorePath());
-			Assert.True(System.Text.Encoding.UTF8.GetString(file).IndexOf("puzzlepack") < 0);
-
-			Boot.Restart();
-			Assert.NotSame(store, KeyValueStore.PersistendStoreNamed("Game"));
-			Assert.True(OwnsThePack());
 		}
 
 		[Fact]

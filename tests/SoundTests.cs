@@ -33,15 +33,6 @@ namespace Game.Tests
 			EngineHost.RunFor(0.2f);
 			Assert.False(Channel("SoundFX").isPlaying);
 			Assert.True(done);
-
-			List<string> log = new List<string>();
-			System.Action<LogType, string> listen = (type, text) => log.Add(text);
-			EngineHost.MessageLogged += listen;
-			new SoundEventData("nosuchsound").Play();
-			EngineHost.Step(1);
-			EngineHost.MessageLogged -= listen;
-			Assert.Contains("PLAYSOUNDCOMMAND: no soundnosuchsound", log);
-			Assert.False(Channel("SoundFX").isPlaying);
 		}
 
 		[Fact]

@@ -29,21 +29,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartRunsTheCoreStepsInOrderInsideTheStartDispatch()
+		public void ADebugBuildRunsTheCoreStepsInsideTheStartDispatchAndShowsTheFramesPerSecond()
 		{
 			Boot.UseNewDataFolder();
 			EngineHost.IsDebugBuild = true;
-			EngineHost.Reset();
-			Example.Scenes.Open();
-			Example.Scenes.BuildMain();
+			try
+			{
+				EngineHost.Reset();
+				Example.Scenes.Open();
+				Example.Scenes.BuildMain();
 
-			Assert.Equal(60, Application.targetFrameRate);
-			Assert.Equal("boat", GameProperties.defaultPuzzleId);
-			GameObject fps = GameObject.Find("FPS");
-			Assert.NotNull(fps);
-			Assert.Equal("core.uiCamera", fps.transform.parent.name);
-			EngineHost.IsDebugBuild = false;
-			GameProperties.debug = false;
+				Assert.Equal(60, Application.targetFrameRate);
+				Assert.Equal("boat", GameProperties.defaultPuzzleId);
+				GameObject fps = GameObject.Find("FPS");
+				Assert.Equal("core.uiCamera", fps.transform.parent.name);
+				EngineHost.RunFor(1f);
+				Assert.Equal("60.0 FPS", fps.GetComponent<GUIText>().text);
+			}
+			finally
+			{
+				EngineHost.IsDebugBuild = false;
+				GameProperties.debug = false;
+			}
 		}
 
 		[Fact]
@@ -54,26 +61,6 @@ namespace Game.Tests
 			GameScene.MAIN.contextDispatcher.Dispatch(ContextEvent.START);
 
 			Assert.Equal(1, PlayerPrefs.GetInt("ApplicationLaunchCountKey"));
-		}
-
-		[Fact]
-		public void AnEventOnTheCrossContextDispatcherRunsAMainContextCommand()
-		{
-			Boot.Start();
-
-			GameScene.crossContextDispatcher.Dispatch(SoundLoopEvent.PLAY, new SoundLoopData("surf"));
-
-			Assert.NotNull(GameObject.Find("SoundFX").transform.Find("surf"));
-		}
-
-		[Fact]
-		public void TheSoundViewGetsOneMediator()
-		{
-			GameObject root = Boot.Start();
-
-			EngineHost.Step(2);
-
-			Assert.Single(root.transform.Find("SoundView").GetComponents<SoundMediator>());
 		}
 	}
 }

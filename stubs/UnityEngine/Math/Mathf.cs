@@ -116,38 +116,5 @@ namespace UnityEngine
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-
-		/// <summary>Critically damped spring towards target.</summary>
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Math.Max(0.0001f, smoothTime);
-			if (deltaTime <= 0f)
-				return current;
-			float omega = 2f / smoothTime;
-			float k = omega * deltaTime;
-			float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-			float maxChange = maxSpeed * smoothTime;
-			float change = Clamp(current - target, -maxChange, maxChange);
-			float goal = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * decay;
-			float result = goal + (change + temp) * decay;
-			if ((target - current > 0f) == (result > target))
-			{
-				result = target;
-				currentVelocity = 0f;
-			}
-			return result;
-		}
 	}
 }

@@ -94,18 +94,6 @@ namespace UnityEngine
 			return r.Contains(point);
 		}
 
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
-		public bool Overlaps(Rect other, bool allowInverse)
-		{
-			if (!allowInverse)
-				return Overlaps(other);
-			return Normalized(this).Overlaps(Normalized(other));
-		}
-
 		private static Rect Normalized(Rect r)
 		{
 			return MinMaxRect(Math.Min(r.xMin, r.xMax), Math.Min(r.yMin, r.yMax), Math.Max(r.xMin, r.xMax), Math.Max(r.yMin, r.yMax));

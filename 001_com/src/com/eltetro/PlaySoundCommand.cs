@@ -40,7 +40,7 @@ namespace com.eltetro
 			_sound = model.sound.GetSound(Data.SoundID);
 			
 			bool isCharacterSound=false;
-			if(_sound == null){Debug.Log ("PLAYSOUNDCOMMAND: no sound" + Data.SoundID); return;}
+			if(_sound == null){return;}
 			
 			if(_sound.url != null)
 			{
