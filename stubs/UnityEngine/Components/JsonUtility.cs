@@ -52,33 +52,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static T FromJson<T>(string json)
-		{
-			return (T)FromJson(json, typeof(T));
-		}
-
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json))
-			{
-				return null;
-			}
-			if (typeof(Object).IsAssignableFrom(type))
-			{
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			}
-			object result = CreateInstance(type);
-			if (result == null)
-			{
-				throw new ArgumentException("Cannot create an instance of type '" + type.Name + "' to deserialize JSON into.");
-			}
-			using (JsonDocument document = Parse(json))
-			{
-				ReadFields(document.RootElement, result, type, 0);
-			}
-			return result;
-		}
-
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json) || objectToOverwrite == null)
