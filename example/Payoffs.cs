@@ -58,11 +58,13 @@ namespace Example
 
 		/// <summary>
 		/// The boat ("boat complete group", the boat puzzle's last group): dragged up and let go it
-		/// leaps, its passengers jump when it lands, and pressing it starts the race.
+		/// leaps, its passengers jump when it lands, and pressing it starts the race. It floats on
+		/// the race's water right of the finished boat, seen in the last frame and clear of every
+		/// slot of the board (only puzzle pieces meet those).
 		/// </summary>
 		private static void PlaceBoat()
 		{
-			GameObject boat = PreloadGroup<BoatView>("boat complete group", new Vector3(600f, -900f, 0f), new Vector3(500f, 300f, 1f));
+			GameObject boat = PreloadGroup<BoatView>("boat complete group", new Vector3(3000f, -900f, 0f), new Vector3(500f, 300f, 1f));
 			boat.AddComponent<BoxCollider>().size = new Vector3(500f, 300f, 400f);
 			Rigidbody body = boat.AddComponent<Rigidbody>();
 			body.useGravity = false;

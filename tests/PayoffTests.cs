@@ -6,41 +6,68 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Job 11: the payoff mini-games after a puzzle, each with its view as the board holds it.</summary>
-	public class PayoffTests
+	public class PayoffTests : System.IDisposable
 	{
-		/// <summary>
-		/// The submarine test leaves its puzzle unsolved: this config stands for the shipped one
-		/// with its last group out of the dive's way (what the payoff relies on: the background and
-		/// the last group).
-		/// </summary>
-		private const string SubmarineConfig = "<background id='background0'/><frames><frame id='frame0' x='2048' y='1536' width='4096' height='3072'>"
-			+ "<group id='last group' x='-4000' y='500'><piece id='engine' x='-4000' y='500' order='0'/><piece id='captain' x='-4100' y='500' order='1'/></group></frame></frames>";
-
 		private readonly List<string> played = new List<string>();
+		private readonly List<string> exceptions = new List<string>();
+		private readonly System.Action<LogType, string> onLog;
+
+		public PayoffTests()
+		{
+			onLog = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+		}
+
+		public void Dispose()
+		{
+			EngineHost.MessageLogged -= onLog;
+		}
 
 		/// <summary>Starts the game, enters the ocean and opens the puzzle on the board, as the puzzle tray does.</summary>
-		private void ToBoard(string puzzle, string config = null)
+		private void ToBoard(string puzzle)
 		{
 			Boot.Start();
+			EngineHost.MessageLogged += onLog;
 			EngineHost.RunFor(4f);
 			GameScene.MAIN.contextDispatcher.Dispatch(MainEvent.SHOW_GAME_MENU);
 			EngineHost.RunFor(1f);
-			if (config != null)
-			{
-				EngineHost.RegisterAsset("puzzles/" + puzzle + "/config", new TextAsset("<puzzle><resolution id='ipadhd'>" + config + "</resolution></puzzle>"));
-			}
 			GameScene.crossContextDispatcher.Dispatch(MainEvent.SHOW_PUZZLE, puzzle);
 			EngineHost.RunFor(1f);
 			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, evt => played.Add(((SoundEventData)evt.data).SoundID));
 		}
 
-		/// <summary>The payoff events the board sends for a finished puzzle.</summary>
-		private static void FinishPuzzle(string puzzle)
+		/// <summary>After the puzzle's introduction the player solves it by dragging its pieces: the board switches the payoff on.</summary>
+		private static void Solve()
 		{
-			GameScene.BOARD.contextDispatcher.Dispatch(GameBoardEvent.PAYOUT_INIT, new GameBoardEventData { puzzleId = puzzle });
-			EngineHost.Step();
-			GameScene.BOARD.contextDispatcher.Dispatch(GameBoardEvent.PAYOUT_START, new GameBoardEventData { puzzleId = puzzle });
-			EngineHost.Step();
+			EngineHost.RunFor(1f);
+			PuzzleBoardTests.Solve();
+		}
+
+		/// <summary>The puzzle solved, its sparkles end and the board starts the payoff.</summary>
+		private static void SolveUntilThePayoffStarts()
+		{
+			bool started = false;
+			GameScene.BOARD.contextDispatcher.AddListener(GameBoardEvent.PAYOUT_START, evt => started = true);
+			Solve();
+			for (int frame = 0; frame < 600 && !started; frame++)
+			{
+				EngineHost.Step();
+			}
+		}
+
+		/// <summary>A tap where the board's UI camera shows the object.</summary>
+		private static void TapOnTheBoardsUi(string name)
+		{
+			Vector2 at = GameBoardCamera.uiFg.WorldToScreenPoint(GameObject.Find(name).transform.position);
+			Finger.Drag(at, at, 0);
+		}
+
+		/// <summary>The home button touched: the board leaves for the ocean.</summary>
+		private static aquariumController Home()
+		{
+			TapOnTheBoardsUi("aquaButton");
+			EngineHost.RunFor(5f);
+			Assert.Equal("menu", Application.loadedLevelName);
+			return Object.FindObjectOfType<aquariumController>();
 		}
 
 		private static Vector2 OnScreen(Vector3 world)
@@ -80,7 +107,7 @@ namespace Game.Tests
 		{
 			ToBoard("reef");
 			Assert.Empty(All<SharkView>());
-			FinishPuzzle("reef");
+			Solve();
 
 			List<SharkView> first = All<SharkView>();
 			Assert.Equal(2, first.Count);
@@ -103,7 +130,7 @@ namespace Game.Tests
 		public void ReefWavesComeInTwoThreeFourThenFivePlusTwoSharksAndStartOver()
 		{
 			ToBoard("reef");
-			FinishPuzzle("reef");
+			Solve();
 
 			List<int> batches = new List<int>();
 			HashSet<SharkView> seen = new HashSet<SharkView>();
@@ -137,52 +164,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BoatRacePopsBubblesUntilTheFinishLine()
+		public void TheSolvedBoatRacesPopsBubblesUntilTheFinishLineAndSailsIntoTheOcean()
 		{
 			ToBoard("boat");
-			FinishPuzzle("boat");
+			SolveUntilThePayoffStarts();
 			Assert.Contains("boatinstr", played);
 			Assert.Empty(All<BubbleView>());
 
-			// Pressing the boat starts the race; the finger then drags it onto the first bubble.
-			BoatView boat = Object.FindObjectOfType<BoatView>();
-			EngineHost.TouchDown(0, OnScreen(boat));
-			EngineHost.Step();
-			EngineHost.TouchMove(0, OnScreen(NextBubble()));
-			EngineHost.Step(2);
-			Assert.Equal("01", Score("scoreHud"));
-			EngineHost.TouchMove(0, OnScreen(new Vector3(-1500f, 0f, 0f)));
-			EngineHost.Step();
-			EngineHost.TouchUp(0);
-
-			// Parked off the course, the boat lets the next bubbles pass: they go without a score.
-			EngineHost.RunFor(20f);
-			Assert.Equal("01", Score("scoreHud"));
-			Assert.True(All<BubbleView>().TrueForAll(b => b.transform.position.x >= 0f));
-			Assert.Null(GameObject.Find("finishline"));
-			EngineHost.RunFor(40f);
-			Assert.NotNull(GameObject.Find("finishline"));
-			// The race then slows down step by step to a stop; finer physics steps take less clock time.
-			EngineHost.FixedTimeStep = 1f / 600f;
-			try
-			{
-				EngineHost.RunFor(6f);
-			}
-			finally
-			{
-				EngineHost.FixedTimeStep = 1f / 60f;
-			}
-			Assert.Equal("your score is: 1", Score("scoreboardPopup"));
-		}
-
-		[Fact]
-		public void EveryPoppedBubbleScoresAndTheThirdSpeedsTheRaceUp()
-		{
-			ToBoard("boat");
-			FinishPuzzle("boat");
+			// Pressing the boat starts the race; the finger then drags it onto bubble after bubble: each scores, the third speeds the race up.
 			EngineHost.TouchDown(0, OnScreen(Object.FindObjectOfType<BoatView>()));
 			EngineHost.Step();
-
 			List<float> speeds = new List<float>();
 			for (int popped = 1; popped <= 3; popped++)
 			{
@@ -194,25 +185,48 @@ namespace Game.Tests
 				EngineHost.Step();
 				speeds.Add(x - island.position.x);
 			}
+			Assert.Equal(new[] { 3f, 3f, 4f }, speeds);
+			EngineHost.TouchMove(0, OnScreen(new Vector3(-1500f, 0f, 0f)));
+			EngineHost.Step();
 			EngineHost.TouchUp(0);
 
-			Assert.Equal(new[] { 3f, 3f, 4f }, speeds);
+			// Parked off the course, the boat lets the next bubbles pass: they go without a score.
+			EngineHost.RunFor(20f);
+			Assert.Equal("03", Score("scoreHud"));
+			Assert.True(All<BubbleView>().TrueForAll(b => b.transform.position.x >= 0f));
+			Assert.Null(GameObject.Find("finishline"));
+			EngineHost.RunFor(40f);
+			Assert.NotNull(GameObject.Find("finishline"));
+			// The race then slows down step by step to a stop; finer physics steps take less clock time.
+			EngineHost.FixedTimeStep = 1f / 600f;
+			try
+			{
+				EngineHost.RunFor(7.5f);
+			}
+			finally
+			{
+				EngineHost.FixedTimeStep = 1f / 60f;
+			}
+			Assert.Equal("your score is: 3", Score("scoreboardPopup"));
+
+			Assert.True(Home().Boat.activeSelf);
+			Assert.Empty(exceptions);
 		}
 
 		[Fact]
-		public void SubmarineDivesCollectsCoinsPaintsWithTheJellyAndFinishes()
+		public void TheSolvedSubmarineDivesCollectsCoinsPaintsWithTheJellyFinishesAndSailsIntoTheOcean()
 		{
-			ToBoard("submarine", SubmarineConfig);
-			FinishPuzzle("submarine");
+			ToBoard("submarine");
+			SolveUntilThePayoffStarts();
 			SubView sub = Object.FindObjectOfType<SubView>();
 			EngineHost.RunFor(5.5f);
 			Assert.Equal(new Vector3(0.3f, 0.3f, 1f), sub.transform.localScale);
 			Assert.True(sub.animate);
 
-			// The finger steers the sub's height towards what comes next: a jelly still to paint, else a coin.
+			// The finger steers the sub's height towards what comes next: a jelly still to paint, else a coin, until both are reached.
 			EngineHost.SetMouse(OnScreen(sub), true);
 			JellyfishView painted = null;
-			for (int frame = 0; frame < 4000 && painted == null; frame++)
+			for (int frame = 0; frame < 4000 && (painted == null || Score("scoreHud") == "00"); frame++)
 			{
 				List<Component> ahead = new List<Component>(All<BubbleView>().FindAll(c => c.transform.position.x > sub.transform.position.x));
 				ahead.AddRange(All<JellyfishView>().FindAll(j => j.transform.position.x > sub.transform.position.x && j.transform.Find("Paint") == null));
@@ -234,6 +248,9 @@ namespace Game.Tests
 
 			EngineHost.RunFor(60f);
 			Assert.Equal("your score is: " + int.Parse(Score("scoreHud")), Score("scoreboardPopup"));
+
+			Assert.True(Home().SubMarine.activeSelf);
+			Assert.Empty(exceptions);
 		}
 
 		/// <summary>The dumbo quiz after its introduction: the row with its grey slot and the three answers.</summary>
@@ -366,7 +383,9 @@ namespace Game.Tests
 		{
 			ToBoard("baby");
 			Assert.Null(GameObject.Find("payoff.view"));
-			FinishPuzzle("baby");
+			// No voice-over ends the baby's introduction: the continue button skips it.
+			TapOnTheBoardsUi("continuebutton");
+			SolveUntilThePayoffStarts();
 
 			Transform mother = GameObject.Find("payoff.view").transform.Find("static parent(Clone)");
 			Assert.NotEqual(new Vector3(16166f, -6340f, 548f), mother.position);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 9, 10 and 12: solving a puzzle on the board, its completion, and the board's creatures.</summary>
+	/// <summary>Jobs 9, 10, 12 and 25: solving a puzzle on the board, its completion, the board's creatures, and the developers' fast-forward.</summary>
 	public class PuzzleBoardTests
 	{
 		private readonly List<object> events = new List<object>();
@@ -17,13 +17,14 @@ namespace Game.Tests
 		/// From the start to the board showing the puzzle, as the ocean's puzzle tray sends it. The
 		/// ocean keeps the AquariumSpaw (the tray reads it, in the ocean, before it offers a puzzle).
 		/// </summary>
-		private void ToBoard(string puzzle)
+		private void ToBoard(string puzzle, int placedByTheBoard = 0)
 		{
 			Boot.Start();
 			EngineHost.RunFor(4f);
 			GameScene.MAIN.contextDispatcher.Dispatch(MainEvent.SHOW_GAME_MENU);
 			EngineHost.RunFor(1f);
 			Assert.NotNull(AquariumSpaw.instance);
+			GameProperties.defaultPuzzlePieceIndex = placedByTheBoard;
 			GameScene.crossContextDispatcher.Dispatch(MainEvent.SHOW_PUZZLE, puzzle);
 			EngineHost.RunFor(2f);
 			foreach (GameBoardEvent type in System.Enum.GetValues(typeof(GameBoardEvent)))
@@ -34,12 +35,12 @@ namespace Game.Tests
 			camera = GameObject.Find("board.mainCamera").GetComponent<Camera>();
 		}
 
-		/// <summary>The piece offered in the tray: the one piece that still takes drags.</summary>
+		/// <summary>The piece offered in the tray: the one puzzle piece that still takes drags.</summary>
 		private static GameObject Offered()
 		{
 			foreach (Draggable piece in Object.FindObjectsOfType<Draggable>())
 			{
-				if (piece.enabled)
+				if (piece.enabled && piece.GetComponent<PuzzlePieceView>() != null)
 				{
 					return piece.gameObject;
 				}
@@ -48,8 +49,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>A finger drags the piece to the point and lets go there.</summary>
-		private void Drag(GameObject piece, Vector3 to)
+		private static void Drag(GameObject piece, Vector3 to)
 		{
+			Camera camera = GameBoardCamera.main;
 			EngineHost.TouchDown(0, camera.WorldToScreenPoint(piece.transform.position));
 			EngineHost.Step();
 			EngineHost.TouchMove(0, camera.WorldToScreenPoint(to));
@@ -66,10 +68,10 @@ namespace Game.Tests
 			EngineHost.Step();
 		}
 
-		/// <summary>Drags each offered piece onto its own slot until the puzzle is done.</summary>
-		private void Solve()
+		/// <summary>Drags each offered piece onto its own slot until none is left: the puzzle is done (the payoff tests solve theirs so too).</summary>
+		internal static void Solve()
 		{
-			for (int i = 0; i < 10 && !events.Contains(GameBoardEvent.PUZZLE_COMPLETE); i++)
+			for (int i = 0; i < 10 && Offered() != null; i++)
 			{
 				GameObject piece = Offered();
 				Drag(piece, GameObject.Find(piece.name + "Slot").transform.position);
@@ -130,6 +132,23 @@ namespace Game.Tests
 
 			Drag(lionfish, slot.transform.position);
 			Assert.Equal(GameBoardEvent.PIECE_COMPLETE, events[7]);
+			Assert.Equal(0, EngineHost.ErrorCount);
+		}
+
+		/// <summary>
+		/// Job 25: the developers' fast-forward places the submarine's inner group, whose last piece
+		/// ends the group inside the frame, and hands the captain to the finger.
+		/// </summary>
+		[Fact]
+		public void TheFastForwardGoesPastAGroupsEndAndTheFingerPlacesTheRest()
+		{
+			ToBoard("submarine", 2);
+			Assert.Equal("captain", Offered().name);
+
+			Solve();
+
+			Assert.Equal(2, events.FindAll(e => (GameBoardEvent)e == GameBoardEvent.PIECE_COMPLETE).Count);
+			Assert.Contains(GameBoardEvent.PUZZLE_COMPLETE, events);
 			Assert.Equal(0, EngineHost.ErrorCount);
 		}
 

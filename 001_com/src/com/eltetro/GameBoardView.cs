@@ -1651,7 +1651,7 @@ namespace com.eltetro {
 				Debug.Log("dogroupfeedback");
 				StartCoroutine( DelayCompleteFeedback( CompleteGroupFeedback) );
 			} else {
-				StartCoroutine( DelayCompleteFeedback( CompleteGroupFeedback) );
+				CompleteGroupFeedback();
 			}
 		}
 		
