@@ -1652,7 +1652,7 @@ namespace com.eltetro {
 				Debug.Log("dogroupfeedback");
 				StartCoroutine( DelayCompleteFeedback( CompleteGroupFeedback) );
 			} else {
-				StartCoroutine( DelayCompleteFeedback( CompleteGroupFeedback) );
+				CompleteGroupFeedback();
 			}
 		}
 		
