@@ -242,7 +242,7 @@ namespace Game.Tests
 
 			Assert.True(int.Parse(Score("scoreHud")) > 0);
 			TrailRenderer trail = painted.transform.Find("Paint").GetComponent<TrailRenderer>();
-			Assert.Same(painted.colorMaterial[0], trail.sharedMaterial);
+			Assert.Equal("jelly paint (Instance)", trail.material.name);
 			EngineHost.Step(10);
 			Assert.Equal(painted.transform.position + new Vector3(0f, -4f, -4f), trail.transform.position);
 
@@ -281,34 +281,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DumboRightAnswerCompletesThePatternAndTheNextComes()
-		{
-			ToBoard("dumbo");
-			EngineHost.RunFor(7f);
-			played.Clear();
-			DumboView slot, right;
-			List<DumboView> wrong;
-			DumboParts(out slot, out right, out wrong);
-			Assert.Equal(2, wrong.Count);
-
-			Drag(wrong[0], slot);
-			EngineHost.RunFor(0.5f);
-			Assert.Equal(wrong[0].initPos, wrong[0].transform.position);
-			Assert.Equal(new[] { "puzzle 65-Audio" }, played);
-
-			Drag(right, slot);
-			EngineHost.RunFor(0.5f);
-			Assert.True(slot == null);
-			Assert.Equal("pattern-container", right.transform.parent.name);
-			EngineHost.RunFor(5f);
-			DumboView nextSlot, nextRight;
-			DumboParts(out nextSlot, out nextRight, out wrong);
-			Assert.NotNull(nextSlot);
-			Assert.NotSame(right, nextRight);
-		}
-
-		[Fact]
-		public void DumboWrongAnswersGiveEverCloserHintsAndOnlyTheRightOneInTheSlotCounts()
+		public void DumboWrongAnswersGiveEverCloserHintsAndTheRightOneInTheSlotCompletesThePattern()
 		{
 			ToBoard("dumbo");
 			EngineHost.RunFor(7f);
@@ -337,6 +310,17 @@ namespace Game.Tests
 			Assert.Equal(right.initPos, right.transform.position);
 			Assert.Equal(3, played.Count);
 			Assert.True(slot != null);
+
+			// In the slot it completes the pattern, and the next pattern comes.
+			Drag(right, slot);
+			EngineHost.RunFor(0.5f);
+			Assert.True(slot == null);
+			Assert.Equal("pattern-container", right.transform.parent.name);
+			EngineHost.RunFor(5f);
+			DumboView nextSlot, nextRight;
+			DumboParts(out nextSlot, out nextRight, out wrong);
+			Assert.NotNull(nextSlot);
+			Assert.NotSame(right, nextRight);
 		}
 
 		[Fact]

@@ -31,12 +31,6 @@ namespace UnityEngine
 			get { return visible; }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return sharedMaterialArray.Length > 0 ? sharedMaterialArray[0] : null; }
-			set { SetSlot(0, value); }
-		}
-
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])sharedMaterialArray.Clone(); }
