@@ -4,9 +4,9 @@ using UnityEngine;
 namespace com.eltetro
 {
 	/// <summary>
-	/// Something a finger can press. It registers with every InputManager when it wakes; the
-	/// manager whose camera sees its layer and whose touch lands on its colliders presses it and
-	/// raises its events: OnDown when the touch begins, OnUpdate every later frame while it is
+	/// Something a finger can press. When it wakes, AquariumSpaw hands it to the scene's
+	/// InputManagers; the manager whose camera sees its layer and whose touch lands on its colliders
+	/// presses it and raises its events: OnDown when the touch begins, OnUpdate every later frame while it is
 	/// held, then, when the touch ends, OnUp if it ends over the item, OnClick if that was also a
 	/// short tap, and OnRelease in every case.
 	/// </summary>
@@ -55,13 +55,7 @@ namespace com.eltetro
 
 		protected virtual void Awake()
 		{
-			InputManager.RegisterItem(this);
-		}
-
-		protected virtual void OnDestroy()
-		{
-			_isPressed = false;
-			InputManager.UnregisterItem(this);
+			AquariumSpaw.instance.RegisterForInputmanager(this);
 		}
 
 		internal void InternalDown(InputTouch touch)

@@ -11,8 +11,9 @@ namespace com.eltetro
 	/// the parents that take presses from that item. The item's events follow the touch until it
 	/// ends, wherever it moves; OnInputUpdate is raised after that every frame. The frame's touches
 	/// are handled after the scripts' Update (in LateUpdate), so a script reading the raw touches
-	/// in Update (a swipe on a held creature) still sees its item pressed. Every item that wakes is
-	/// added to every manager, so each one filters by its own camera.
+	/// in Update (a swipe on a held creature) still sees its item pressed. AquariumSpaw hands every
+	/// item that wakes to the scene's managers (RegisterForInputmanager), so each one filters by its
+	/// own camera.
 	/// </summary>
 	public class InputManager : MonoBehaviour
 	{
@@ -25,9 +26,6 @@ namespace com.eltetro
 		/// A touch moving farther than this (pixels on a 768 pixel high screen) is not a click.
 		/// </summary>
 		private const float CLICK_MAX_DISTANCE = 20f;
-
-		private static readonly List<InputManager> managers = new List<InputManager>();
-		private static readonly List<InputItem> items = new List<InputItem>();
 
 		public event Action OnInputUpdate;
 
@@ -85,41 +83,9 @@ namespace com.eltetro
 			}
 		}
 
-		internal static void RegisterItem(InputItem item)
-		{
-			if (!items.Contains(item))
-			{
-				items.Add(item);
-			}
-			foreach (InputManager manager in managers)
-			{
-				manager.AddInput(item);
-			}
-		}
-
-		internal static void UnregisterItem(InputItem item)
-		{
-			items.Remove(item);
-			foreach (InputManager manager in managers)
-			{
-				manager._inputItems.Remove(item);
-			}
-		}
-
 		private void Awake()
 		{
-			managers.Add(this);
-			items.RemoveAll(item => item == null);
-			foreach (InputItem item in items)
-			{
-				AddInput(item);
-			}
 			_inputTime.Init();
-		}
-
-		private void OnDestroy()
-		{
-			managers.Remove(this);
 		}
 
 		private void LateUpdate()
