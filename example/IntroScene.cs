@@ -21,8 +21,11 @@ namespace Example
 		static partial void PlaceIntro()
 		{
 			RegisterIntroPrefabs();
-			GameObject camera = Part("intro.camera", null, Vector3.zero);
+			// The title's camera shows it at the screen's scale (one unit a pixel), as the other scenes' cameras do,
+			// from in front of the riddle (z -50).
+			GameObject camera = Part("intro.camera", null, new Vector3(0f, 0f, -100f));
 			camera.AddComponent<Camera>().orthographic = true;
+			camera.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
 
 			GameObject root = new GameObject("IntroUI");
 			root.SetActive(false);
@@ -82,10 +85,10 @@ namespace Example
 			FeedbackViewController feedbackView = feedback.AddComponent<FeedbackViewController>();
 			feedbackView.ScrollView = feedback.GetComponentInChildren<tk2dUIScrollableArea>(true);
 			feedbackView.PrivacyPolicyView = Part("privacy.view", feedback, new Vector3(0f, -100f, 0f));
-			feedbackView.PrivacyPolicyButton = Sprite("privacy.button", feedback, new Vector3(0f, -300f, 0f)).AddComponent<tk2dBetterButton>();
+			feedbackView.PrivacyPolicyButton = Sprite("privacy.button", feedback, new Vector3(0f, -200f, 0f)).AddComponent<tk2dBetterButton>();
 			feedbackView.PrivacyPolicyButton.targetObject = feedback;
 			feedbackView.PrivacyPolicyButton.messageName = "DidPressPrivacyPolicyButton";
-			Button("feedback.link", feedback, new Vector3(0f, -400f, 0f), null, null).AddComponent<Hyperlink>().URL = "mailto:feedback@example.com";
+			Button("feedback.link", feedback, new Vector3(0f, -330f, 0f), null, null).AddComponent<Hyperlink>().URL = "mailto:feedback@example.com";
 			GameObject back = Button("back.button", intro.parentsMenu, new Vector3(-450f, 330f, 0f), root, "NavigateBack");
 			LocalizedTextMesh backLabel = Text("label", back, Vector3.zero).gameObject.AddComponent<LocalizedTextMesh>();
 			SetField(backLabel, "localizedStrings", new LocalizedTextMesh.LocalizedString[] {
@@ -104,22 +107,27 @@ namespace Example
 			intro.belowParentsRiddleCover = cover.AddComponent<FadeInPlane>();
 			intro.BackButton = Part("back.key", root, Vector3.zero).AddComponent<AndroidBackButtonBehaviour>();
 
-			// The other-apps view waits above the screen; its apps are filled in from the promotion config.
-			intro.OtherAppsView = Part("otherapps.view", root, new Vector3(0f, 1000f, 0f)).transform;
-			GameObject appsBack = Button("otherapps.back", intro.OtherAppsView.gameObject, new Vector3(-450f, 330f, 0f), root, "DismissOtherApps");
+			// The other-apps view waits above the screen, in front of the title; its apps are filled in from the
+			// promotion config. Shown, the view lies at y -1600, so its parts lie 1600 above it. The apps are laid
+			// out in four times the screen's units: they show at a quarter scale, the featured icons near the top
+			// of the screen and the first shelf below them; their scroll area's collider lies behind them.
+			intro.OtherAppsView = Part("otherapps.view", root, new Vector3(0f, 1000f, -10f)).transform;
+			GameObject appsBack = Button("otherapps.back", intro.OtherAppsView.gameObject, new Vector3(-450f, 1930f, 0f), root, "DismissOtherApps");
 			appsBack.GetComponent<Collider>().enabled = false;
 			appsBack.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 			intro.OtherAppsBackButton = appsBack.transform;
 			intro.OtherAppsViewLoadingLayer = Part("loading", intro.OtherAppsView.gameObject, Vector3.zero).transform;
-			intro.OtherAppsViewAppsLayer = Part("apps", intro.OtherAppsView.gameObject, Vector3.zero).transform;
+			intro.OtherAppsViewAppsLayer = Part("apps", intro.OtherAppsView.gameObject, new Vector3(0f, 2184f, 0f)).transform;
 			GameObject appsScroll = Part("apps.scroll", intro.OtherAppsViewAppsLayer.gameObject, Vector3.zero);
-			appsScroll.AddComponent<BoxCollider>().enabled = false;
+			appsScroll.AddComponent<BoxCollider>().center = new Vector3(0f, 0f, 1f);
+			appsScroll.GetComponent<BoxCollider>().enabled = false;
 			appsScroll.AddComponent<tk2dUIItem>();
 			intro.OtherAppsScrollviewContent = Part("apps.content", appsScroll, Vector3.zero).transform;
 			intro.Scrollview = appsScroll.AddComponent<tk2dUIScrollableArea>();
 			intro.Scrollview.contentContainer = intro.OtherAppsScrollviewContent.gameObject;
 			GameObject download = Sprite("download.button", intro.OtherAppsViewAppsLayer.gameObject, new Vector3(0f, -1300f, 0f));
 			SetField(intro, "downloadButton", download.AddComponent<tk2dBetterButton>());
+			intro.OtherAppsViewAppsLayer.localScale = new Vector3(0.25f, 0.25f, 1f);
 			PromotionWebView webView = Part("promotion.webview", intro.OtherAppsView.gameObject, Vector3.zero).AddComponent<PromotionWebView>();
 			SetField(intro, "promotionWebView", webView);
 
@@ -145,7 +153,7 @@ namespace Example
 			}
 			EngineHost.CreatePrefab("shelf.sprite").AddComponent<tk2dSprite>();
 			GameObject app = EngineHost.CreatePrefab("app.template");
-			app.AddComponent<tk2dSprite>();
+			app.AddComponent<tk2dSprite>().scale = new Vector3(300f, 300f, 1f);
 			Text("name", app, new Vector3(0f, -150f, 0f));
 			Part("icon.anchor", app, Vector3.zero);
 		}

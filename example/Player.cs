@@ -7,10 +7,13 @@ using Assets.scripts.game.view.menu;
 namespace Example
 {
 	/// <summary>
-	/// A host step of the start (no part of a scene): a player's touches. On the title they press
-	/// Play; in the ocean they drag the view towards the open sea and a herring from the fish tray
-	/// into the water, tap the locked herring puzzle in the puzzle tray (the purchase view opens; the
-	/// start answers no riddle and buys nothing), close that view and tap the free reef puzzle.
+	/// A host step of the start (no part of a scene): a player's touches. On the title they tap the
+	/// parents' button and a wrong answer to the riddle (the corner stays closed), then again and the
+	/// right answer; in the parents' corner the settings tab, the facts toggle (off and on again), a
+	/// language (German, then English again) and back; then Play. In the ocean they drag the view
+	/// towards the open sea and a herring from the fish tray into the water, tap the locked herring
+	/// puzzle in the puzzle tray (the purchase view opens; the start buys nothing), close that view
+	/// and tap the free reef puzzle.
 	/// </summary>
 	public class Player : MonoBehaviour
 	{
@@ -26,8 +29,25 @@ namespace Example
 				yield return null;
 			}
 			yield return new WaitForSeconds(1f);
+			IntroUIController intro = FindObjectOfType<IntroUIController>();
+			yield return Tap("parents.button");
+			yield return AnswerRiddle(false);
+			Debug.Log("[host] parents' corner shown: " + intro.Visible);
+			yield return Tap("parents.button");
+			yield return AnswerRiddle(true);
+			Debug.Log("[host] parents' corner shown: " + intro.Visible);
+			yield return Tap("settings.tap");
+			yield return Tap("facts.toggle");
+			Debug.Log("[host] ShowFacts " + PlayerPrefs.GetString("ShowFacts"));
+			yield return Tap("facts.toggle");
+			Debug.Log("[host] ShowFacts " + PlayerPrefs.GetString("ShowFacts"));
+			yield return Tap("German.button");
+			Debug.Log("[host] language " + Localization.DefaultLanguage);
+			yield return Tap("English.button");
+			Debug.Log("[host] language " + Localization.DefaultLanguage);
+			yield return Tap("back.button");
 			Debug.Log("[host] Play pressed");
-			GameObject.Find("play.button").GetComponent<tk2dButton>().SimulatePress();
+			yield return Tap("play.button");
 			while (FindObjectOfType<GameMenuItem>() == null)
 			{
 				yield return null;
@@ -51,9 +71,39 @@ namespace Example
 			yield return TapPuzzle("herring");
 			IAPViewBehaviour purchase = FindObjectOfType<IAPViewBehaviour>();
 			Debug.Log("[host] purchase view alpha " + purchase.GetComponent<CanvasGroup>().alpha + ", price label '" + purchase.GetComponentInChildren<Text>().text + "'");
-			purchase.transform.Find("close.button").GetComponent<Button>().SimulateClick();
+			Debug.Log("[host] tapping the purchase view's close button");
+			yield return Drag(purchase.transform.Find("close.button").position, null);
 			yield return new WaitForSeconds(1f);
+			Debug.Log("[host] purchase view alpha " + purchase.GetComponent<CanvasGroup>().alpha);
 			yield return TapPuzzle("reef");
+		}
+
+		/// <summary>A finger taps the title's object of that name where the title's camera shows it.</summary>
+		private static IEnumerator Tap(string name)
+		{
+			Camera title = GameObject.Find("intro.camera").GetComponent<Camera>();
+			Debug.Log("[host] tapping " + name);
+			yield return Drag(title.WorldToScreenPoint(GameObject.Find(name).transform.position), null);
+			yield return new WaitForSeconds(0.4f);
+		}
+
+		/// <summary>Reads the riddle's question and taps the right answer (or another number).</summary>
+		private static IEnumerator AnswerRiddle(bool right)
+		{
+			ParentsRiddle riddle = FindObjectOfType<ParentsRiddle>();
+			string question = riddle.transform.Find("question").GetComponent<TextMesh>().text;
+			string[] q = question.Split(' ');
+			string answer = (q[1] == "+" ? int.Parse(q[0]) + int.Parse(q[2]) : int.Parse(q[0]) * int.Parse(q[2])).ToString();
+			Debug.Log("[host] the riddle asks '" + question + "'");
+			foreach (tk2dButton button in riddle.GetComponentsInChildren<tk2dButton>())
+			{
+				string label = button.GetComponent<TextMesh>().text;
+				if (right ? label == answer : label != answer && label != "X")
+				{
+					yield return Tap(button.name);
+					yield break;
+				}
+			}
 		}
 
 		/// <summary>A finger taps the puzzle tray's icon where the menu camera shows it.</summary>

@@ -27,19 +27,23 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The purchase view prefab: a hidden panel (canvas group) with the buy button and the price
-		/// label, the close button and the loading dots; the buttons call the view as the inspector wires them.
+		/// The purchase view prefab: on an overlay canvas, a hidden panel (canvas group) with the buy button
+		/// and the price label, the close button at its top right and the loading dots; the buttons call the
+		/// view as the inspector wires them.
 		/// </summary>
 		private static void RegisterPurchaseView()
 		{
-			GameObject panel = AddChild(EngineHost.CreatePrefab("AndroidOnly/IAPCanvas"), "iap.view");
+			GameObject canvas = EngineHost.CreatePrefab("AndroidOnly/IAPCanvas");
+			canvas.AddComponent<RectTransform>();
+			canvas.AddComponent<Canvas>();
+			GameObject panel = AddChild(canvas, "iap.view");
 			CanvasGroup group = Group(panel);
 			IAPViewBehaviour view = panel.AddComponent<IAPViewBehaviour>();
 			GameObject interactions = AddChild(panel, "interactions");
 			SetField(view, "interactionsCanvasGroup", interactions.AddComponent<CanvasGroup>());
-			EngineHost.AddPersistentCall(UIButton(interactions, "buy.button").onClick, view, "BeginPurchase");
+			EngineHost.AddPersistentCall(UIButton(interactions, "buy.button", new Vector2(0f, -100f), new Vector2(300f, 100f)).onClick, view, "BeginPurchase");
 			SetField(view, "priceText", AddChild(interactions, "price").AddComponent<Text>());
-			Button close = UIButton(panel, "close.button");
+			Button close = UIButton(panel, "close.button", new Vector2(420f, 300f), new Vector2(80f, 80f));
 			close.interactable = false;
 			EngineHost.AddPersistentCall(close.onClick, view, "FadeOut");
 			GameObject loading = AddChild(panel, "loading");
@@ -66,9 +70,12 @@ namespace Example
 			return group;
 		}
 
-		private static Button UIButton(GameObject parent, string name)
+		/// <summary>A button's rect: its size around its place on the canvas (pixels from the canvas' centre).</summary>
+		private static Button UIButton(GameObject parent, string name, Vector2 place, Vector2 size)
 		{
 			GameObject button = AddChild(parent, name);
+			button.AddComponent<RectTransform>().sizeDelta = size;
+			button.transform.localPosition = place;
 			button.AddComponent<Image>();
 			return button.AddComponent<Button>();
 		}

@@ -25,7 +25,7 @@ namespace Game.Tests
 			Boot.Start();
 			EngineHost.RunFor(4f);
 			PlayerPrefs.SetString("ShowFacts", showFacts);
-			GameObject.Find("play.button").GetComponent<tk2dButton>().SimulatePress();
+			TitleScreenTests.Press("play.button");
 			EngineHost.RunFor(2f);
 			Prime31.FlurryAnalytics.loggedEvents.Clear();
 			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, (IEvent evt) => played.Add(((SoundEventData)evt.data).SoundID));

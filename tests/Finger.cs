@@ -18,5 +18,12 @@ namespace Game.Tests
 			EngineHost.TouchUp(0);
 			EngineHost.Step();
 		}
+
+		/// <summary>A finger taps the object where the camera shows it.</summary>
+		public static void Tap(Camera camera, GameObject target)
+		{
+			Vector2 point = camera.WorldToScreenPoint(target.transform.position);
+			Drag(point, point, 0);
+		}
 	}
 }

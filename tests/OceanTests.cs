@@ -28,7 +28,7 @@ namespace Game.Tests
 		private static aquariumController Play()
 		{
 			Prime31.FlurryAnalytics.loggedEvents.Clear();
-			GameObject.Find("play.button").GetComponent<tk2dButton>().SimulatePress();
+			TitleScreenTests.Press("play.button");
 			EngineHost.RunFor(2f);
 			return Object.FindObjectOfType<aquariumController>();
 		}
@@ -253,7 +253,8 @@ namespace Game.Tests
 			Boot.Start();
 			EngineHost.RunFor(4f);
 			TitleScreenTests.OpenParentsCorner();
-			GameObject.Find("save.toggle").GetComponent<tk2dButton>().SimulatePress();
+			TitleScreenTests.Press("settings.tap");
+			TitleScreenTests.Press("save.toggle");
 			EngineHost.PressKey(KeyCode.Escape);
 			EngineHost.RunFor(0.5f);
 			Play();

@@ -69,12 +69,18 @@ namespace Game.Tests
 			return Path.Combine(Application.persistentDataPath, "Persistent Stores", "Game");
 		}
 
+		/// <summary>A finger taps the purchase view's button where its canvas shows it (an overlay canvas: its UI lies in screen pixels).</summary>
+		private static void TapButton(string name)
+		{
+			Vector2 point = GameObject.Find(name).transform.position;
+			Finger.Drag(point, point, 0);
+		}
+
 		/// <summary>The purchase view's buy button, then the riddle answered as a grown-up would (or with a wrong number).</summary>
 		private static void BuyBehindTheRiddle(bool rightAnswer)
 		{
-			Assert.True(GameObject.Find("buy.button").GetComponent<Button>().SimulateClick());
-			EngineHost.Step();
-			TitleScreenTests.AnswerRiddle(rightAnswer);
+			TapButton("buy.button");
+			TitleScreenTests.AnswerRiddle(Camera.main, rightAnswer);
 			EngineHost.RunFor(1.5f);
 		}
 
@@ -138,7 +144,11 @@ namespace Game.Tests
 			Assert.True(Locked("orca"));
 			Tap(Item("orca"));
 			Assert.Null(shown);
-			Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<IAPViewBehaviour>().GetComponent<CanvasGroup>().alpha);
+			CanvasGroup view = UnityEngine.Object.FindObjectOfType<IAPViewBehaviour>().GetComponent<CanvasGroup>();
+			Assert.Equal(1f, view.alpha);
+			TapButton("close.button");
+			EngineHost.RunFor(1f);
+			Assert.Equal(0f, view.alpha);
 		}
 
 		[Fact]

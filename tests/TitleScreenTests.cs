@@ -33,28 +33,44 @@ namespace Game.Tests
 			return GameObject.Find(name).GetComponent<T>();
 		}
 
-		/// <summary>Answers the shown riddle as a grown-up would (or picks a wrong number).</summary>
-		internal static void AnswerRiddle(bool right)
+		private static Camera TitleCamera()
+		{
+			return GameObject.Find("intro.camera").GetComponent<Camera>();
+		}
+
+		/// <summary>A finger taps the title screen's object of that name where the title's camera shows it.</summary>
+		internal static void Press(string name)
+		{
+			Finger.Tap(TitleCamera(), GameObject.Find(name));
+		}
+
+		/// <summary>Reads the shown riddle and taps its answer as a grown-up would (or a wrong number), where the camera shows it.</summary>
+		internal static void AnswerRiddle(Camera camera, bool right)
 		{
 			ParentsRiddle riddle = UnityEngine.Object.FindObjectOfType<ParentsRiddle>();
-			string[] q = riddle.Question.Split(' ');
+			string[] q = riddle.transform.Find("question").GetComponent<TextMesh>().text.Split(' ');
 			int a = int.Parse(q[0]), b = int.Parse(q[2]);
 			string answer = (q[1] == "+" ? a + b : a * b).ToString();
-			string[] labels = riddle.AnswerLabels;
-			string pressed = right ? answer : labels[(Array.IndexOf(labels, answer) + 1) % labels.Length];
 			foreach (tk2dButton button in riddle.GetComponentsInChildren<tk2dButton>())
 			{
-				if (button.GetComponent<TextMesh>().text == pressed)
+				string label = button.GetComponent<TextMesh>().text;
+				if (right ? label == answer : label != answer && label != "X")
 				{
-					button.SimulatePress();
+					Finger.Tap(camera, button.gameObject);
+					break;
 				}
 			}
 			EngineHost.RunFor(0.5f);
 		}
 
+		internal static void AnswerRiddle(bool right)
+		{
+			AnswerRiddle(TitleCamera(), right);
+		}
+
 		internal static void OpenParentsCorner()
 		{
-			Find<tk2dButton>("parents.button").SimulatePress();
+			Press("parents.button");
 			AnswerRiddle(true);
 		}
 
@@ -105,11 +121,17 @@ namespace Game.Tests
 			Assert.Equal(intro.titleMenu.transform.position.y, intro.parentsMenu.transform.position.y);
 			Assert.True(intro.musicButton.State);
 			Assert.False(intro.saveButton.State);
-			Find<tk2dButton>("music.toggle").SimulatePress();
+			// The play tab shows: the hidden settings and feedback views take no taps.
+			Press("music.toggle");
+			Press("feedback.link");
+			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.PlayMusicKey));
+			Assert.Empty(EngineHost.OpenedURLs);
+			Press("settings.tap");
+			Press("music.toggle");
 			EngineHost.Step(2);
 			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.PlayMusicKey));
 			Assert.Null(GameObject.Find("SoundFX").transform.Find("surf"));
-			Find<tk2dButton>("feedback.tap").SimulatePress();
+			Press("feedback.tap");
 			Assert.Equal(1f, Find<tkViewCollection>("feedback.collection").Alpha);
 			Assert.Equal(0f, Find<tkViewCollection>("play.collection").Alpha);
 		}
@@ -121,16 +143,19 @@ namespace Game.Tests
 			OpenTitle();
 			OpenParentsCorner();
 
-			Find<tk2dButton>("German.button").SimulatePress();
+			Press("settings.tap");
+			Press("German.button");
 
 			Assert.Equal(SystemLanguage.German, Localization.DefaultLanguage);
 			Assert.Equal("True", PlayerPrefs.GetString("OverrideSystemLanguageKey"));
 			Assert.Equal("German", PlayerPrefs.GetString("OverridenLanguageIndexKey"));
 			Assert.False(Find<tkToggleButton>("English.button").State);
 			Assert.Equal("settings-german", Find<tk2dSprite>("music.label").Collection.name);
-			Find<tk2dButton>("back.button").SimulatePress();
+			Press("back.button");
+			EngineHost.RunFor(0.5f);
 			Assert.Equal("Zurück", Find<TextMesh>("label").text);
-			Find<tk2dButton>("English.button").SimulatePress();
+			OpenParentsCorner();
+			Press("English.button");
 			Assert.False(PlayerPrefs.HasKey("OverrideSystemLanguageKey"));
 			Assert.False(PlayerPrefs.HasKey("OverridenLanguageIndexKey"));
 		}
@@ -143,11 +168,11 @@ namespace Game.Tests
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
 
-			Find<tk2dButton>("otherapps.button").SimulatePress();
+			Press("otherapps.button");
 			EngineHost.RunFor(0.5f);
 
 			Assert.True(intro.OtherAppsViewAppsLayer.gameObject.activeSelf);
-			Assert.True(PromotedApp(intro, "Tides").SimulatePress());
+			Finger.Tap(TitleCamera(), PromotedApp(intro, "Tides").gameObject);
 			EngineHost.Step(2);
 			Assert.Empty(EngineHost.OpenedURLs);
 			AnswerRiddle(true);
@@ -162,13 +187,15 @@ namespace Game.Tests
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
 
-			Find<tk2dButton>("parents.button").SimulatePress();
+			Press("parents.button");
 			AnswerRiddle(false);
 			Assert.False(intro.Visible);
 			Assert.False(intro.parentsRiddle.activeSelf);
 			Assert.NotEqual(intro.titleMenu.transform.position.y, intro.parentsMenu.transform.position.y);
 
-			PromotedApp(intro, "Tides").SimulatePress();
+			Press("otherapps.button");
+			EngineHost.RunFor(0.5f);
+			Finger.Tap(TitleCamera(), PromotedApp(intro, "Tides").gameObject);
 			EngineHost.Step(2);
 			AnswerRiddle(false);
 			Assert.Empty(EngineHost.OpenedURLs);
@@ -200,11 +227,12 @@ namespace Game.Tests
 			Boot.Start();
 			OpenTitle();
 			OpenParentsCorner();
-			Find<tk2dButton>("save.toggle").SimulatePress();
+			Press("settings.tap");
+			Press("save.toggle");
 			Assert.Equal("True", PlayerPrefs.GetString(IntroUIController.SaveOceanKey));
 			PlayerPrefs.SetString("fishcollection", ",reef");
 
-			Find<tk2dButton>("save.toggle").SimulatePress();
+			Press("save.toggle");
 
 			Assert.Equal("False", PlayerPrefs.GetString(IntroUIController.SaveOceanKey));
 			Assert.Equal("", PlayerPrefs.GetString("fishcollection"));
@@ -219,7 +247,8 @@ namespace Game.Tests
 			Assert.Equal(SystemLanguage.English, Localization.DefaultLanguage);
 			Assert.True(Find<tkToggleButton>("English.button").State);
 			OpenParentsCorner();
-			Find<tk2dButton>("German.button").SimulatePress();
+			Press("settings.tap");
+			Press("German.button");
 			Assert.Equal("Italian", PlayerPrefs.GetString("OverridenBaseLanguageIndexKey"));
 
 			Boot.Restart();
@@ -264,8 +293,7 @@ namespace Game.Tests
 			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, (IEvent e) => sound = ((SoundEventData)e.data).SoundID);
 			GameScene.MAIN.contextDispatcher.AddListener(MainEvent.SHOW_GAME_MENU, (IEvent e) => showMenu = sound == "title_play");
 
-			Find<tk2dButton>("play.button").SimulatePress();
-			EngineHost.Step(1);
+			Press("play.button");
 
 			Assert.True(showMenu);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<IntroUIController>());

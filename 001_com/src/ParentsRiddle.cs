@@ -27,30 +27,6 @@ public class ParentsRiddle : MonoBehaviour
 	private int rightAnswerIndex = -1;
 	private bool waitingForAnswer;
 
-	/// <summary>
-	/// The question as shown.
-	/// </summary>
-	public string Question
-	{
-		get { return this.questionText != null ? this.questionText.text : string.Empty; }
-	}
-
-	/// <summary>
-	/// The numbers shown on the answer buttons, in button order (a copy).
-	/// </summary>
-	public string[] AnswerLabels
-	{
-		get
-		{
-			string[] labels = new string[AnswerCount];
-			for (int i = 0; i < AnswerCount; i++)
-			{
-				labels[i] = this.answerTexts != null && this.answerTexts[i] != null ? this.answerTexts[i].text : string.Empty;
-			}
-			return labels;
-		}
-	}
-
 	private void Awake()
 	{
 		this.BuildParts();
@@ -60,20 +36,6 @@ public class ParentsRiddle : MonoBehaviour
 	{
 		this.BuildParts();
 		this.AskNewQuestion();
-	}
-
-	/// <summary>
-	/// Presses the answer button at the index (what the buttons do when tapped). Ignored while
-	/// the riddle is hidden or already answered.
-	/// </summary>
-	public void Answer(int index)
-	{
-		if (!this.waitingForAnswer || !this.isActiveAndEnabled || index < 0 || index >= AnswerCount)
-		{
-			return;
-		}
-		this.waitingForAnswer = false;
-		this.SendResult(index == this.rightAnswerIndex);
 	}
 
 	// Sent by the close button unless a caller has given that button another target.
@@ -89,7 +51,12 @@ public class ParentsRiddle : MonoBehaviour
 
 	private void AnswerButtonPressed(tk2dButton button)
 	{
-		this.Answer(System.Array.IndexOf(this.answerButtons, button));
+		if (!this.waitingForAnswer)
+		{
+			return;
+		}
+		this.waitingForAnswer = false;
+		this.SendResult(System.Array.IndexOf(this.answerButtons, button) == this.rightAnswerIndex);
 	}
 
 	private void SendResult(bool solved)

@@ -3,13 +3,13 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A tk2d button that tells a finished tap from an aborted one. Going down shows buttonDownSprite;
-/// a release over the button shows buttonPressedSprite for pressedWaitTime and then
-/// buttonUpSprite, raises ButtonUpInsideEvent and sends messageName to targetObject; a release
-/// outside only shows buttonUpSprite. An empty sprite name leaves the sprite as it is. Nothing taps
-/// it here, as with tk2dButton: the host or a test presses it with SimulatePress(), or with
-/// SimulateDown() and then SimulateUp(inside). A disabled button, one on an inactive object or one
-/// whose collider is switched off takes no press.
+/// A tk2d button that tells a finished tap from an aborted one. A finger going down on it shows
+/// buttonDownSprite; lifting it over the button shows buttonPressedSprite for pressedWaitTime and
+/// then buttonUpSprite, raises ButtonUpInsideEvent and sends messageName to targetObject; lifting it
+/// elsewhere only shows buttonUpSprite. An empty sprite name leaves the sprite as it is. The finger
+/// is seen through the camera that shows the button (its culling mask holds the button's layer and
+/// the button lies in its view), and only the nearest collider along that camera's ray takes it, so
+/// a disabled button, one on an inactive object or one whose collider is switched off takes none.
 /// </summary>
 public class tk2dBetterButton : MonoBehaviour
 {
@@ -33,57 +33,49 @@ public class tk2dBetterButton : MonoBehaviour
 	
 	public event Action<tk2dBetterButton> ButtonUpInsideEvent;
 	
-	private bool down;
+	// The finger that went down on the button, or -1.
+	private int fingerId = -1;
 	
 	private Coroutine showUpSprite;
 	
 	void OnDisable()
 	{
-		down = false;
+		fingerId = -1;
 	}
 	
-	/// <summary>
-	/// A finger goes down on the button and lifts over it. Returns whether the press was taken.
-	/// </summary>
-	public bool SimulatePress()
+	void Update()
 	{
-		return SimulateDown() && SimulateUp(true);
-	}
-	
-	/// <summary>
-	/// A finger goes down on the button. Returns whether the button took it.
-	/// </summary>
-	public bool SimulateDown()
-	{
-		if (!CanBePressed())
+		foreach (Touch touch in Input.touches)
 		{
-			return false;
+			if (touch.phase == TouchPhase.Began && fingerId < 0 && IsTouched(touch.position))
+			{
+				Down(touch.fingerId);
+			}
+			else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == fingerId)
+			{
+				fingerId = -1;
+				Up(touch.phase == TouchPhase.Ended && IsTouched(touch.position));
+			}
 		}
+	}
+	
+	private void Down(int finger)
+	{
 		if (showUpSprite != null)
 		{
 			StopCoroutine(showUpSprite);
 			showUpSprite = null;
 		}
-		down = true;
+		fingerId = finger;
 		ShowSprite(buttonDownSprite);
-		return true;
 	}
 	
-	/// <summary>
-	/// The finger that went down lifts, over the button (inside) or away from it. Returns whether a
-	/// press ended here.
-	/// </summary>
-	public bool SimulateUp(bool inside)
+	private void Up(bool inside)
 	{
-		if (!down)
-		{
-			return false;
-		}
-		down = false;
-		if (!inside || !CanBePressed())
+		if (!inside)
 		{
 			ShowSprite(buttonUpSprite);
-			return false;
+			return;
 		}
 		ShowSprite(buttonPressedSprite);
 		showUpSprite = StartCoroutine(ShowUpSpriteAfterWait());
@@ -95,17 +87,31 @@ public class tk2dBetterButton : MonoBehaviour
 		{
 			targetObject.SendMessage(messageName, SendMessageOptions.DontRequireReceiver);
 		}
-		return true;
 	}
 	
-	private bool CanBePressed()
+	/// <summary>
+	/// Whether the nearest collider under the screen point, seen through the camera that shows the
+	/// button, is the button's own.
+	/// </summary>
+	private bool IsTouched(Vector2 screenPoint)
 	{
-		if (!enabled || !gameObject.activeInHierarchy)
+		Camera view = null;
+		foreach (Camera camera in Camera.allCameras)
+		{
+			Vector3 point = camera.WorldToViewportPoint(transform.position);
+			bool shown = point.x >= 0f && point.x <= 1f && point.y >= 0f && point.y <= 1f && point.z >= camera.nearClipPlane && point.z <= camera.farClipPlane;
+			if (shown && (camera.cullingMask & (1 << gameObject.layer)) != 0 && (view == null || camera.depth > view.depth))
+			{
+				view = camera;
+			}
+		}
+		if (view == null)
 		{
 			return false;
 		}
-		Collider buttonCollider = GetComponent<Collider>();
-		return buttonCollider == null || buttonCollider.enabled;
+		Ray ray = view.ScreenPointToRay(screenPoint);
+		RaycastHit hit;
+		return Physics.Raycast(ray.origin, ray.direction, out hit, view.farClipPlane, view.cullingMask) && hit.collider.gameObject == gameObject;
 	}
 	
 	private IEnumerator ShowUpSpriteAfterWait()

@@ -7,6 +7,8 @@ using UnityEngine;
 /// becomes that element's alpha. Elements under the collection, inactive ones included, are
 /// covered; ones added later (reloaded content) take the current Alpha in the next LateUpdate.
 /// Sprites take it through their colour, texts through their renderer's material colour.
+/// A hidden collection (Alpha 0) takes no taps: it switches its colliders off, and on again when
+/// it shows.
 /// </summary>
 public class tkViewCollection : MonoBehaviour
 {
@@ -14,6 +16,9 @@ public class tkViewCollection : MonoBehaviour
 	private float alpha = 1f;
 	
 	private Dictionary<Component, float> ownAlphas = new Dictionary<Component, float>();
+	
+	// Colliders switched off while hidden (ones switched off by others stay off).
+	private List<Collider> hiddenColliders = new List<Collider>();
 	
 	public float Alpha
 	{
@@ -70,6 +75,29 @@ public class tkViewCollection : MonoBehaviour
 				Color color = textRenderer.material.color;
 				color.a = ownAlphas[text] * alpha;
 				textRenderer.material.color = color;
+			}
+		}
+		
+		if (alpha > 0f)
+		{
+			foreach (Collider hidden in hiddenColliders)
+			{
+				if (hidden != null)
+				{
+					hidden.enabled = true;
+				}
+			}
+			hiddenColliders.Clear();
+		}
+		else
+		{
+			foreach (Collider element in GetComponentsInChildren<Collider>(true))
+			{
+				if (element.enabled)
+				{
+					element.enabled = false;
+					hiddenColliders.Add(element);
+				}
 			}
 		}
 		

@@ -1,5 +1,7 @@
-// Stand-in for 2D Toolkit (not the plug-in): the tk2d button. Nothing taps it here: the host or a test presses it by
-// calling SimulatePress(), which raises ButtonPressedEvent and sends messageName to targetObject.
+// Stand-in for 2D Toolkit (not the plug-in): the tk2d button. A touch that begins on the button's collider and ends
+// on it presses the button: ButtonPressedEvent, then messageName sent to targetObject. The touch is seen through
+// the camera that shows the button (its culling mask holds the button's layer and the button lies in its view), and
+// only the nearest collider along that camera's ray takes it.
 using UnityEngine;
 
 public class tk2dButton : MonoBehaviour
@@ -12,14 +14,35 @@ public class tk2dButton : MonoBehaviour
 
 	public event ButtonHandler ButtonPressedEvent;
 
-	// Presses the button as a tap would. A disabled button or one on an inactive object ignores it;
-	// the return value says whether the press was taken.
-	public bool SimulatePress()
+	// The finger that went down on the button, or -1.
+	private int fingerId = -1;
+
+	void OnDisable()
 	{
-		if (!enabled || !gameObject.activeInHierarchy)
+		fingerId = -1;
+	}
+
+	void Update()
+	{
+		foreach (Touch touch in Input.touches)
 		{
-			return false;
+			if (touch.phase == TouchPhase.Began && fingerId < 0 && IsTouched(touch.position))
+			{
+				fingerId = touch.fingerId;
+			}
+			else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == fingerId)
+			{
+				fingerId = -1;
+				if (touch.phase == TouchPhase.Ended && IsTouched(touch.position))
+				{
+					Press();
+				}
+			}
 		}
+	}
+
+	private void Press()
+	{
 		if (ButtonPressedEvent != null)
 		{
 			ButtonPressedEvent(this);
@@ -28,6 +51,28 @@ public class tk2dButton : MonoBehaviour
 		{
 			targetObject.SendMessage(messageName, SendMessageOptions.DontRequireReceiver);
 		}
-		return true;
+	}
+
+	// Whether the nearest collider under the screen point, seen through the camera that shows the
+	// button, is the button's own.
+	private bool IsTouched(Vector2 screenPoint)
+	{
+		Camera view = null;
+		foreach (Camera camera in Camera.allCameras)
+		{
+			Vector3 point = camera.WorldToViewportPoint(transform.position);
+			bool shown = point.x >= 0f && point.x <= 1f && point.y >= 0f && point.y <= 1f && point.z >= camera.nearClipPlane && point.z <= camera.farClipPlane;
+			if (shown && (camera.cullingMask & (1 << gameObject.layer)) != 0 && (view == null || camera.depth > view.depth))
+			{
+				view = camera;
+			}
+		}
+		if (view == null)
+		{
+			return false;
+		}
+		Ray ray = view.ScreenPointToRay(screenPoint);
+		RaycastHit hit;
+		return Physics.Raycast(ray.origin, ray.direction, out hit, view.farClipPlane, view.cullingMask) && hit.collider.gameObject == gameObject;
 	}
 }

@@ -1,5 +1,5 @@
-// Engine stand-in: UnityEngine.UI.Selectable and Button (nothing is drawn; keeps the interactable flag; a test
-// clicks a button with SimulateClick()).
+// Engine stand-in: UnityEngine.UI.Selectable and Button (nothing is drawn; keeps the interactable flag). A touch
+// that begins and ends inside the button's rect on its canvas clicks it.
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -31,26 +31,53 @@ namespace UnityEngine.UI
 			set { onClickValue = value; }
 		}
 
-		/// <summary>
-		/// Clicks the button as a tap would: onClick runs unless the button is inactive, disabled or
-		/// not interactable, or a CanvasGroup above it is not interactable. Returns whether it ran.
-		/// </summary>
-		public bool SimulateClick()
+		// The finger that went down on the button, or -1.
+		private int fingerId = -1;
+
+		protected override void OnDisable()
 		{
-			if (!IsActive() || !interactable)
+			base.OnDisable();
+			fingerId = -1;
+		}
+
+		private void Update()
+		{
+			foreach (Touch touch in Input.touches)
+			{
+				if (touch.phase == TouchPhase.Began && fingerId < 0 && TakesTap(touch.position))
+				{
+					fingerId = touch.fingerId;
+				}
+				else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == fingerId)
+				{
+					fingerId = -1;
+					if (touch.phase == TouchPhase.Ended && TakesTap(touch.position))
+					{
+						onClickValue.Invoke();
+					}
+				}
+			}
+		}
+
+		// Whether the screen point lies inside the button's rect on its canvas (whose UI lies in screen
+		// pixels) while the button is interactable and every CanvasGroup above it is interactable and
+		// blocks raycasts.
+		private bool TakesTap(Vector2 screenPoint)
+		{
+			RectTransform rect = transform as RectTransform;
+			if (!interactable || rect == null || GetComponentInParent<Canvas>() == null)
 			{
 				return false;
 			}
 			for (Transform t = transform; t != null; t = t.parent)
 			{
 				CanvasGroup group = t.GetComponent<CanvasGroup>();
-				if (group != null && !group.interactable)
+				if (group != null && (!group.interactable || !group.blocksRaycasts))
 				{
 					return false;
 				}
 			}
-			onClickValue.Invoke();
-			return true;
+			return rect.rect.Contains(rect.InverseTransformPoint(screenPoint));
 		}
 	}
 }

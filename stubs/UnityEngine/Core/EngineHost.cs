@@ -677,11 +677,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame: Start, FixedUpdate, physics, Update, Invoke and coroutines, scene loads, LateUpdate, end of frame, destroys.</summary>
+		/// <summary>Runs one frame: canvases laid over the screen, Start, FixedUpdate, physics, Update, Invoke and coroutines, scene loads, LateUpdate, end of frame, destroys.</summary>
 		public static void Step()
 		{
 			Time.Advance(FixedTimeStep);
 			Input.BeginFrame();
+			Canvas.PlaceAll();
 			RunStarts();
 			if (Time.timeScale > 0f)
 			{
