@@ -42,6 +42,6 @@ public static class GooglePlayDownloader
 	public static void FetchOBB()
 	{
 		fetchRequests++;
-		Debug.Log("GooglePlayDownloader: no download service is present; the expansion file is not fetched.");
+		Debug.Log("GooglePlayDownloader: no download service is present; the fetch request is counted and the host places the file as the download would.");
 	}
 }
