@@ -33,8 +33,7 @@ namespace Game.Tests
 
 		private static void Tap(FactsBubble bubble)
 		{
-			Vector2 at = GameObject.Find("aquarium.camera").GetComponent<Camera>().WorldToScreenPoint(bubble.transform.position);
-			Finger.Drag(at, at, 0);
+			Finger.Tap(GameObject.Find("aquarium.camera").GetComponent<Camera>(), bubble.gameObject);
 		}
 
 		[Fact]

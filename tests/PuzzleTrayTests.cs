@@ -47,10 +47,7 @@ namespace Game.Tests
 		/// <summary>A finger taps the object where the menu camera shows it.</summary>
 		private static void Tap(GameObject target)
 		{
-			Camera camera = GameObject.Find("menu.mainCamera").GetComponent<Camera>();
-			EngineHost.TouchDown(0, camera.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			EngineHost.TouchUp(0);
+			Finger.Tap(GameObject.Find("menu.mainCamera").GetComponent<Camera>(), target);
 			EngineHost.RunFor(1f);
 		}
 
