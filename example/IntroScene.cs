@@ -21,11 +21,11 @@ namespace Example
 		static partial void PlaceIntro()
 		{
 			RegisterIntroPrefabs();
-			// The title's camera shows it at the screen's scale (one unit a pixel), as the other scenes' cameras do,
-			// from in front of the riddle (z -50).
+			// The title's camera shows 1536 units high (2048 across on a 4:3 screen), as the ocean's menu camera does,
+			// the units the other-apps view is laid out in; it looks from in front of the riddle (z -50).
 			GameObject camera = Part("intro.camera", null, new Vector3(0f, 0f, -100f));
 			camera.AddComponent<Camera>().orthographic = true;
-			camera.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
+			camera.GetComponent<Camera>().orthographicSize = 768f;
 
 			GameObject root = new GameObject("IntroUI");
 			root.SetActive(false);
@@ -39,21 +39,22 @@ namespace Example
 
 			// The title: play, the parents' button and the other-apps button with its preview.
 			intro.titleMenu = Part("title.menu", root, Vector3.zero);
-			Button("play.button", intro.titleMenu, new Vector3(0f, -200f, 0f), root, "Play");
-			intro.parentsButton = Button("parents.button", intro.titleMenu, new Vector3(-450f, 330f, 0f), root, "PresentParentsView");
-			intro.otherAppsButton = Button("otherapps.button", intro.titleMenu, new Vector3(400f, 300f, 0f), root, "PresentOtherApps");
+			Button("play.button", intro.titleMenu, new Vector3(0f, -400f, 0f), root, "Play");
+			intro.parentsButton = Button("parents.button", intro.titleMenu, new Vector3(-900f, 660f, 0f), root, "PresentParentsView");
+			intro.otherAppsButton = Button("otherapps.button", intro.titleMenu, new Vector3(800f, 600f, 0f), root, "PresentOtherApps");
 			MoveTransform slide = intro.otherAppsButton.AddComponent<MoveTransform>();
 			slide.inPosition = intro.otherAppsButton.transform.localPosition;
-			slide.outPosition = slide.inPosition + new Vector3(0f, 500f, 0f);
+			slide.outPosition = slide.inPosition + new Vector3(0f, 1000f, 0f);
 			Part("background.anchor", intro.otherAppsButton, Vector3.zero);
-			intro.otherAppsButtonTitle = Text("title", intro.otherAppsButton, new Vector3(0f, -120f, 0f));
+			intro.otherAppsButtonTitle = Text("title", intro.otherAppsButton, new Vector3(0f, -240f, 0f));
 			intro.introCover = Part("intro.cover", root, Vector3.zero);
 
-			// The parents' corner waits below the screen until the riddle is solved.
-			intro.parentsMenu = Part("parents.menu", root, new Vector3(0f, -1600f, 0f));
+			// The parents' corner waits below the screen until the riddle is solved. It lies in front of the
+			// other-apps view (z -10), whose list may reach down onto the screen while that view is away.
+			intro.parentsMenu = Part("parents.menu", root, new Vector3(0f, -1600f, -20f));
 			foreach (string tab in CornerTabs)
 			{
-				Button(tab + ".tap", intro.parentsMenu, new Vector3(-300f + 200f * System.Array.IndexOf(CornerTabs, tab), 300f, 0f), null, null);
+				Button(tab + ".tap", intro.parentsMenu, new Vector3(-600f + 400f * System.Array.IndexOf(CornerTabs, tab), 600f, 0f), null, null);
 				GameObject collection = Part(tab + ".collection", intro.parentsMenu, Vector3.zero);
 				collection.AddComponent<tkViewCollection>();
 				GameObject scroll = Part(tab + ".scroll", collection, Vector3.zero);
@@ -74,25 +75,25 @@ namespace Example
 				entry.Collection.name = "settings-" + language.ToString().ToLower();
 				labels.LocalizedCollections.Add(entry);
 			}
-			intro.musicButton = Toggle("music", settings, 100f, labels);
+			intro.musicButton = Toggle("music", settings, 200f, labels);
 			intro.voiceOverButton = Toggle("voiceover", settings, 0f, labels);
-			intro.factsButton = Toggle("facts", settings, -100f, labels);
-			intro.saveButton = Toggle("save", settings, -200f, labels);
-			GameObject languages = Part("languages", settings, new Vector3(0f, -320f, 0f));
+			intro.factsButton = Toggle("facts", settings, -200f, labels);
+			intro.saveButton = Toggle("save", settings, -400f, labels);
+			GameObject languages = Part("languages", settings, new Vector3(0f, -640f, 0f));
 			foreach (SystemLanguage language in Localization.SupportedLanguages)
 			{
-				Button(language + ".button", languages, new Vector3(-375f + 150f * languages.transform.childCount, 0f, 0f), null, null).AddComponent<tkToggleButton>();
+				Button(language + ".button", languages, new Vector3(-750f + 300f * languages.transform.childCount, 0f, 0f), null, null).AddComponent<tkToggleButton>();
 			}
 			languages.AddComponent<LanguageButtonGroup>();
 			GameObject feedback = intro.parentsMenu.transform.Find("feedback.collection").gameObject;
 			FeedbackViewController feedbackView = feedback.AddComponent<FeedbackViewController>();
 			feedbackView.ScrollView = feedback.GetComponentInChildren<tk2dUIScrollableArea>(true);
-			feedbackView.PrivacyPolicyView = Part("privacy.view", feedback, new Vector3(0f, -100f, 0f));
-			feedbackView.PrivacyPolicyButton = Sprite("privacy.button", feedback, new Vector3(0f, -200f, 0f)).AddComponent<tk2dBetterButton>();
+			feedbackView.PrivacyPolicyView = Part("privacy.view", feedback, new Vector3(0f, -200f, 0f));
+			feedbackView.PrivacyPolicyButton = Sprite("privacy.button", feedback, new Vector3(0f, -400f, 0f)).AddComponent<tk2dBetterButton>();
 			feedbackView.PrivacyPolicyButton.targetObject = feedback;
 			feedbackView.PrivacyPolicyButton.messageName = "DidPressPrivacyPolicyButton";
-			Button("feedback.link", feedback, new Vector3(0f, -330f, 0f), null, null).AddComponent<Hyperlink>().URL = "mailto:feedback@example.com";
-			GameObject back = Button("back.button", intro.parentsMenu, new Vector3(-450f, 330f, 0f), root, "NavigateBack");
+			Button("feedback.link", feedback, new Vector3(0f, -660f, 0f), null, null).AddComponent<Hyperlink>().URL = "mailto:feedback@example.com";
+			GameObject back = Button("back.button", intro.parentsMenu, new Vector3(-900f, 660f, 0f), root, "NavigateBack");
 			LocalizedTextMesh backLabel = Text("label", back, Vector3.zero).gameObject.AddComponent<LocalizedTextMesh>();
 			SetField(backLabel, "localizedStrings", new LocalizedTextMesh.LocalizedString[] {
 				Label(SystemLanguage.English, "Back"), Label(SystemLanguage.German, "Zurück"), Label(SystemLanguage.French, "Retour"),
@@ -111,26 +112,28 @@ namespace Example
 			intro.BackButton = Part("back.key", root, Vector3.zero).AddComponent<AndroidBackButtonBehaviour>();
 
 			// The other-apps view waits above the screen, in front of the title; its apps are filled in from the
-			// promotion config. Shown, the view lies at y -1600, so its parts lie 1600 above it. The apps are laid
-			// out in four times the screen's units: they show at a quarter scale, the featured icons near the top
-			// of the screen and the first shelf below them; their scroll area's collider lies behind them.
+			// promotion config. Shown, the view lies at y -1600, so its parts lie 1600 above it. The apps' window
+			// reaches from y 700 to the screen's bottom: the list's top (the featured apps and the download button)
+			// shows first and a drag brings the categories' shelves up. The scroll area's collider is fitted to the
+			// window's background (its item's bounds leave the list out) and lies behind the list.
 			intro.OtherAppsView = Part("otherapps.view", root, new Vector3(0f, 1000f, -10f)).transform;
-			GameObject appsBack = Button("otherapps.back", intro.OtherAppsView.gameObject, new Vector3(-450f, 1930f, 0f), root, "DismissOtherApps");
+			GameObject appsBack = Button("otherapps.back", intro.OtherAppsView.gameObject, new Vector3(-900f, 2260f, 0f), root, "DismissOtherApps");
 			appsBack.GetComponent<Collider>().enabled = false;
 			appsBack.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 			intro.OtherAppsBackButton = appsBack.transform;
 			intro.OtherAppsViewLoadingLayer = Part("loading", intro.OtherAppsView.gameObject, Vector3.zero).transform;
-			intro.OtherAppsViewAppsLayer = Part("apps", intro.OtherAppsView.gameObject, new Vector3(0f, 2184f, 0f)).transform;
+			intro.OtherAppsViewAppsLayer = Part("apps", intro.OtherAppsView.gameObject, new Vector3(0f, 2300f, 0f)).transform;
 			GameObject appsScroll = Part("apps.scroll", intro.OtherAppsViewAppsLayer.gameObject, Vector3.zero);
 			appsScroll.AddComponent<BoxCollider>().center = new Vector3(0f, 0f, 1f);
 			appsScroll.GetComponent<BoxCollider>().enabled = false;
-			appsScroll.AddComponent<tk2dUIItem>();
 			intro.OtherAppsScrollviewContent = Part("apps.content", appsScroll, Vector3.zero).transform;
+			appsScroll.AddComponent<tk2dUIItem>().editorIgnoreBounds = new Transform[] { intro.OtherAppsScrollviewContent };
+			Part("apps.window", appsScroll, new Vector3(0f, -734f, 2f)).AddComponent<tk2dSprite>().scale = new Vector3(2048f, 1468f, 1f);
 			intro.Scrollview = appsScroll.AddComponent<tk2dUIScrollableArea>();
 			intro.Scrollview.contentContainer = intro.OtherAppsScrollviewContent.gameObject;
-			GameObject download = Sprite("download.button", intro.OtherAppsViewAppsLayer.gameObject, new Vector3(0f, -1300f, 0f));
+			intro.Scrollview.VisibleAreaLength = 1468f;
+			GameObject download = Sprite("download.button", intro.OtherAppsScrollviewContent.gameObject, new Vector3(0f, -1300f, 0f));
 			SetField(intro, "downloadButton", download.AddComponent<tk2dBetterButton>());
-			intro.OtherAppsViewAppsLayer.localScale = new Vector3(0.25f, 0.25f, 1f);
 			PromotionWebView webView = Part("promotion.webview", intro.OtherAppsView.gameObject, Vector3.zero).AddComponent<PromotionWebView>();
 			SetField(intro, "promotionWebView", webView);
 
@@ -183,7 +186,7 @@ namespace Example
 		private static GameObject Sprite(string name, GameObject parent, Vector3 localPosition)
 		{
 			GameObject sprite = Part(name, parent, localPosition);
-			sprite.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+			sprite.AddComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
 			sprite.AddComponent<tk2dSprite>();
 			return sprite;
 		}
@@ -201,8 +204,8 @@ namespace Example
 		/// <summary>A setting: its localized label sprite, laid out left of its on/off toggle.</summary>
 		private static tkToggleButton Toggle(string name, GameObject parent, float y, LocalizedSpriteCollectionGoup labels)
 		{
-			GameObject toggle = Button(name + ".toggle", parent, new Vector3(200f, y, 0f), null, null);
-			GameObject label = Part(name + ".label", parent, new Vector3(-200f, y, 0f));
+			GameObject toggle = Button(name + ".toggle", parent, new Vector3(400f, y, 0f), null, null);
+			GameObject label = Part(name + ".label", parent, new Vector3(-400f, y, 0f));
 			label.AddComponent<tk2dSprite>().SetSprite(name);
 			label.AddComponent<LayoutToggleButton>().toggleButton = toggle.GetComponent<tk2dSprite>();
 			label.AddComponent<LocalizedTK2dSprite>().LocalizedCollectionsBundle = labels;

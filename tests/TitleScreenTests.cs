@@ -74,24 +74,41 @@ namespace Game.Tests
 			AnswerRiddle(true);
 		}
 
-		/// <summary>Serves the promotion config (one category with one app) and its images from a folder.</summary>
-		private static void ServePromotion(string appName)
+		/// <summary>Serves the promotion config (one category with one app, or a second category holding the others) and its images from a folder.</summary>
+		private static void ServePromotion(string appName, params string[] secondCategory)
 		{
 			string root = Path.Combine(Path.GetTempPath(), "ocean-game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(root, "promo.example", "hd"));
-			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(appName));
+			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(appName, secondCategory));
 			File.WriteAllBytes(Path.Combine(root, "promo.example", "hd", "image.png"), new Texture2D(4, 4).EncodeToPNG());
 			Environment.SetEnvironmentVariable(WWW.WebRootVariable, root);
 		}
 
-		private static string PromotionConfig(string appName)
+		private static string PromotionConfig(string appName, params string[] secondCategory)
 		{
 			string image = "https://promo.example/hd/image.png";
+			string second = "";
+			foreach (string name in secondCategory)
+			{
+				second += (second == "" ? "" : ", ") + "{'name': '" + name + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + name + "'}";
+			}
 			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'title': {'en': 'More apps', 'de': 'Mehr Apps'}, 'background': {'en': '" + image + "'}},"
 				+ " 'featured': {'name': 'Featured', 'banner': '" + image + "', 'icon': '" + image + "', 'trailerIcon': '" + image + "',"
 				+ " 'appStoreLink': 'https://store.example/featured', 'trailerLink': 'https://store.example/trailer'},"
 				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "',"
-				+ " 'apps': [{'name': '" + appName + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + appName + "'}]}]}").Replace('\'', '"');
+				+ " 'apps': [{'name': '" + appName + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + appName + "'}]}"
+				+ (second == "" ? "" : ", {'category': 'Play', 'imageURL': '" + image + "', 'apps': [" + second + "]}") + "]}").Replace('\'', '"');
+		}
+
+		/// <summary>A finger drags the other-apps list up, from its left edge where no app lies, until the promoted app is on the screen; its button.</summary>
+		private static tk2dBetterButton ScrollToApp(IntroUIController intro, string appName)
+		{
+			tk2dBetterButton app = PromotedApp(intro, appName);
+			for (int drag = 0; drag < 10 && TitleCamera().WorldToViewportPoint(app.transform.position).y < 0.1f; drag++)
+			{
+				Finger.Drag(new Vector2(30f, 100f), new Vector2(30f, 400f));
+			}
+			return app;
 		}
 
 		/// <summary>The button of the promoted app shown under that name, or null.</summary>
@@ -163,7 +180,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheOtherAppsViewShowsTheFetchedAppsAndOpensAStoreLinkOnlyAfterTheRiddle()
 		{
-			ServePromotion("Tides");
+			ServePromotion("Tides", "Reef", "Kelp");
 			Boot.Start();
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
@@ -172,11 +189,11 @@ namespace Game.Tests
 			EngineHost.RunFor(0.5f);
 
 			Assert.True(intro.OtherAppsViewAppsLayer.gameObject.activeSelf);
-			Finger.Tap(TitleCamera(), PromotedApp(intro, "Tides").gameObject);
+			Finger.Tap(TitleCamera(), ScrollToApp(intro, "Kelp").gameObject);
 			EngineHost.Step(2);
 			Assert.Empty(EngineHost.OpenedURLs);
 			AnswerRiddle(true);
-			Assert.Equal(new[] { "https://store.example/Tides" }, EngineHost.OpenedURLs);
+			Assert.Equal(new[] { "https://store.example/Kelp" }, EngineHost.OpenedURLs);
 		}
 
 		[Fact]
@@ -207,7 +224,7 @@ namespace Game.Tests
 
 			Press("otherapps.button");
 			EngineHost.RunFor(0.5f);
-			Finger.Tap(TitleCamera(), PromotedApp(intro, "Tides").gameObject);
+			Finger.Tap(TitleCamera(), ScrollToApp(intro, "Tides").gameObject);
 			EngineHost.Step(2);
 			AnswerRiddle(false);
 			Assert.Empty(EngineHost.OpenedURLs);

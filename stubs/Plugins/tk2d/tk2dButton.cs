@@ -57,22 +57,37 @@ public class tk2dButton : MonoBehaviour
 	// button, is the button's own.
 	private bool IsTouched(Vector2 screenPoint)
 	{
+		return IsTouched(gameObject, screenPoint);
+	}
+
+	// The camera that shows the object: the deepest one whose culling mask holds the object's layer and
+	// whose view the object lies in, or null.
+	internal static Camera ViewOf(GameObject target)
+	{
 		Camera view = null;
 		foreach (Camera camera in Camera.allCameras)
 		{
-			Vector3 point = camera.WorldToViewportPoint(transform.position);
+			Vector3 point = camera.WorldToViewportPoint(target.transform.position);
 			bool shown = point.x >= 0f && point.x <= 1f && point.y >= 0f && point.y <= 1f && point.z >= camera.nearClipPlane && point.z <= camera.farClipPlane;
-			if (shown && (camera.cullingMask & (1 << gameObject.layer)) != 0 && (view == null || camera.depth > view.depth))
+			if (shown && (camera.cullingMask & (1 << target.layer)) != 0 && (view == null || camera.depth > view.depth))
 			{
 				view = camera;
 			}
 		}
+		return view;
+	}
+
+	// Whether the nearest collider under the screen point, seen through the camera that shows the
+	// target, is the target's own.
+	internal static bool IsTouched(GameObject target, Vector2 screenPoint)
+	{
+		Camera view = ViewOf(target);
 		if (view == null)
 		{
 			return false;
 		}
 		Ray ray = view.ScreenPointToRay(screenPoint);
 		RaycastHit hit;
-		return Physics.Raycast(ray.origin, ray.direction, out hit, view.farClipPlane, view.cullingMask) && hit.collider.gameObject == gameObject;
+		return Physics.Raycast(ray.origin, ray.direction, out hit, view.farClipPlane, view.cullingMask) && hit.collider.gameObject == target;
 	}
 }

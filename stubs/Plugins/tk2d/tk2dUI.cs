@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit (not the plug-in): the tk2d UI parts the game uses (scrollable area, UI item bounds
-// settings, UI manager). Nothing is touched or drawn here.
+// settings, UI manager). A finger's drag that begins on the scrollable area's own collider scrolls it; nothing is
+// drawn here.
 using UnityEngine;
 
 public class tk2dUIScrollableArea : MonoBehaviour
@@ -18,6 +19,13 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	private float contentLength;
 	private float scrollValue;
+
+	// The finger dragging the content (or -1), the camera it is seen through, where it went down in the
+	// area's space and the Value then.
+	private int fingerId = -1;
+	private Camera view;
+	private Vector3 touchStart;
+	private float valueStart;
 
 	// Length of the content along the scroll axis.
 	public float ContentLength
@@ -53,6 +61,46 @@ public class tk2dUIScrollableArea : MonoBehaviour
 				contentContainer.transform.localPosition = p;
 			}
 		}
+	}
+
+	void OnDisable()
+	{
+		fingerId = -1;
+	}
+
+	// A touch that begins on the area's collider, with no other collider in front of it, drags the content
+	// with the finger along scrollAxes.
+	void Update()
+	{
+		foreach (Touch touch in Input.touches)
+		{
+			if (touch.phase == TouchPhase.Began && fingerId < 0 && tk2dButton.IsTouched(gameObject, touch.position))
+			{
+				fingerId = touch.fingerId;
+				view = tk2dButton.ViewOf(gameObject);
+				touchStart = PointUnder(touch.position);
+				valueStart = Value;
+			}
+			else if (touch.fingerId == fingerId && touch.phase == TouchPhase.Moved)
+			{
+				float range = contentLength - VisibleAreaLength;
+				Vector3 moved = PointUnder(touch.position) - touchStart;
+				if (range > 0f)
+				{
+					Value = valueStart + (scrollAxes == Axes.XAxis ? -moved.x : moved.y) / range;
+				}
+			}
+			else if (touch.fingerId == fingerId && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
+			{
+				fingerId = -1;
+			}
+		}
+	}
+
+	// The point under the finger, in the area's space.
+	private Vector3 PointUnder(Vector2 screenPoint)
+	{
+		return transform.InverseTransformPoint(view.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, view.nearClipPlane)));
 	}
 }
 
