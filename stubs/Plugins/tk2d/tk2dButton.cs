@@ -26,14 +26,14 @@ public class tk2dButton : MonoBehaviour
 	{
 		foreach (Touch touch in Input.touches)
 		{
-			if (touch.phase == TouchPhase.Began && fingerId < 0 && IsTouched(touch.position))
+			if (touch.phase == TouchPhase.Began && fingerId < 0 && IsTouched(gameObject, touch.position))
 			{
 				fingerId = touch.fingerId;
 			}
 			else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == fingerId)
 			{
 				fingerId = -1;
-				if (touch.phase == TouchPhase.Ended && IsTouched(touch.position))
+				if (touch.phase == TouchPhase.Ended && IsTouched(gameObject, touch.position))
 				{
 					Press();
 				}
@@ -51,13 +51,6 @@ public class tk2dButton : MonoBehaviour
 		{
 			targetObject.SendMessage(messageName, SendMessageOptions.DontRequireReceiver);
 		}
-	}
-
-	// Whether the nearest collider under the screen point, seen through the camera that shows the
-	// button, is the button's own.
-	private bool IsTouched(Vector2 screenPoint)
-	{
-		return IsTouched(gameObject, screenPoint);
 	}
 
 	// The camera that shows the object: the deepest one whose culling mask holds the object's layer and
