@@ -74,30 +74,34 @@ namespace Game.Tests
 			AnswerRiddle(true);
 		}
 
-		/// <summary>Serves the promotion config (one category with one app, or a second category holding the others) and its images from a folder.</summary>
-		private static void ServePromotion(string appName, params string[] secondCategory)
+		/// <summary>Serves the promotion config (a category of the first apps, and a second one of the others if given) and its images from a folder.</summary>
+		private static void ServePromotion(string[] firstCategory, params string[] secondCategory)
 		{
 			string root = Path.Combine(Path.GetTempPath(), "ocean-game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(root, "promo.example", "hd"));
-			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(appName, secondCategory));
+			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(firstCategory, secondCategory));
 			File.WriteAllBytes(Path.Combine(root, "promo.example", "hd", "image.png"), new Texture2D(4, 4).EncodeToPNG());
 			Environment.SetEnvironmentVariable(WWW.WebRootVariable, root);
 		}
 
-		private static string PromotionConfig(string appName, params string[] secondCategory)
+		private static string PromotionConfig(string[] firstCategory, params string[] secondCategory)
 		{
 			string image = "https://promo.example/hd/image.png";
-			string second = "";
-			foreach (string name in secondCategory)
-			{
-				second += (second == "" ? "" : ", ") + "{'name': '" + name + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + name + "'}";
-			}
 			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'title': {'en': 'More apps', 'de': 'Mehr Apps'}, 'background': {'en': '" + image + "'}},"
 				+ " 'featured': {'name': 'Featured', 'banner': '" + image + "', 'icon': '" + image + "', 'trailerIcon': '" + image + "',"
 				+ " 'appStoreLink': 'https://store.example/featured', 'trailerLink': 'https://store.example/trailer'},"
-				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "',"
-				+ " 'apps': [{'name': '" + appName + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + appName + "'}]}"
-				+ (second == "" ? "" : ", {'category': 'Play', 'imageURL': '" + image + "', 'apps': [" + second + "]}") + "]}").Replace('\'', '"');
+				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "', 'apps': [" + Apps(firstCategory, image) + "]}"
+				+ (secondCategory.Length == 0 ? "" : ", {'category': 'Play', 'imageURL': '" + image + "', 'apps': [" + Apps(secondCategory, image) + "]}") + "]}").Replace('\'', '"');
+		}
+
+		private static string Apps(string[] names, string image)
+		{
+			string apps = "";
+			foreach (string name in names)
+			{
+				apps += (apps == "" ? "" : ", ") + "{'name': '" + name + "', 'icon': '" + image + "', 'appStoreLink': 'https://store.example/" + name + "'}";
+			}
+			return apps;
 		}
 
 		/// <summary>A finger drags the other-apps list up, from its left edge where no app lies, until the promoted app is on the screen; its button.</summary>
@@ -180,8 +184,15 @@ namespace Game.Tests
 		[Fact]
 		public void TheOtherAppsViewShowsTheFetchedAppsAndOpensAStoreLinkOnlyAfterTheRiddle()
 		{
-			ServePromotion("Tides", "Reef", "Kelp");
+			ServePromotion(new[] { "Tides", "Surf", "Shell", "Coral", "Wave", "Sand" }, "Reef", "Kelp", "Pier");
 			Boot.Start();
+			OpenTitle();
+			EngineHost.Step(10);
+
+			// The hidden view's list reaches down over Play; outside its window it lets the tap through.
+			Press("play.button");
+			EngineHost.RunFor(1f);
+			Assert.Equal("menu", Application.loadedLevelName);
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
 
@@ -200,7 +211,7 @@ namespace Game.Tests
 		public void TheOtherAppsButtonShowsThePromotionsTitleInTheDevicesLanguage()
 		{
 			EngineHost.Language = SystemLanguage.German;
-			ServePromotion("Tides");
+			ServePromotion(new[] { "Tides" });
 			Boot.Start();
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
@@ -211,7 +222,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARefusedRiddleKeepsTheCornerClosedAndOpensNoLink()
 		{
-			ServePromotion("Tides");
+			ServePromotion(new[] { "Tides" });
 			Boot.Start();
 			IntroUIController intro = OpenTitle();
 			EngineHost.Step(10);
@@ -293,9 +304,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheCachedPromotionConfigIsReusedWithinADayAndFetchedAgainAfter()
 		{
-			ServePromotion("Fresh");
+			ServePromotion(new[] { "Fresh" });
 			Boot.Start();
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "config.txt"), PromotionConfig("Cached"));
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "config.txt"), PromotionConfig(new[] { "Cached" }));
 			PlayerPrefs.SetString("UsesLocalizedCrossPromoPreviews", "True");
 			PlayerPrefs.SetString("LastConfigUpdate", DateTime.UtcNow.AddHours(-1).ToString());
 			PlayerPrefs.Save();

@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit (not the plug-in): the tk2d UI parts the game uses (scrollable area, UI item bounds
-// settings, UI manager). A finger's drag that begins on the scrollable area's own collider scrolls it; nothing is
-// drawn here.
+// settings, UI manager). A finger's drag that begins on the scrollable area's own collider scrolls it, and its
+// content takes touches only within its window; nothing is drawn here.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dUIScrollableArea : MonoBehaviour
@@ -26,6 +27,9 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	private Camera view;
 	private Vector3 touchStart;
 	private float valueStart;
+
+	// Content colliders the area switched off because they lay wholly outside its window.
+	private readonly HashSet<Collider> outside = new HashSet<Collider>();
 
 	// Length of the content along the scroll axis.
 	public float ContentLength
@@ -93,6 +97,36 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			else if (touch.fingerId == fingerId && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
 			{
 				fingerId = -1;
+			}
+		}
+	}
+
+	// The content takes touches only within the window (in the area's space, from its origin along scrollAxes over
+	// VisibleAreaLength: right for x, down for y): a collider that lies wholly outside it is off until it comes back in.
+	void LateUpdate()
+	{
+		if (contentContainer == null)
+		{
+			return;
+		}
+		foreach (Collider c in contentContainer.GetComponentsInChildren<Collider>(true))
+		{
+			Bounds b = c.bounds;
+			Vector3 lo = transform.InverseTransformPoint(b.min);
+			Vector3 hi = transform.InverseTransformPoint(b.max);
+			float from = scrollAxes == Axes.XAxis ? Mathf.Min(lo.x, hi.x) : -Mathf.Max(lo.y, hi.y);
+			float to = scrollAxes == Axes.XAxis ? Mathf.Max(lo.x, hi.x) : -Mathf.Min(lo.y, hi.y);
+			if (to < 0f || from > VisibleAreaLength)
+			{
+				if (c.enabled)
+				{
+					c.enabled = false;
+					outside.Add(c);
+				}
+			}
+			else if (outside.Remove(c))
+			{
+				c.enabled = true;
 			}
 		}
 	}
