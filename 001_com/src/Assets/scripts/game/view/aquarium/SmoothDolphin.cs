@@ -42,7 +42,7 @@ namespace Assets.scripts.game.view.aquarium
 		/// Seconds between automatic jumps, rerolled after each auto jump. Range(int, int) excludes
 		/// the upper bound, so this gives whole values from 30 to 59.
 		/// </summary>
-		private float _autoJumpTimeInterval = UnityEngine.Random.Range(30, 60);
+		private float _autoJumpTimeInterval;
 
 		public override void Start()
 		{
@@ -73,6 +73,7 @@ namespace Assets.scripts.game.view.aquarium
 			// Starts the auto-jump clock here, so the first automatic leap comes at least 30
 			// seconds after Start.
 			_lastAutoJump = Time.realtimeSinceStartup;
+			_autoJumpTimeInterval = UnityEngine.Random.Range(30, 60);
 		}
 
 		private void SwipeDetectOnOnSwipe(float speed)
