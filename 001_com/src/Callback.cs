@@ -71,7 +71,7 @@ public class Callback
 						{
 							for (int i = 0; i < paramInfos.Length; i++)
 							{
-								if (!paramInfos[i].ParameterType.Equals(arguments[i].GetType()))
+								if (arguments[i] == null || !paramInfos[i].ParameterType.Equals(arguments[i].GetType()))
 								{
 									behaviourCheck = false;
 								}
@@ -126,14 +126,16 @@ public class Callback
 		var argument = Expression.Parameter(typeof(object), "argument");
 
 		var call = Expression.Call(
-			instance,
+			Expression.Convert(instance, method.DeclaringType),
 			method,
 			Expression.Convert(argument, paramInfo.ParameterType));
 
-		// The call is boxed to object, so only methods that return a value can be compiled this
-		// way.
+		// The call is boxed to object; methods without a return value yield null.
+		Expression body = method.ReturnType == typeof(void)
+			? (Expression)Expression.Block(call, Expression.Constant(null, typeof(object)))
+			: Expression.Convert(call, typeof(object));
 		return Expression.Lambda<Func<T, object, object>>(
-			Expression.Convert(call, typeof(object)), // must return object
+			body, // must return object
 			instance,
 			argument).Compile();
 	}
