@@ -21,11 +21,13 @@ internal class DiverState_Scared : DiverState
         Debug.DrawRay( diver.transform.position, _fleeDirection.normalized * 500.0f, Color.yellow, 10.0f );
         // Too near one vertical edge snaps the point to the opposite edge's margin, so the diver
         // always ends up somewhere reachable.
-        if ( NewWaypoint.y >= bounds.y + bounds.height - 75 )
-            NewWaypoint.y = bounds.y + 75;
+        float boundsBottom = Mathf.Min( bounds.y, bounds.y + bounds.height );
+        float boundsTop = Mathf.Max( bounds.y, bounds.y + bounds.height );
+        if ( NewWaypoint.y >= boundsTop - 75 )
+            NewWaypoint.y = boundsBottom + 75;
 
-        if ( NewWaypoint.y <= bounds.y + 100 )
-            NewWaypoint.y = bounds.y + bounds.height - 100;
+        else if ( NewWaypoint.y <= boundsBottom + 100 )
+            NewWaypoint.y = boundsTop - 100;
 
         // if hit right wall - reverse _waypoint direction
         if ( NewWaypoint.x > bounds.x + bounds.width * 0.95f )
