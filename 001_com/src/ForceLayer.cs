@@ -8,7 +8,17 @@ public class ForceLayer : MonoBehaviour
 	
 	void OnEnable()
 	{
-		StartCoroutine(EnforceLayer(Layer.value, Duration));
+		StartCoroutine(EnforceLayer(LayerIndex(Layer.value), Duration));
+	}
+	
+	private static int LayerIndex(int mask)
+	{
+		for (int i = 0; i < 32; i++)
+		{
+			if ((mask & (1 << i)) != 0)
+				return i;
+		}
+		return 0;
 	}
 	
 	IEnumerator EnforceLayer(int layer, float duration)
