@@ -10,8 +10,9 @@ public class HeringSoundNote : MonoBehaviour
 {
     private InputDetectable inputDetectable;
     /// <summary>
-    /// Never assigned here, so the dispatched sound name stays empty.
+    /// Sound name to dispatch, assigned in the inspector.
     /// </summary>
+    [SerializeField]
     private string soundToPlay = string.Empty;
 
     public void Awake()
