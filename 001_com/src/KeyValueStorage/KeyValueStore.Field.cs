@@ -194,6 +194,8 @@ namespace KeyValueStorage {
                 boolArrayValue = (bool[])(object)newValue;
             } else if (typeof(T) == typeof(string[])) {
                 stringArrayValue = (string[])(object)newValue;
+            } else if (typeof(T) == typeof(Color)) {
+                colorValue = (Color)(object)newValue;
             } else if (typeof(T) == typeof(Color[])) {
                 colorArrayValue = (Color[])(object)newValue;
             } else {
