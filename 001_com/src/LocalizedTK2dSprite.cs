@@ -6,6 +6,8 @@ public class LocalizedTK2dSprite : MonoBehaviour
 {
 	private tk2dSprite sprite;
 
+	private bool started;
+
     public List<LocalizedCollection> LocalizedCollections;
 
 	public LocalizedSpriteCollectionGoup LocalizedCollectionsBundle;
@@ -21,6 +23,7 @@ public class LocalizedTK2dSprite : MonoBehaviour
 	void Start ()
 	{
 		SetLocalizedSpriteCollection();
+		started = true;
 	}
 	
 	/// <summary>
@@ -30,6 +33,10 @@ public class LocalizedTK2dSprite : MonoBehaviour
 	void OnEnable()
 	{
 		Notification.React("LocalizationChangedNotification", LanguageChanged);
+		if (started)
+		{
+			SetLocalizedSpriteCollection();
+		}
 	}
 	
 	void OnDisable()
