@@ -16,6 +16,7 @@ public static class Notification
 			listeners[note]();
 		}
 		catch (NullReferenceException) { }
+		catch (KeyNotFoundException) { }
 	}
 
 	/// <summary>
