@@ -45,6 +45,7 @@ public class PopUpSprites : MonoBehaviour
     public void InstantShrink()
     {
         SetNonSpriteChildrenVisible(false);
+        StopAllCoroutines();
         foreach (ScaleData d in spritesToBlend)
         {
             d.sprite.scale = Vector3.zero;
@@ -56,6 +57,7 @@ public class PopUpSprites : MonoBehaviour
     public void InstantGrow()
     {
         SetNonSpriteChildrenVisible(true);
+        StopAllCoroutines();
 
         foreach (ScaleData d in spritesToBlend)
         {
@@ -68,6 +70,7 @@ public class PopUpSprites : MonoBehaviour
     public void Shrink()
     {
         SetNonSpriteChildrenVisible(false);
+        StopAllCoroutines();
         
         for (int i = 0; i < spritesToBlend.Count; i++)
         {
@@ -80,15 +83,25 @@ public class PopUpSprites : MonoBehaviour
     IEnumerator ApplySpriteScaleSingular(ScaleData data, Vector3 targetScale, Vector3 targetPos, Color targetColor, float delay, float speed = 0.05f)
     {
         yield return new WaitForSeconds(Random.RandomRange(0f, delay));
-        // Exact-equality exit; Lerp by a fixed fraction per frame is frame-rate dependent and may
-        // take many frames to settle on floats.
+        // Equality exit, or snap to target once a step no longer changes the values; Lerp by a fixed
+        // fraction per frame is frame-rate dependent and may take many frames to settle on floats.
         while (data.sprite.scale != targetScale ||
             data.sprite.transform.position != targetPos ||
             data.sprite.color.a != targetColor.a)
         {
-            data.sprite.scale = Vector3.Lerp(data.sprite.scale, targetScale, speed);
-            data.sprite.transform.position = Vector3.Lerp(data.sprite.transform.position, targetPos, speed);
-            data.sprite.color = Color.Lerp(data.sprite.color, targetColor, speed);
+            Vector3 nextScale = Vector3.Lerp(data.sprite.scale, targetScale, speed);
+            Vector3 nextPos = Vector3.Lerp(data.sprite.transform.position, targetPos, speed);
+            Color nextColor = Color.Lerp(data.sprite.color, targetColor, speed);
+            if (nextScale == data.sprite.scale && nextPos == data.sprite.transform.position && nextColor == data.sprite.color)
+            {
+                data.sprite.scale = targetScale;
+                data.sprite.transform.position = targetPos;
+                data.sprite.color = targetColor;
+                break;
+            }
+            data.sprite.scale = nextScale;
+            data.sprite.transform.position = nextPos;
+            data.sprite.color = nextColor;
             yield return new WaitForEndOfFrame();
         }
     }
@@ -96,6 +109,7 @@ public class PopUpSprites : MonoBehaviour
     public void Grow()
     {
         SetNonSpriteChildrenVisible(true);
+        StopAllCoroutines();
         // Only a fresh reef spawn animates; otherwise sprites snap back at once.
         var enabledFromSpawn = AquariumSpaw.instance.GetNewSpawn("reef");
 

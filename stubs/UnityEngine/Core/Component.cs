@@ -183,6 +183,11 @@ namespace UnityEngine
 			CoroutineScheduler.Stop(this, routine);
 		}
 
+		public void StopAllCoroutines()
+		{
+			CoroutineScheduler.StopAll(this);
+		}
+
 		public void Invoke(string methodName, float time)
 		{
 			EngineHost.ScheduleInvoke(this, methodName, time);
