@@ -40,9 +40,10 @@ public class TextMeshWrapper : MonoBehaviour {
 		foreach(string line in lines) 
         {
 			textMesh.text += WrapLine(line, wantedWidth);
-			// Every line, the last one included, gets a trailing newline.
+			// Every line gets a trailing newline; the one after the last line is removed below.
 			textMesh.text += "\n";
 		}
+		textMesh.text = textMesh.text.Substring(0, textMesh.text.Length - 1);
 	}
 
     string WrapLine(string s, float w)
