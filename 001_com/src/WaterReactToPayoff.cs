@@ -4,7 +4,8 @@ using strange.examples.multiplecontexts.game;
 using com.eltetro;
 using strange.extensions.dispatcher.eventdispatcher.api;
 /// <summary>
-/// Scenery that reacts to clicks only after the board event has fired. It boosts Water2D idle waves
+/// Scenery that reacts to clicks after the board event has fired, or on the matching click alone when
+/// UseClickEventToCheckForActivation is set. It boosts Water2D idle waves
 /// and turns on particle emission, either for a fixed time or until release.
 /// </summary>
 public class WaterReactToPayoff : MonoBehaviour {
@@ -43,7 +44,7 @@ public class WaterReactToPayoff : MonoBehaviour {
 
 	void OnPuzzleComplete(IEvent evt){
 		if(!UseClickEventToCheckForActivation){
-			// When UseClickEventToCheckForActivation is set, nothing here ever enables reacting.
+			// When UseClickEventToCheckForActivation is set, the click event alone decides activation.
 			canReact=true;
 		}
 	}
@@ -70,7 +71,7 @@ public class WaterReactToPayoff : MonoBehaviour {
 	}
 
 	private void Click(IEvent evt){
-		if(!canReact)return;
+		if(!canReact && !UseClickEventToCheckForActivation)return;
 		PayoffEventData payoffEvent = evt.data as PayoffEventData;
 		Debug.Log(payoffEvent.transform.name);
 		// isOn blocks overlapping Wave coroutines, so the saved base values are never multiplied
