@@ -159,6 +159,7 @@ namespace com.eltetro
 
 
             octInstance = Instantiate(this.Octopus, new Vector3(-2300, -1465, -900), Quaternion.identity) as GameObject;
+            _destroyAssets.Add(octInstance);
 
             // Order matters: CheckAdd fills the default animals and spawn groups, RestoreFish adds
             // saved ones, and only then are school leaders picked and positions set.
@@ -233,7 +234,7 @@ namespace com.eltetro
 
         private void LoadTextures()
         {
-            if (RetinaUtil.IsHD())
+            if (RetinaUtil.IsHD() && !_assetpathReefFish.EndsWith("@2x"))
             {
                 _assetpathReefFish += "@2x";
                 _assetpathFish += "@2x";
@@ -1718,8 +1719,8 @@ namespace com.eltetro
             GameScene.MAIN.contextDispatcher.RemoveListener(BoatPayoffEvent.SMOKEUNDERWATER, this.OnBoatClickedUNDER);
             GameScene.MAIN.contextDispatcher.RemoveListener(BoatPayoffEvent.UP, this.OnBoatUp);
 
-            // Every spawned plane, prefab and cloud goes through _destroyAssets. Divers, the
-            // octopus and smoke are not on the list and are not destroyed here.
+            // Every spawned plane, prefab and cloud goes through _destroyAssets. Divers and
+            // smoke are not on the list and are not destroyed here.
             foreach(var asset in _destroyAssets)
             {
                 Destroy(asset);
