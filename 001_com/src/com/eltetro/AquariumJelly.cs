@@ -234,7 +234,7 @@ public class AquariumJelly : Fish
 		{
 			maxV -= 1;
 			maxV -= 1;
-			SetMaxV(maxV);
+			base.SetMaxV(maxV);
 			yield return new WaitForEndOfFrame();
 		}
 	}
