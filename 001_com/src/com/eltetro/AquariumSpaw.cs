@@ -184,7 +184,9 @@ namespace com.eltetro
                 // All entries are zeroed and the fish list is emptied before reloading, so the
                 // in-memory state matches the cleared prefs.
                 PlayerPrefs.SetInt(info.id, _v);
+                info.shouldDeploy = false;
             }
+            FishCollection.Clear();
             PlayerPrefs.SetString("fishcollection", string.Empty);
             PlayerPrefs.Save();
             LoadDataFromPrefs();
