@@ -96,6 +96,12 @@ namespace com.eltetro {
 		}
 		
 		public void OnDisable() {
+			if (startTime != -1) {
+				startTime = -1;
+				StopSoundLoop("shiprunloop");
+				rotater.StopJetski();
+				if (_fingerCam.FollowTarget == transform) _fingerCam.FollowTarget = null;
+			}
 			boatEngine.OnClick -= JetskiStart;
 			InputDetectable id = GetComponent<InputDetectable>();
 			id.dispatcher.RemoveListener(InputEvent.DOWN, Clicked);
