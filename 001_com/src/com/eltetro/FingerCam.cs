@@ -86,7 +86,8 @@ namespace com.eltetro
             _camera = GetComponent<Camera>();
             // detect input
             _aquariumbg = GameObject.Find("aquarium.bg");
-            if (_aquariumbg.GetComponent<InputDetectable>() == null)
+            _inputDetectable = _aquariumbg.GetComponent<InputDetectable>();
+            if (_inputDetectable == null)
             {
                 _inputDetectable = _aquariumbg.AddComponent<InputDetectable>();
             }
