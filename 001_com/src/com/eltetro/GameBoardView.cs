@@ -744,7 +744,7 @@ namespace com.eltetro {
 			}
 			
 			// Slots that no longer appear in the frame's current slot list are destroyed.
-			foreach( GameObject slot in currentSlots ) {
+			foreach( GameObject slot in new List<GameObject>( currentSlots ) ) {
 				bool slotIsReferenced = false;
 				foreach( PuzzlePieceVO vo in slots ) {					
 					if( slot.name == vo.ID + "Slot" ) {
@@ -754,6 +754,7 @@ namespace com.eltetro {
 				
 				if( !slotIsReferenced ) {
 					DestroySpecificSlot( slot );
+					currentSlots.Remove( slot );
 				}
 			}
 		}
@@ -1263,8 +1264,9 @@ namespace com.eltetro {
 			bool lastPieceInGroup = false;
 			bool lastPieceInFrame = false;
 			
-		    // Frame and group completion here pass false, so their feedback runs after the 0.3 s
-		    // delay instead of the frame feedback path.
+		    // Frame completion here passes false, so its feedback runs after the 0.3 s delay
+		    // instead of the frame feedback path. The group runs its own feedback only when the
+		    // frame does not also end.
 		    if( puzzle.CurrentPiece.LastInFrame ) {
 				lastPieceInFrame = true;
 				CompleteFrame( false );
@@ -1272,7 +1274,7 @@ namespace com.eltetro {
 			
 			if( puzzle.CurrentPiece.LastInGroup ) {
 				lastPieceInGroup = true;			
-				CompleteGroup( false );
+				CompleteGroup( !lastPieceInFrame );
 			}
 									
 			if( !(lastPieceInGroup || lastPieceInFrame) ) {
@@ -1289,7 +1291,7 @@ namespace com.eltetro {
 					new GameBoardEventData {
 						puzzleId = puzzle.ID,
 						frameId = puzzle.CurrentFrame.ID,
-						groupId = puzzle.CurrentGroup.ID,
+						groupId = puzzle.CurrentGroup == null ? null : puzzle.CurrentGroup.ID,
 						pieceId = puzzle.CurrentPiece.ID
 					}; 
 				// Dictionary.Add throws if the same piece object is registered twice.
@@ -1430,7 +1432,7 @@ namespace com.eltetro {
 			}
 			
 			// A silent or group-less completion dispatches nothing, but still advances through the
-			// delayed feedback.
+			// delayed feedback when doFeedback is set.
 			if( groupId != null && !group.Silent ){
 				GameBoardEventData data =
 				new GameBoardEventData {
@@ -1443,7 +1445,7 @@ namespace com.eltetro {
 
 				if ( doFeedback )
 					DoGroupFeedback();
-			} else {
+			} else if ( doFeedback ) {
 				StartCoroutine( DelayCompleteFeedback( CompleteGroupFeedback ) );
 			}
  
@@ -1810,7 +1812,7 @@ namespace com.eltetro {
 				new GameBoardEventData {
 					puzzleId = puzzle.ID,
 					frameId = puzzle.CurrentFrame.ID,
-					groupId = puzzle.CurrentGroup.ID,
+					groupId = puzzle.CurrentGroup == null ? null : puzzle.CurrentGroup.ID,
 					pieceId = puzzle.CurrentPiece.ID
 				};
 					
