@@ -31,7 +31,7 @@ public class GlowDude : Fish{
 	private float wanderRange = 100f;
 	private float lastWander;
 	private Vector3 targetPosition;
-	private float easeToTarget = UnityEngine.Random.Range(.001f,.01f);
+	private float easeToTarget;
 	public Vector3 initPosition;
 	
 	private float targetRotation;
@@ -59,6 +59,7 @@ public class GlowDude : Fish{
         
         selfPhase = Random.Range(0f,2f);
         pulseSpeed = Random.Range(1f,4f);
+        easeToTarget = Random.Range(.001f,.01f);
         lastWander = Time.realtimeSinceStartup;
         pickWanderInterval();
         
