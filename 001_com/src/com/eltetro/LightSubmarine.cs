@@ -63,12 +63,12 @@ namespace com.eltetro
             lightBeam.layer = LayerMask.NameToLayer("aquarium");
 			
 			beamMover = new GameObject("LightBemaMover").transform;
-			beamMover.position = transform.eulerAngles;
+			beamMover.position = transform.position;
 				
 			Vector3 localPos = new Vector3(-transform.GetComponent<Renderer>().bounds.size.x * 1f, -transform.GetComponent<Renderer>().bounds.size.y*0.01f, -100);
 				
 			lightBeam.transform.parent = beamMover;
-			lightBeam.transform.position = localPos;
+			lightBeam.transform.localPosition = localPos;
 				
 			lightBeam.GetComponent<Renderer>().material = Resources.Load("materials/subLight",typeof(Material)) as Material;
 			lightBeam.GetComponent<Renderer>().material.SetColor("_GlowColor", new Color(1f,1f,1f,0.5f));
