@@ -168,6 +168,7 @@ public class PayoffBoatView : View {
 		if(state==State.START){
 			
 			state=State.RUN;
+			startTime = Time.time;
 			readytoBubble=true;
 			
 			SoundLoopData soundData = new SoundLoopData("hodown",playedsound, .4f, false, SoundLoopData.FadeMode.None, 0f, 1f, 1f );
@@ -289,7 +290,7 @@ public class PayoffBoatView : View {
 				}
 			}
 			
-			if(state!=State.END_READY && Time.time - startTime>playTime){
+			if(state==State.RUN && Time.time - startTime>playTime){
 				state = State.END_READY;
 				CreateFinishLine();
 				
