@@ -475,6 +475,7 @@ namespace com.eltetro
             setDifficulities();
             resetContainers();
             answerContainer.transform.position = new Vector3(0, 0, 0);
+            patternContainer.transform.position = new Vector3(0, 0, 0);
 
             colors.Shuffle();
             nextColorIndex = 0;
