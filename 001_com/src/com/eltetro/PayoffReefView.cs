@@ -133,7 +133,9 @@ namespace com.eltetro
         /// shark is gone.
         /// </summary>
         private void OnReset(IEvent evt) {
-            state = State.RESET;
+            if (state != State.END) {
+                state = State.RESET;
+            }
         }
 
         /// <summary>
