@@ -161,6 +161,13 @@ namespace com.eltetro
 			{
 				Debug.LogError("Error playing sound: " + soundName + "\n" + ex);
 			}
+			if(clip == null)
+			{
+				if (isVoiceOver)
+					Lockotron5000.Release();
+				Release ();
+				yield break;
+			}
 			// A voice-over already in the list is skipped; only the first of a group of duplicate
 			// requests plays.
 			bool ignore = (isVoiceOver && _playing.Contains(clip.name));
