@@ -225,12 +225,12 @@ namespace com.eltetro
 				if(_depthGroupsKeyEnumerator.MoveNext())
 				{
                     _groupDepthKeysIndex++;
-					_currentDepthGroups = _depthGroupsMap [_depthGroupsKeyEnumerator.Current];
+					_currentDepthGroups = new List<PuzzleGroupVO> (_depthGroupsMap [_depthGroupsKeyEnumerator.Current]);
 				}
 			}
             
             // Drops exhausted groups, stepping i back so that the removal skips nothing.
-            for(int i = 0; i < _currentDepthGroups.Count; i++)
+            for(int i = 0; null != _currentDepthGroups && i < _currentDepthGroups.Count; i++)
             {
                 if(_currentDepthGroups[i].PiecesLeft() == 0)
                 {
@@ -239,7 +239,7 @@ namespace com.eltetro
                 }
             }
             
-            if(_currentDepthGroups.Count == 0)
+            if(null != _currentDepthGroups && _currentDepthGroups.Count == 0)
                 Debug.LogWarning ("_currentDepthGroups is EMPTY! - Puzzle may get stuck now...");
 
 			if(null != _currentDepthGroups && _currentDepthGroups.Count > 0)
