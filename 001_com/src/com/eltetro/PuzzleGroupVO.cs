@@ -81,8 +81,8 @@ namespace com.eltetro
 						openSlots.Add (i);
 				}
 				
-				// Shuffling happens on every Pieces assignment, including inside Clone, so a clone
-				// can have a different order.
+				// Shuffling happens on every Pieces assignment, including inside Clone, where the
+				// original order is restored afterwards.
 				ListExtension.Shuffle (openSlots);
 				
 				for(int i = 0; i < value.Count; i++)
@@ -94,7 +94,7 @@ namespace com.eltetro
 					}
 				}
 				
-				_pieces = new List<PuzzlePieceVO> (sortedPieces);
+				_pieces = new List<PuzzlePieceVO> (sortedPieces.Where (p => p != null));
 
 				_piecesEnumerator = _pieces.GetEnumerator ();
 				_currentPieceIndex = -1;
@@ -217,9 +217,18 @@ namespace com.eltetro
 				pieces.Add ((PuzzlePieceVO)piece.Clone ());
 			}
 			
-			// Assigning Pieces resets the index and the enumerator, so the index is copied
-			// afterwards. The enumerator position itself is not carried over.
+			// Assigning Pieces reshuffles and resets the index and the enumerator, so the order,
+			// the enumerator position and the index are restored afterwards.
 			vo.Pieces = pieces;
+			vo._pieces = pieces;
+			vo._piecesEnumerator = pieces.GetEnumerator ();
+			foreach(PuzzlePieceVO piece in pieces)
+			{
+				piece.SetGroupInfo (vo.ID, piece == pieces [0], piece == pieces [pieces.Count-1]);
+			}
+			for(int i = 0; i <= _currentPieceIndex; i++)
+				vo._piecesEnumerator.MoveNext ();
+			vo._unorderedPiecesLeftCount = _unorderedPiecesLeftCount;
 			
 			vo._currentPiece = null == _currentPiece ? null : (PuzzlePieceVO) _currentPiece.Clone ();
 			vo._currentPieceIndex = _currentPieceIndex;
