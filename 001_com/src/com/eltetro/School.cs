@@ -227,9 +227,9 @@ namespace com.eltetro
                     new GoTweenConfig().setEaseType(GoEaseType.ElasticIn)
                         .scale(Vector3.zero), (callbackTween) =>
                         {
-                            // This destroys the Fish component only. The InputItem lookup after it
-                            // still runs on the surviving GameObject.
-                            UnityEngine.Object.Destroy (fish); // Destory fish and remove InputItems
+                            // This destroys the whole GameObject at the end of the frame. The InputItem
+                            // lookup after it still runs before then.
+                            UnityEngine.Object.Destroy (fish.gameObject); // Destory fish and remove InputItems
 
                             // Because unity doesn't know to remove it's internal input items referecnce, lets do it ourselves
                             InputManager[] sceneInputManagers = UnityEngine.Object.FindObjectsOfType(typeof(InputManager)) as InputManager[];
