@@ -95,6 +95,10 @@ namespace com.eltetro
         /// </summary>
         void OnDisable()
         {
+            StopAllCoroutines();
+            isRunning = false;
+            turnOffPlease = false;
+
             SoundEventData data = new SoundEventData("subenginestop");
             GameScene.MAIN.contextDispatcher.Dispatch(SoundEvent.STOP, data);
 
