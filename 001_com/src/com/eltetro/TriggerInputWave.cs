@@ -69,8 +69,9 @@ namespace com.eltetro
 		
 		protected virtual Vector3 CalculateNewPosition()
         {
-            // Pointer and touch positions are added together.
-            Vector2 delta = (Touch.position + new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            // Its own press gives the touch; a call from FingerCam (a press on the backdrop) leaves
+            // this item unpressed, so the pointer position is used.
+            Vector2 delta = IsPressed ? Touch.position : new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             Vector3 touchPos = inputManager.inputCamera.ScreenToWorldPoint(new Vector3(
                 delta.x,
 			    delta.y,
