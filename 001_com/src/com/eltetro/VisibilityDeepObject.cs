@@ -56,8 +56,9 @@ namespace com.eltetro
         void Start()
         {
             sprite = this.GetComponent<tk2dSprite>();
-            if (sprite)
+            if (sprite && !colorsCaptured)
             {
+                colorsCaptured = true;
                 maxColor = sprite.color;
                 // The darkest tint is 10% of the sprite's colour but fully opaque.
                 minColor = sprite.color * 0.1f;
@@ -166,7 +167,7 @@ namespace com.eltetro
                 t = Color.Lerp(t, Color.Lerp(minColor, maxColor, targetAlpha), 20);
                 if (changeAlphaOfSprite)
                 {
-                    t.a = Mathf.Lerp(t.a, alpha, 10 * Time.deltaTime);
+                    t.a = Mathf.Lerp(sprite.color.a, alpha, 10 * Time.deltaTime);
                 }
                 sprite.color = t;
             }
@@ -236,5 +237,6 @@ namespace com.eltetro
 
         Material m;
         tk2dSprite sprite;
+        bool colorsCaptured;
     }
 }
