@@ -22,6 +22,7 @@ namespace com.eltetro
 	{
 		// Blows only while falling and above y 3500.
 		active = oldPosVertical > t.position.y && transform.position.y > 3500;
+		oldPosVertical = t.position.y;
 
         windInstance.transform.position = t.position;
 		if (active) {
