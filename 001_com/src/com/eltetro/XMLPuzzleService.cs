@@ -305,21 +305,21 @@ namespace com.eltetro
 			asset.ID = assetData.GetValue ("@id");
 			
 			string x = assetData.GetValue ("@x");
-			// float.Parse follows the current culture, so the decimal separator in the XML has to
-			// match it.
-			asset.X = x == null ? 0 : float.Parse (x);
+			// float.Parse uses the invariant culture, so the XML uses '.' as the decimal separator
+			// on every device.
+			asset.X = x == null ? 0 : float.Parse (x, System.Globalization.CultureInfo.InvariantCulture);
 			
 			string y = assetData.GetValue ("@y");
-			asset.Y = y == null ? 0 : float.Parse (y);
+			asset.Y = y == null ? 0 : float.Parse (y, System.Globalization.CultureInfo.InvariantCulture);
 			
 			string width = assetData.GetValue ("@width");
-			asset.Width = width == null ? 0 : float.Parse (width);
+			asset.Width = width == null ? 0 : float.Parse (width, System.Globalization.CultureInfo.InvariantCulture);
 			
 			string height = assetData.GetValue ("@height");
-			asset.Height = height == null ? 0 : float.Parse (height);
+			asset.Height = height == null ? 0 : float.Parse (height, System.Globalization.CultureInfo.InvariantCulture);
 
 			string delay = assetData.GetValue ("@delay");
-			asset.Delay = delay == null ? 0.5f : float.Parse (delay);
+			asset.Delay = delay == null ? 0.5f : float.Parse (delay, System.Globalization.CultureInfo.InvariantCulture);
 			
 			string pause = assetData.GetValue ("@pause");
 			asset.Pause = pause != null && Boolean.Parse (pause);
