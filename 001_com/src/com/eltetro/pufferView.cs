@@ -40,6 +40,7 @@ public class pufferView : EventView {
         input.dispatcher.RemoveListener(InputEvent.DOWN, Clicked);
 
         anim.UnregisterUserTriggerDelegate(UserTrigger);
+        pufferClicked = false;
     }
 
 	void Clicked(IEvent evt)
