@@ -32,6 +32,12 @@ public class BoatEngineActivate : com.eltetro.InputDetectable {
 		OnClick();
 	}
 	
+	protected override void OnDisable()
+	{
+		base.OnDisable();
+		running = false;
+	}
+	
 	public void Run()
 	{
 		// Each Run pushes the deadline two seconds from now; Go waits for the latest deadline.
