@@ -162,6 +162,8 @@ namespace Game.Tests
 			ToBoard();
 			PlayerPrefs.SetFloat("DurationSpendInSuspentionNeededToReturnToTitleScreen", 2f);
 			PlayerPrefs.SetString("fishcollection", ",orca");
+			AquariumSpaw.instance.FishCollection.Add("orca");
+			AquariumSpaw.instance.SetShouldSpawn(AquariumSpaw.PuzzleBoat);
 
 			EngineHost.Pause(true);
 			EngineHost.RunFor(1f);
@@ -175,6 +177,8 @@ namespace Game.Tests
 			EngineHost.RunFor(1f);
 
 			Assert.Equal("", PlayerPrefs.GetString("fishcollection"));
+			Assert.Empty(AquariumSpaw.instance.FishCollection);
+			Assert.False(AquariumSpaw.instance.GetShouldSpawn(AquariumSpaw.PuzzleBoat));
 			Assert.Equal("intro", Application.loadedLevelName);
 		}
 

@@ -113,6 +113,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATapOnTheWaterSplashesWhereItIsAndATapBelowItDoesNot()
+		{
+			ToOcean();
+			List<string> sounds = new List<string>();
+			GameScene.MAIN.contextDispatcher.AddListener(SoundEvent.PLAY, e => sounds.Add(((SoundEventData)e.data).SoundID));
+			Vector2 water = OnScreen("aquarium.camera", GameObject.Find("Water").transform.position + new Vector3(-3000f, 0f, 0f));
+			Finger.Drag(water, water, 0);
+			EngineHost.Step();
+			Assert.Contains("splash", sounds);
+
+			sounds.Clear();
+			Vector2 below = water + new Vector2(0f, -200f);
+			Finger.Drag(below, below, 0);
+			EngineHost.Step();
+			Assert.DoesNotContain("splash", sounds);
+		}
+
+		[Fact]
 		public void HerringDraggedFromTheTrayIntoTheWaterComeAsASchool()
 		{
 			aquariumController ocean = ToOcean();

@@ -150,6 +150,13 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { 2, 3, 4, 5, 2, 2 }, batches);
 			Assert.Equal("16", Score("scoreHud"));
+
+			// The last two sharks reach the octopus after the end: no wave comes back and the scoreboard shows once.
+			int popups = 0;
+			GameScene.BOARD.contextDispatcher.AddListener(GameBoardEvent.ADD_SCOREBOARD_POPUP, evt => popups++);
+			EngineHost.RunFor(70f);
+			Assert.Empty(All<SharkView>());
+			Assert.Equal(1, popups);
 		}
 
 		/// <summary>A bubble still to be popped (a popped one has lost its body).</summary>
@@ -210,6 +217,22 @@ namespace Game.Tests
 			Assert.Equal("your score is: 3", Score("scoreboardPopup"));
 
 			Assert.True(Home().Boat.activeSelf);
+			Assert.Empty(exceptions);
+		}
+
+		[Fact]
+		public void TheBoatRaceStartsWhenTheBoatIsPressedHoweverLongThePlayerWaits()
+		{
+			ToBoard("boat");
+			SolveUntilThePayoffStarts();
+			EngineHost.RunFor(65f);
+			Assert.Null(GameObject.Find("finishline"));
+
+			Tap(Object.FindObjectOfType<BoatView>());
+			EngineHost.RunFor(20f);
+			Assert.NotNull(GameObject.Find("island"));
+			Assert.Null(GameObject.Find("finishline"));
+			Assert.Null(Score("scoreboardPopup"));
 			Assert.Empty(exceptions);
 		}
 
@@ -321,6 +344,14 @@ namespace Game.Tests
 			DumboParts(out nextSlot, out nextRight, out wrong);
 			Assert.NotNull(nextSlot);
 			Assert.NotSame(right, nextRight);
+			// The new row's characters go back to where they stand (they bob up and down from there).
+			foreach (Transform element in GameObject.Find("pattern-container").transform)
+			{
+				if (element != nextSlot.transform)
+				{
+					Assert.Equal(element.position.x, element.GetComponent<DumboView>().initPos.x);
+				}
+			}
 		}
 
 		[Fact]
