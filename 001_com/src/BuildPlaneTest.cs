@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BuildPlaneTest : MonoBehaviour
 {
-	private GameObject thing;
+	private GameObject plane;
     private int widthseg = 100;
 	private int heightseg = 1;
     
@@ -12,14 +12,14 @@ public class BuildPlaneTest : MonoBehaviour
 	void Start()
 	{
 		// width 10, height 1
-		thing = MeshTools.makePlane (10, 1, widthseg, heightseg); 
-		thing.transform.parent = transform;
-		thing.GetComponent<Renderer>().material = (Material)Resources.Load("Materials/water");
+		plane = MeshTools.makePlane (10, 1, widthseg, heightseg); 
+		plane.transform.parent = transform;
+		plane.GetComponent<Renderer>().material = (Material)Resources.Load("Materials/water");
 	}
 	
 	void Update()
 	{	
-		MeshFilter filter = thing.GetComponent (typeof(MeshFilter)) as MeshFilter;
+		MeshFilter filter = plane.GetComponent (typeof(MeshFilter)) as MeshFilter;
 		Mesh mesh = filter.mesh;
 		Vector3 [] vertices = mesh.vertices;
 

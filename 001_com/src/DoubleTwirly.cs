@@ -7,8 +7,8 @@ public class DoubleTwirly : MonoBehaviour {
 
 	Action callback;
 
-	public void setCallback(Action vroom){
-		callback = vroom;
+	public void setCallback(Action onComplete){
+		callback = onComplete;
 	}
 	// END Event management
 

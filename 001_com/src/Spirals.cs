@@ -7,8 +7,8 @@ public class Spirals : MonoBehaviour {
 	
 	Action callback;
 	
-	public void setCallback(Action vroom){
-		callback = vroom;
+	public void setCallback(Action onComplete){
+		callback = onComplete;
 	}
 	// END Event management
 	

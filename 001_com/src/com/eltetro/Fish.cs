@@ -895,7 +895,7 @@ namespace com.eltetro
 
 
 
-		public virtual void SetMode(string yehaItsReallyAString) {
+		public virtual void SetMode(string newMode) {
 			// Mode requests are ignored during the dart sequence or removal so they cannot cut
 			// them short.
 			if (Mode == ModeContract || Mode == ModeContractNoTarget
@@ -909,14 +909,14 @@ namespace com.eltetro
 			// Ray and Seal never squash; a contract request only raises their speed to 3000 for
 			// ShootTime seconds.
 			if (gameObject.name == Fishes.Ray || gameObject.name == Fishes.Seal) {
-				if (yehaItsReallyAString == com.eltetro.Fish.ModeContract ||
-                    yehaItsReallyAString == com.eltetro.Fish.ModeContractNoTarget) {
+				if (newMode == com.eltetro.Fish.ModeContract ||
+                    newMode == com.eltetro.Fish.ModeContractNoTarget) {
 					StartCoroutine (SpeedBoost ());
 					return;
 				}
 			}
 
-			Mode = yehaItsReallyAString;
+			Mode = newMode;
 		}
 
 		IEnumerator SpeedBoost() {

@@ -974,11 +974,11 @@ namespace com.eltetro {
 		
 		// deals with aspect in various resolutions (3-2, 16-9, 4-3)
 		// will specify desired zoom for boards that are not captained correctly
-		private delegate float lolz (float targetSize, PuzzleFrameVO frame, PuzzleVO puzzle, int index);
+		private delegate float FrameZoomSize (float targetSize, PuzzleFrameVO frame, PuzzleVO puzzle, int index);
 		private void PositionFrameCamera(Camera camera, bool fireCallback) {
 			// These fixed sizes are keyed by puzzle id and frame index. Indexes or puzzles not
 			// listed fall through to the computed size.
-			lolz screen16by9Size = (targetSize, frame, puzzle, index) => {
+			FrameZoomSize screen16by9Size = (targetSize, frame, puzzle, index) => {
 				// normal orca values
 				if( puzzle.ID == this.PuzzleName_Orca ) {
 					if( index == 0 ) { targetSize = 213f; }
@@ -1007,7 +1007,7 @@ namespace com.eltetro {
 				return targetSize;
 			};
 
-			lolz screen3by2Size = (targetSize, frame, puzzle, index) => {
+			FrameZoomSize screen3by2Size = (targetSize, frame, puzzle, index) => {
 				// normal orca
 				if( puzzle.ID == this.PuzzleName_Orca ) {
 					if( index == 0 ) { targetSize = 248f; }
@@ -1037,11 +1037,11 @@ namespace com.eltetro {
 			};
 
 			// 4:3 screens always use half the frame height.
-			lolz screen4by3Size = (targetSize, frame, puzzle, index) => {
+			FrameZoomSize screen4by3Size = (targetSize, frame, puzzle, index) => {
 				return targetSize;
 			};
 
-			lolz zoomFunc = (targetSize, frame, puzzle, index) => {
+			FrameZoomSize zoomFunc = (targetSize, frame, puzzle, index) => {
 
 				// capture the aspect here
 				//  AND MODIFY BASED ON SIZE

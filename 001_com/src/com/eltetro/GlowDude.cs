@@ -201,11 +201,11 @@ public class GlowDude : Fish{
     	}else if(pulseMode==1){
     		myAmp = .5f+.5f*Mathf.Sin(selfPhase*Mathf.PI+(Time.realtimeSinceStartup)*pulseSpeed);
     	}else if(pulseMode==2){
-    		float ppp = (Time.realtimeSinceStartup%1f%(twitchTime*3f))/(twitchTime*3f);
-    		myAmp = ppp*ppp;
+    		float phase = (Time.realtimeSinceStartup%1f%(twitchTime*3f))/(twitchTime*3f);
+    		myAmp = phase*phase;
     	}else{
-    		float ppp = (Time.realtimeSinceStartup%1f%(twitchTime))/(twitchTime);
-    		myAmp = ppp*ppp;
+    		float phase = (Time.realtimeSinceStartup%1f%(twitchTime))/(twitchTime);
+    		myAmp = phase*phase;
     	}
     	for(int i = 0; i < newVertices.Length;i++){
     		// Blends each vertex between its original position and its random offset by myAmp in

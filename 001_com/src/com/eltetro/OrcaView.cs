@@ -91,7 +91,7 @@ namespace com.eltetro
         private void Tap()
         {
             //Get a random type of animation to play
-            int test = UnityEngine.Random.Range(0, GetComponent<Animation>().GetClipCount());
+            int clipIndex = UnityEngine.Random.Range(0, GetComponent<Animation>().GetClipCount());
             List<string> aniVar = new List<string>();
 
             //For each clip in the current animation add the names to a string list
@@ -100,7 +100,7 @@ namespace com.eltetro
                 aniVar.Add(clip.name);
             }
             //Play the random clip selected above
-            GetComponent<Animation>().Play(aniVar[test]);
+            GetComponent<Animation>().Play(aniVar[clipIndex]);
 
             SoundEventData soundEventData = new SoundEventData("orca_name");
             GameScene.MAIN.contextDispatcher.Dispatch(SoundEvent.PLAY, soundEventData);

@@ -524,9 +524,9 @@ namespace com.eltetro
 		/// Returns the top face of the lower wall collider under x. Only the tick column counts, so
 		/// the result is stepped, not interpolated.
 		/// </summary>
-		private Vector3 FindBottomAtPosition(Vector3 ppp) // return the location of the top of the lower wall at a specfic x location
+		private Vector3 FindBottomAtPosition(Vector3 point) // return the location of the top of the lower wall at a specfic x location
 		{
-			float lookX = ppp.x;
+			float lookX = point.x;
 
 			List<BoxCollider> caveBottomColliders = null;
 			GameObject caveToUse = null;
@@ -568,9 +568,9 @@ namespace com.eltetro
 			return new Vector3(caveCenterX, caveA.transform.position.y - 1000, sub.transform.position.z);
 			
 		}
-		private Vector3 FindTopAtPosition(Vector3 ppp) // return the location of the bottom of        the upper     wall at a specfic x location
+		private Vector3 FindTopAtPosition(Vector3 point) // return the location of the bottom of        the upper     wall at a specfic x location
 		{
-			float lookX = ppp.x;
+			float lookX = point.x;
 			
 			List<BoxCollider> caveTopColliders = null;
 			GameObject caveToUse = null;

@@ -993,14 +993,14 @@ namespace com.eltetro
 		/// Expands a stored row into the clips for one event. It returns every "normal" entry plus
 		/// at most one entry drawn from "random". A null row gives null.
 		/// </summary>
-		List<string> HandleResponse (System.Object theThing)
+		List<string> HandleResponse (System.Object row)
 		{
-			if (theThing == null)
+			if (row == null)
 			{
 				return null;
 			}
 
-			Hashtable response = (Hashtable)theThing;
+			Hashtable response = (Hashtable)row;
 
 			var normalList = (List<string>)response ["normal"];
 

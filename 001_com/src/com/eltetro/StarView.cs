@@ -4,7 +4,7 @@ using strange.extensions.mediation.impl;
 namespace com.eltetro{
 	public class StarView : EventView{
 		
-	    private float fickTime;
+	    private float flickTime;
 	    private float nextFlick;
 	    private StarsFieldView field;
 
@@ -17,8 +17,8 @@ namespace com.eltetro{
 			field = fieldObject.GetComponent<StarsFieldView>();
 	        
 	        // Each star keeps one random blink period between 0.5 and 3 seconds for its lifetime.
-	        fickTime = Random.Range(.5f,3f);
-	    	nextFlick = Time.time+fickTime;
+	        flickTime = Random.Range(.5f,3f);
+	    	nextFlick = Time.time+flickTime;
 	    }
 		
 	    void FixedUpdate(){
@@ -26,7 +26,7 @@ namespace com.eltetro{
 	        // visibility.
 	        if(field!=null && field.state==StarsFieldView.State.ON && Time.time>nextFlick){
 	            GetComponent<Renderer>().enabled=!GetComponent<Renderer>().enabled;
-	            nextFlick = Time.time+fickTime;
+	            nextFlick = Time.time+flickTime;
 	        }
 	    }
 		

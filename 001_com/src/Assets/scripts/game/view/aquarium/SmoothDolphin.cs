@@ -517,14 +517,14 @@ namespace Assets.scripts.game.view.aquarium
 			_animatedSprite.AnimationCompleted = null;
 		}
 
-		public override void SetMode(string yehaItsReallyAString)
+		public override void SetMode(string newMode)
 		{
-			if(yehaItsReallyAString == ModeContract || yehaItsReallyAString == ModeContractNoTarget
-				|| yehaItsReallyAString == ModeExpand || yehaItsReallyAString == ModeExpandNoTarget)
+			if(newMode == ModeContract || newMode == ModeContractNoTarget
+				|| newMode == ModeExpand || newMode == ModeExpandNoTarget)
 			{
 				return;
 			}
-			base.SetMode(yehaItsReallyAString);
+			base.SetMode(newMode);
 		}
 
 		protected override void OnDestroy()

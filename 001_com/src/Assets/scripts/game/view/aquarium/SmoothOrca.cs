@@ -197,14 +197,14 @@ namespace Assets.scripts.game.view.aquarium
             base.Release(evt);
         }
 
-        public override void SetMode(string yehaItsReallyAString)
+        public override void SetMode(string newMode)
         {
             // The orca never scales, so these modes are dropped before reaching the base class.
-            if (yehaItsReallyAString == ModeContract || yehaItsReallyAString == ModeContractNoTarget
-                || yehaItsReallyAString == ModeExpand || yehaItsReallyAString == ModeExpandNoTarget)
+            if (newMode == ModeContract || newMode == ModeContractNoTarget
+                || newMode == ModeExpand || newMode == ModeExpandNoTarget)
                 return;
 
-            base.SetMode(yehaItsReallyAString);
+            base.SetMode(newMode);
         }
     }
 }
