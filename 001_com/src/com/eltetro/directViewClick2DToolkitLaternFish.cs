@@ -29,7 +29,7 @@ namespace com.eltetro
 
 		private List<ParticleSystem> systems = new List<ParticleSystem>();
 
-		private bool clickMyBarracuda;
+		private bool swimmingAcross;
 		private bool crossedBorder;
 
 		private bool isiPhone;
@@ -118,7 +118,7 @@ namespace com.eltetro
 					StartCoroutine (PlayFX ());	
 					// Starts the swim in Update; it runs until the fish wraps once and passes x =
 					// 8 again.
-					clickMyBarracuda = true;
+					swimmingAcross = true;
 				}
 				
 				if (playSound)
@@ -148,7 +148,7 @@ namespace com.eltetro
 
 		public void Update()
 		{
-			if (clickMyBarracuda)
+			if (swimmingAcross)
 			{
 				// Moves right at 1015 units per second; at 60 fps that is about 16.9 units per
 				// frame.
@@ -183,7 +183,7 @@ namespace com.eltetro
 					// at the same spot.
 					if (gameObject.transform.localPosition.x > 8f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.localPosition = new Vector3(8f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 					}

@@ -30,7 +30,7 @@ namespace com.eltetro
 
 		private List<ParticleSystem> systems = new List<ParticleSystem>();
 
-		private bool clickMyBarracuda;
+		private bool swimmingAcross;
 		private bool crossedBorder;
 
 		private bool isiPhone;
@@ -118,7 +118,7 @@ namespace com.eltetro
 					StartCoroutine (PlayFX ());	
 					// Starts the swim in Update; it ends after one wrap once the fish passes x =
 					// 18.83.
-					clickMyBarracuda = true;
+					swimmingAcross = true;
 				}
 				
 				if (playSound)
@@ -148,7 +148,7 @@ namespace com.eltetro
 		
 		public void Update()
 		{
-			if (clickMyBarracuda)
+			if (swimmingAcross)
 			{
 				float newXPos = 0f; 
 				float maxXPos = 0f;
@@ -185,7 +185,7 @@ namespace com.eltetro
 					// ends at the same spot.
 					if (gameObject.transform.localPosition.x > 18.83f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.localPosition = new Vector3(18.83f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 					}

@@ -119,7 +119,7 @@ namespace com.eltetro
                     StartCoroutine(PlayFX());
                     // Starts the swim in Update; a tap during a swim only restarts the animation
                     // and does not reset the position.
-                    clickMyBarracuda = true;
+                    swimmingAcross = true;
                 }
                 if (playSound)
                 {
@@ -154,7 +154,7 @@ namespace com.eltetro
         }
 
 		//stuff for making the colobbus monsters move
-		bool clickMyBarracuda = false;
+		bool swimmingAcross = false;
 		bool crossedBorder = false;
 		bool isiPhone = false;
 		
@@ -167,7 +167,7 @@ namespace com.eltetro
 		public void Update()
 		{
 			
-			if(clickMyBarracuda)
+			if(swimmingAcross)
 			{
 				float endPosition = 0f;
 				float startPosition = 0f;
@@ -196,7 +196,7 @@ namespace com.eltetro
 					// heading toward startPosition.
 					if(gameObject.transform.localPosition.x > 8f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.localPosition = new Vector3(8f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 					}

@@ -94,7 +94,7 @@ namespace com.eltetro
                     // Re-assigned because OnDisable nulls it.
                     anim.AnimationCompleted = HitCompleteDelegate;//I had to add this with the "HitCompleteDelegate" code to play animation frame by frame
                     StartCoroutine(PlayFX());
-                    clickMyBarracuda = true;
+                    swimmingAcross = true;
                 }
                 if (playSound)
                 {
@@ -128,7 +128,7 @@ namespace com.eltetro
         }
 
 		//stuff for making the colobbus monsters move
-		bool clickMyBarracuda = false;
+		bool swimmingAcross = false;
 		bool crossedBorder = false;
 		
 		/// <summary>
@@ -138,7 +138,7 @@ namespace com.eltetro
 		public void Update()
 		{
 			
-			if(clickMyBarracuda)
+			if(swimmingAcross)
 			{
 				gameObject.transform.localPosition += new Vector3(1015f * Time.deltaTime, 0f, 0f);
 				
@@ -153,7 +153,7 @@ namespace com.eltetro
 					// set crossedBorder.
 					if(gameObject.transform.localPosition.x > -818.9f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.localPosition = new Vector3(-818.9f, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 					}

@@ -83,7 +83,7 @@ namespace com.eltetro
 					}
 					else
 					{
-						clickMyBarracuda = true;
+						swimmingAcross = true;
 						StartCoroutine(PlayFX());
 					}
                 }
@@ -101,13 +101,13 @@ namespace com.eltetro
         }
 
 		//stuff for making the colobbus monsters move
-		bool clickMyBarracuda = false;
+		bool swimmingAcross = false;
 		bool crossedBorder = false;
 		
 		public void Update()
 		{
 			
-			if(clickMyBarracuda)
+			if(swimmingAcross)
 			{
 				float endPosition = 0f;
 				float startPosition = 0f;
@@ -136,7 +136,7 @@ namespace com.eltetro
 					// Checks against 879 but snaps to 879.5; this is reached only after the wrap.
 					if(gameObject.transform.position.x > 879f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.position = new Vector3(879.5f, gameObject.transform.position.y, gameObject.transform.position.z);
 					}

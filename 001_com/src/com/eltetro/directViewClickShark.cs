@@ -65,7 +65,7 @@ namespace com.eltetro
 					else
 					{
 						// The swim mode never plays animName; the animation is left as it is.
-						clickMyBarracuda = true;
+						swimmingAcross = true;
 						StartCoroutine(PlayFX());
 					}
                 }
@@ -85,12 +85,12 @@ namespace com.eltetro
         }
 
 		//stuff for making the colobbus monsters move
-		bool clickMyBarracuda = false;
+		bool swimmingAcross = false;
 		bool crossedBorder = false;
 		
 		public void Update()
 		{
-			if(clickMyBarracuda)
+			if(swimmingAcross)
 			{
 				// Moves 1015 world units per second. It wraps from beyond 2600 to -500, then rests
 				// at 879.5 once past 879.
@@ -105,7 +105,7 @@ namespace com.eltetro
 				{
 					if(gameObject.transform.position.x > 879f)
 					{
-						clickMyBarracuda = false;
+						swimmingAcross = false;
 						crossedBorder = false;
 						gameObject.transform.position = new Vector3(879.5f, gameObject.transform.position.y, gameObject.transform.position.z);
 					}
