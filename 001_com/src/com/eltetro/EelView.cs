@@ -21,9 +21,9 @@ void Start ()
 public GameObject proximityClickListener;
 public new void OnEnable()
 {
-    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>();
     // proximityClickListener must be assigned and carry an InputDetectable, or enabling throws.
-    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>();
 
     inputDetectable.dispatcher.AddListener(InputEvent.DOWN, Clicked);
     proximityInputDetectable.dispatcher.AddListener(InputEvent.DOWN, ClickInCloseProximity);
@@ -31,8 +31,8 @@ public new void OnEnable()
 
 public new void OnDisable()
 {
-    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>() as InputDetectable;
-    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>();
+    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>();
 
     inputDetectable.dispatcher.RemoveListener(InputEvent.DOWN, Clicked);
     proximityInputDetectable.dispatcher.RemoveListener(InputEvent.DOWN, ClickInCloseProximity);

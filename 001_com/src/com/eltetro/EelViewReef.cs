@@ -33,14 +33,14 @@ public GameObject proximityClickListener;
 	public bool fishtrayOpen;
 public new void OnEnable()
 {
-    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>();
 
     proximityInputDetectable.dispatcher.AddListener(InputEvent.DOWN, ClickInCloseProximity);
 }
 
 public new void OnDisable()
 {
-    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable proximityInputDetectable = proximityClickListener.transform.GetComponent<InputDetectable>();
 
     proximityInputDetectable.dispatcher.RemoveListener(InputEvent.DOWN, ClickInCloseProximity);
 }

@@ -21,7 +21,7 @@ internal void init()
 }
 public new void OnEnable()
 {
-    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>();
 
     inputDetectable.dispatcher.AddListener(InputEvent.DOWN, Clicked);
     // Stopped on enable so the animation plays only after a tap.
@@ -30,7 +30,7 @@ public new void OnEnable()
 
 public new void OnDisable()
 {
-    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>() as InputDetectable;
+    InputDetectable inputDetectable = transform.GetComponent<InputDetectable>();
 
     inputDetectable.dispatcher.RemoveListener(InputEvent.DOWN, Clicked);
 }

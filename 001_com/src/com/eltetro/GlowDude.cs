@@ -74,7 +74,7 @@ public class GlowDude : Fish{
     }
     
     public void setupMorphTarget(){
-        mf = GetComponent<MeshFilter>() as MeshFilter;
+        mf = GetComponent<MeshFilter>();
        
         Vector3[] orig = mf.mesh.vertices;
         vertMorph = new Vector3[orig.Length];

@@ -33,7 +33,7 @@ namespace com.eltetro
 		internal void Awake(){
 			// Takes the first tk2dSpriteAnimator in this object or its children; the looping
 			// behaviour starts here by playing animName once on load.
-			anim = (tk2dSpriteAnimator)gameObject.GetComponentInChildren<tk2dSpriteAnimator>();  
+			anim = gameObject.GetComponentInChildren<tk2dSpriteAnimator>();  
 			anim.Play(animName);  
 			anim.AnimationCompleted = HitCompleteDelegate;
 			
