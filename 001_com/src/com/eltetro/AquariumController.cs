@@ -535,8 +535,7 @@ namespace com.eltetro
 
         private GameObject AddSubContent()
         {
-            var subMarine = CreateSub();
-            return subMarine;
+            return CreateSub();
         }
 
         private GameObject CreateSub()
@@ -1551,9 +1550,8 @@ namespace com.eltetro
 
 			foreach (string aName in Fishes.JellyNames)
 			{
-				// Three per jelly name to match the MaxJellyCount copies spawned in CheckAdd; the
-				// literal 3 has to follow that constant.
-				for (int i = 0, len = 3; i < len; i++)
+				// Three per jelly name to match the MaxJellyCount copies spawned in CheckAdd.
+				for (int i = 0, len = MaxJellyCount; i < len; i++)
 				{ newCollection.Remove(aName); }
 			}
 
@@ -1891,19 +1889,19 @@ namespace com.eltetro
             }
             else if (Fishes.FishNames.Contains(animalName))
             {
-                return 5;
+                return MaxFishCount;
             }
             else if (Fishes.MammalNames.Contains(animalName))
             {
-                return 2;
+                return MaxMammalCount;
             }
             else if (Fishes.JellyNames.Contains(animalName))
             {
-                return 3;
+                return MaxJellyCount;
             }
             else if (Fishes.DeepNames.Contains(animalName))
             {
-                return 3;
+                return MaxDeepCount;
             }
 
             Debug.LogError("Don't know the maximum count for '" + animalName + "'.");

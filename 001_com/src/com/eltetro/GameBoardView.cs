@@ -544,8 +544,7 @@ namespace com.eltetro {
 				// upright over 0.2 s, and blinks when it lands.
 				if( skipTweens == false ) {
 					//Drag&Drop Tween
-					Vector3 temp1 = piece.transform.position;
-					Vector3 targetPos = new Vector3( temp1.x, piece.transform.position.y, piece.transform.position.z );
+					Vector3 targetPos = piece.transform.position;
 					Vector3 startPos = new Vector3( targetPos.x + 100, targetPos.y - 100, targetPos.z );
 					piece.transform.position = startPos;
 					// The global default ease is switched to QuadOut only while these tweens are

@@ -54,7 +54,7 @@ namespace Assets.scripts.game.view.fishtray
             var boxCollider = gameObject.AddComponent<BoxCollider>();
             // The collider is centred half a width to the left of the origin, so it spans from x =
             // -1600 to 0 in local space.
-            boxCollider.center = new Vector3(-1600 / 2, 0, 10);
+            boxCollider.center = new Vector3(-Width / 2, 0, 10);
             boxCollider.size = new Vector3(Width, Height, 1);
 
             // Icons are collected once here; icons added as children later are not scrolled or
