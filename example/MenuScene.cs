@@ -10,7 +10,7 @@ namespace Example
 		/// (its context hides the whole scene until the menu is shown) holding the menu camera
 		/// "menu.mainCamera" (tagged MainCamera) with its anchors and its input manager, and the
 		/// aquarium camera. The puzzle tray, the fish tray and the ocean are placed here by their
-		/// own jobs.
+		/// own steps.
 		/// </summary>
 		public static GameObject PlaceMenu()
 		{

@@ -10,7 +10,7 @@ using Assets.scripts.game.view.fishtray;
 namespace Example
 {
 	/// <summary>
-	/// The ocean of the "menu" scene (issue 7): what the scene holds for the aquarium, its camera
+	/// The ocean of the "menu" scene: what the scene holds for the aquarium, its camera
 	/// and the fish tray, and the prefabs and art the ocean's code loads. The scene's objects are
 	/// placed in the order they wake in: the areas (Boundaries, FactsZones), the reef, the rocks
 	/// to avoid, the water and the backdrop, the reef's hints, then the aquariumController, and

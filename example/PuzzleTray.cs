@@ -9,7 +9,7 @@ using KeyValueStorage;
 namespace Example
 {
 	/// <summary>
-	/// The puzzle tray and the purchase of the puzzle pack (jobs 7, 8): the menu scene's GameMenuView
+	/// The puzzle tray and the purchase of the puzzle pack: the menu scene's GameMenuView
 	/// (it builds the tray button, the puzzle icons and the home button at the menu camera's anchors),
 	/// the prefabs the purchase loads by name ("AndroidOnly/IAPCanvas" with the purchase view,
 	/// "ui/ParentsRiddle"), and the main scene's PurchasesSettings asset with the stores it refers to.

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job 17: the facts bubbles in the ocean.</summary>
+	/// <summary>The facts bubbles in the ocean.</summary>
 	public class FactsBubbleTests
 	{
 		private readonly List<string> played = new List<string>();

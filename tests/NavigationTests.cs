@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 2, 13 and 21: moving between the title, the ocean (menu) and the puzzle board.</summary>
+	/// <summary>Moving between the title, the ocean (menu) and the puzzle board.</summary>
 	public class NavigationTests : System.IDisposable
 	{
 		private readonly List<string> loaded = new List<string>();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6, 14, 15, 16, 18 and 19: the ocean of the menu scene, entered from the title.</summary>
+	/// <summary>The ocean of the menu scene, entered from the title.</summary>
 	public class OceanTests : System.IDisposable
 	{
 		public void Dispose()

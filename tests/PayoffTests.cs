@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job 11: the payoff mini-games after a puzzle, each with its view as the board holds it.</summary>
+	/// <summary>The payoff mini-games after a puzzle, each with its view as the board holds it.</summary>
 	public class PayoffTests : System.IDisposable
 	{
 		private readonly List<string> played = new List<string>();

@@ -17,10 +17,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 22 to 25: the OBB check, analytics, screen and DPI adaptation, developer aids; the legacy scripts.</summary>
+	/// <summary>The OBB check, analytics, screen and DPI adaptation, developer aids; the legacy scripts.</summary>
 	public class PlatformServicesTests
 	{
-		// ---- job 22: the Android OBB check ----
+		// ---- the Android OBB check ----
 
 		[Fact]
 		public void TheStartsFirstSceneFetchesAMissingExpansionFileAndLoadsTheMainSceneOnceItIsThere()
@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.Equal("Storage", EtceteraAndroid.currentAlert.title);
 		}
 
-		// ---- job 23: analytics ----
+		// ---- analytics ----
 
 		[Fact]
 		public void TheMainSceneStartsTheAnalyticsSession()
@@ -90,7 +90,7 @@ namespace Game.Tests
 			Assert.Equal("YOUR_FLURRY_API_KEY", FlurryAnalytics.sessionApiKey);
 		}
 
-		// ---- job 24: screen and DPI adaptation ----
+		// ---- screen and DPI adaptation ----
 
 		[Fact]
 		public void TheAssetsTheScaleAndTheLayoutFollowTheScreenTheHostSets()
@@ -179,7 +179,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(-2f, -1f, 0f), prefab.transform.Find("container").localPosition);
 		}
 
-		// ---- job 25: developer aids ----
+		// ---- developer aids ----
 
 		[Fact]
 		public void TheMainScenesRemoteHierarchyServerAnswersWithTheScriptsFieldsAndStops()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 9, 10, 12 and 25: solving a puzzle on the board, its completion, the board's creatures, and the developers' fast-forward.</summary>
+	/// <summary>Solving a puzzle on the board, its completion, the board's creatures, and the developers' fast-forward.</summary>
 	public class PuzzleBoardTests
 	{
 		private readonly List<object> events = new List<object>();
@@ -137,7 +137,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Job 25: the developers' fast-forward places the submarine's inner group, whose last piece
+		/// The developers' fast-forward places the submarine's inner group, whose last piece
 		/// ends the group inside the frame, and hands the captain to the finger.
 		/// </summary>
 		[Fact]

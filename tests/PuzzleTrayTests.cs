@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 7 and 8: choosing a puzzle in the ocean's puzzle tray; buying the puzzle pack behind the parents' riddle.</summary>
+	/// <summary>Choosing a puzzle in the ocean's puzzle tray; buying the puzzle pack behind the parents' riddle.</summary>
 	public class PuzzleTrayTests : IDisposable
 	{
 		private object shown;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job 20: the sound service on the main context's dispatcher.</summary>
+	/// <summary>The sound service on the main context's dispatcher.</summary>
 	public class SoundTests
 	{
 		private static AudioSource Channel(string name)

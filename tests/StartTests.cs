@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Job 1: launching the app from MainRoot.</summary>
+	/// <summary>Launching the app from MainRoot.</summary>
 	public class StartTests
 	{
 		[Fact]

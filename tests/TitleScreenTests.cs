@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 3, 4, 5: the title screen's parents' corner, language choice and other apps.</summary>
+	/// <summary>The title screen's parents' corner, language choice and other apps.</summary>
 	public class TitleScreenTests : IDisposable
 	{
 		public void Dispose()
