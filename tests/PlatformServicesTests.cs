@@ -227,7 +227,7 @@ namespace Game.Tests
 			Assert.NotNull(AppSettings.GetSettingOfType<RemoteHierarchySettings>());
 		}
 
-		// ---- the legacy scripts of 002_part ----
+		// ---- the legacy scripts ----
 
 		[Fact]
 		public void TheLegacySceneScriptsRunOnObjectsTheHostPlaces()
