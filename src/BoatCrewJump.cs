@@ -63,11 +63,12 @@ public class BoatCrewJump : MonoBehaviour {
 		while(transform.localPosition.y >= oldLocal.y)
 		{
 			Vector3 _distance = GetDistance();
-			Vector3 futurepos = transform.position + _distance;
-			if(futurepos.y > oldLocal.z){
+			Vector3 futurepos = transform.localPosition + _distance;
+			if(futurepos.y > oldLocal.y){
 				JumpStep(_distance);
 				yield return new WaitForEndOfFrame();
 			}
+			else break;
 		}
 		Debug.Log("Finished");
 		// Snaps back to the stored local position to undo accumulated frame-rate drift.
