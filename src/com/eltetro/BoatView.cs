@@ -109,7 +109,9 @@ namespace com.eltetro
 
 		void FixedUpdate(){
 			// The water level is read again each step because the water object may move.
-			waterLevel = water.transform.TransformPoint(myBoxCollider.extents).y;
+			if ( water != null ) {
+				waterLevel = water.transform.TransformPoint(myBoxCollider.extents).y;
+			}
 			
 			if ( dragStart == true ) {
 				Vector3 pos = transform.position;
