@@ -57,10 +57,9 @@ namespace com.eltetro {
 				return;
 			}
 
-			TransitionToNextIteration ();
-
 			PayoffEventData paypoint = evt.data as PayoffEventData;
 			if (paypoint.transform.name == "propellerHit" || paypoint.transform.name == "engineBox") {
+				TransitionToNextIteration ();
 				if (paypoint.transform.name == "propellerHit") {
 					engine.Release(evt);
 				}
