@@ -141,7 +141,8 @@ public class IntroUIController : MonoBehaviour
 		yield return startscreenBackgroundDownload;
 		
 		print("write startscreen background...");
-		CacheTextureWithIdentifier(backgroundURL, startscreenBackgroundDownload.texture);
+		if (string.IsNullOrEmpty(startscreenBackgroundDownload.error))
+			CacheTextureWithIdentifier(backgroundURL, startscreenBackgroundDownload.texture);
 		print("OK");
 
 		Texture2D background = startscreenBackgroundDownload.texture;
@@ -1030,23 +1031,29 @@ public class IntroUIController : MonoBehaviour
 		print("OK");
 		
 		// Every image follows the same pattern. A cached copy younger than 24 hours is used, and
-		// otherwise the image is downloaded and written to the cache before use. The images are
-		// fetched one after another, never in parallel.
-		Texture2D startscreenBackgroundTexure = CachedTextureWithIdentifier(configStruct.startscreen.backgroundURL, System.TimeSpan.FromHours(24));
-		if (startscreenBackgroundTexure == null)
+		// otherwise the image is downloaded and, when it came without an error, written to the
+		// cache before use. The images are fetched one after another, never in parallel.
+		// A config without a background leaves the preview without one, as
+		// SetLocalizedOtherAppsBackground does.
+		if (!string.IsNullOrEmpty(configStruct.startscreen.backgroundURL))
 		{
-			print("download startscreen background");
-			WWW startscreenBackgroundDownload = new WWW(configStruct.startscreen.backgroundURL);
-			yield return startscreenBackgroundDownload;
+			Texture2D startscreenBackgroundTexure = CachedTextureWithIdentifier(configStruct.startscreen.backgroundURL, System.TimeSpan.FromHours(24));
+			if (startscreenBackgroundTexure == null)
+			{
+				print("download startscreen background");
+				WWW startscreenBackgroundDownload = new WWW(configStruct.startscreen.backgroundURL);
+				yield return startscreenBackgroundDownload;
 			
-			print("write startscreen background...");
-			CacheTextureWithIdentifier(configStruct.startscreen.backgroundURL, startscreenBackgroundDownload.texture);
-			print("OK");
+				print("write startscreen background...");
+				if (string.IsNullOrEmpty(startscreenBackgroundDownload.error))
+					CacheTextureWithIdentifier(configStruct.startscreen.backgroundURL, startscreenBackgroundDownload.texture);
+				print("OK");
 			
-			startscreenBackgroundTexure = startscreenBackgroundDownload.texture;
-		}
+				startscreenBackgroundTexure = startscreenBackgroundDownload.texture;
+			}
 		
-		SetOtherAppsBackgroundSprite(startscreenBackgroundTexure);
+			SetOtherAppsBackgroundSprite(startscreenBackgroundTexure);
+		}
 		// The start screen background and this callback come before the promotion images, so the
 		// title button can show its preview while the rest still loads.
 		this.OtherAppsDownloadFinished.Invoke();
@@ -1058,7 +1065,8 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredBannerDownload = new WWW(configStruct.featured.bannerURL);
 			yield return featuredBannerDownload;
 			
-			CacheTextureWithIdentifier(configStruct.featured.bannerURL, featuredBannerDownload.texture);
+			if (string.IsNullOrEmpty(featuredBannerDownload.error))
+				CacheTextureWithIdentifier(configStruct.featured.bannerURL, featuredBannerDownload.texture);
 			featuredBannerTexure = featuredBannerDownload.texture;
 		}
 		
@@ -1068,7 +1076,8 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredAppIconDownload = new WWW(configStruct.featured.app.iconURL);
 			yield return featuredAppIconDownload;
 			
-			CacheTextureWithIdentifier(configStruct.featured.app.iconURL, featuredAppIconDownload.texture);
+			if (string.IsNullOrEmpty(featuredAppIconDownload.error))
+				CacheTextureWithIdentifier(configStruct.featured.app.iconURL, featuredAppIconDownload.texture);
 			featuredAppIconTexure = featuredAppIconDownload.texture;
 		}
 		
@@ -1078,7 +1087,8 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredAppTrailerIconDownload = new WWW(configStruct.featured.trailerIconURL);
 			yield return featuredAppTrailerIconDownload;
 			
-			CacheTextureWithIdentifier(configStruct.featured.trailerIconURL, featuredAppTrailerIconDownload.texture);
+			if (string.IsNullOrEmpty(featuredAppTrailerIconDownload.error))
+				CacheTextureWithIdentifier(configStruct.featured.trailerIconURL, featuredAppTrailerIconDownload.texture);
 			featuredAppTrailerIconTexure = featuredAppTrailerIconDownload.texture;
 		}
 		
@@ -1092,7 +1102,8 @@ public class IntroUIController : MonoBehaviour
 				WWW categoryImageDownload = new WWW(category.imageURL);
 				yield return categoryImageDownload;
 				
-				CacheTextureWithIdentifier(category.imageURL, categoryImageDownload.texture);
+				if (string.IsNullOrEmpty(categoryImageDownload.error))
+					CacheTextureWithIdentifier(category.imageURL, categoryImageDownload.texture);
 				categoryImageTexure = categoryImageDownload.texture;
 			}
 			
@@ -1109,7 +1120,8 @@ public class IntroUIController : MonoBehaviour
 					WWW appIconDownload = new WWW(app.iconURL);
 					yield return appIconDownload;
 					
-					CacheTextureWithIdentifier(app.iconURL, appIconDownload.texture);
+					if (string.IsNullOrEmpty(appIconDownload.error))
+						CacheTextureWithIdentifier(app.iconURL, appIconDownload.texture);
 					appIconTextuere = appIconDownload.texture;
 				}
 				
@@ -1177,9 +1189,9 @@ public class IntroUIController : MonoBehaviour
 			GameObject categoryImageGameObject = tk2dBaseSprite.CreateFromTexture<tk2dSprite>(keyValuePair.Value, tk2dSpriteCollectionSize.Default(), new Rect(0, 0, keyValuePair.Value.width, keyValuePair.Value.height), new Vector2(0, 0.5f*keyValuePair.Value.height));
 			categoryImageGameObject.name = keyValuePair.Key;
 			categoryImageGameObject.transform.parent = this.OtherAppsScrollviewContent;
-			// 1000 more is subtracted than the height of the previous category, plus 200, to leave
-			// a gap under it. The z of -0.1 draws the image in front of the content.
-			categoryImageGameObject.transform.localPosition = new Vector3(-1000f, -2000f - (contentBounds.size.y + 200), -0.1f);
+			// The previous category's height plus 200 is subtracted from its y (-2000 for the
+			// first), to leave a gap under it. The z of -0.1 draws the image in front of the content.
+			categoryImageGameObject.transform.localPosition = new Vector3(-1000f, (lastCategoryGameObject != null ? lastCategoryGameObject.transform.localPosition.y : -2000f) - (contentBounds.size.y + 200), -0.1f);
 			categoryImageGameObject.GetComponent<tk2dBaseSprite>().scale = new Vector3(120f, 120f, 1f);
 			
 			// The lookup comes back null only if a name is missing. It cannot be, because the keys

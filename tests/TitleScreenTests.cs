@@ -74,24 +74,30 @@ namespace Game.Tests
 			AnswerRiddle(true);
 		}
 
-		/// <summary>Serves the promotion config (a category of the first apps, and a second one of the others if given) and its images from a folder.</summary>
-		private static void ServePromotion(string[] firstCategory, params string[] secondCategory)
+		/// <summary>Serves the promotion config (a category for each list of apps given) and its images from a folder, which it returns.</summary>
+		private static string ServePromotion(params string[][] categories)
 		{
 			string root = Path.Combine(Path.GetTempPath(), "ocean-game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(root, "promo.example", "hd"));
-			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(firstCategory, secondCategory));
+			File.WriteAllText(Path.Combine(root, "promo.example", "hd", "ad.json"), PromotionConfig(categories));
 			File.WriteAllBytes(Path.Combine(root, "promo.example", "hd", "image.png"), new Texture2D(4, 4).EncodeToPNG());
 			Environment.SetEnvironmentVariable(WWW.WebRootVariable, root);
+			return root;
 		}
 
-		private static string PromotionConfig(string[] firstCategory, params string[] secondCategory)
+		private static string PromotionConfig(params string[][] categories)
 		{
 			string image = "https://promo.example/hd/image.png";
+			string[] names = { "Explore", "Play", "Learn" };
+			string list = "";
+			for (int i = 0; i < categories.Length; i++)
+			{
+				list += (i == 0 ? "" : ", ") + "{'category': '" + names[i] + "', 'imageURL': '" + image + "', 'apps': [" + Apps(categories[i], image) + "]}";
+			}
 			return ("{'startscreen': {'name': 'More', 'icon': '" + image + "', 'title': {'en': 'More apps', 'de': 'Mehr Apps'}, 'background': {'en': '" + image + "'}},"
 				+ " 'featured': {'name': 'Featured', 'banner': '" + image + "', 'icon': '" + image + "', 'trailerIcon': '" + image + "',"
 				+ " 'appStoreLink': 'https://store.example/featured', 'trailerLink': 'https://store.example/trailer'},"
-				+ " 'categories': [{'category': 'Explore', 'imageURL': '" + image + "', 'apps': [" + Apps(firstCategory, image) + "]}"
-				+ (secondCategory.Length == 0 ? "" : ", {'category': 'Play', 'imageURL': '" + image + "', 'apps': [" + Apps(secondCategory, image) + "]}") + "]}").Replace('\'', '"');
+				+ " 'categories': [" + list + "]}").Replace('\'', '"');
 		}
 
 		private static string Apps(string[] names, string image)
@@ -184,7 +190,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheOtherAppsViewShowsTheFetchedAppsAndOpensAStoreLinkOnlyAfterTheRiddle()
 		{
-			ServePromotion(new[] { "Tides", "Surf", "Shell", "Coral", "Wave", "Sand" }, "Reef", "Kelp", "Pier");
+			ServePromotion(new[] { "Tides", "Surf", "Shell", "Coral", "Wave", "Sand" }, new[] { "Reef", "Kelp", "Pier" }, new[] { "Dune" });
 			Boot.Start();
 			OpenTitle();
 			EngineHost.Step(10);
@@ -200,11 +206,41 @@ namespace Game.Tests
 			EngineHost.RunFor(0.5f);
 
 			Assert.True(intro.OtherAppsViewAppsLayer.gameObject.activeSelf);
+			// Each category with its shelves lies below the one before it.
+			Transform content = intro.OtherAppsScrollviewContent;
+			Bounds explore = TK2dUIItemBoundsHelper.GetRendererBoundsInChildren(content, content.Find("Explore"));
+			Bounds play = TK2dUIItemBoundsHelper.GetRendererBoundsInChildren(content, content.Find("Play"));
+			Bounds learn = TK2dUIItemBoundsHelper.GetRendererBoundsInChildren(content, content.Find("Learn"));
+			Assert.True(play.max.y < explore.min.y && learn.max.y < play.min.y);
 			Finger.Tap(TitleCamera(), ScrollToApp(intro, "Kelp").gameObject);
 			EngineHost.Step(2);
 			Assert.Empty(EngineHost.OpenedURLs);
 			AnswerRiddle(true);
 			Assert.Equal(new[] { "https://store.example/Kelp" }, EngineHost.OpenedURLs);
+		}
+
+		[Fact]
+		public void AConfigWithoutABackgroundLoadsAndAnImageTheServerFailedToSendIsFetchedAgainOnTheNextStart()
+		{
+			string root = ServePromotion(new[] { "Tides" });
+			string config = Path.Combine(root, "promo.example", "hd", "ad.json");
+			File.WriteAllText(config, File.ReadAllText(config).Replace(", \"background\": {\"en\": \"https://promo.example/hd/image.png\"}", ""));
+			string image = Path.Combine(root, "promo.example", "hd", "image.png");
+			File.Move(image, image + ".later");
+			Boot.Start();
+			IntroUIController intro = OpenTitle();
+			EngineHost.Step(10);
+
+			Assert.NotNull(PromotedApp(intro, "Tides"));
+			Assert.Equal(0, intro.otherAppsButton.transform.Find("background.anchor").childCount);
+
+			File.Move(image + ".later", image);
+			PlayerPrefs.Save();
+			Boot.Restart();
+			intro = OpenTitle();
+			EngineHost.Step(10);
+			// The header is made from the image as served (4 pixels, 0.04 wide), not from the failed download's stand-in.
+			Assert.Equal(0.04, intro.OtherAppsScrollviewContent.Find("Header").GetComponent<tk2dSprite>().CurrentSprite.bounds.size.x, 3);
 		}
 
 		[Fact]
