@@ -141,8 +141,7 @@ public class IntroUIController : MonoBehaviour
 		yield return startscreenBackgroundDownload;
 		
 		print("write startscreen background...");
-		if (string.IsNullOrEmpty(startscreenBackgroundDownload.error))
-			CacheTextureWithIdentifier(backgroundURL, startscreenBackgroundDownload.texture);
+		CacheTextureWithIdentifier(backgroundURL, startscreenBackgroundDownload);
 		print("OK");
 
 		Texture2D background = startscreenBackgroundDownload.texture;
@@ -788,13 +787,17 @@ public class IntroUIController : MonoBehaviour
 		}
 	}
 	
-	private void CacheTextureWithIdentifier(string identifier, Texture2D texture)
+	private void CacheTextureWithIdentifier(string identifier, WWW download)
 	{
+		// A download that ended with an error is not cached, so it is fetched again next time.
+		if (!string.IsNullOrEmpty(download.error)) {
+			return;
+		}
 		string cachedImagesDirectory = Path.Combine(Application.temporaryCachePath, "OtherAppsCachedContent");
 		Directory.CreateDirectory(cachedImagesDirectory);
 		// The texture is stored as PNG whatever its source format was, under the same name rule as
 		// CachedTextureWithIdentifier.
-		File.WriteAllBytes(Path.Combine(cachedImagesDirectory, identifier.Replace(":", string.Empty).Replace("/", string.Empty)), texture.EncodeToPNG());
+		File.WriteAllBytes(Path.Combine(cachedImagesDirectory, identifier.Replace(":", string.Empty).Replace("/", string.Empty)), download.texture.EncodeToPNG());
 	}
 	
 	private void SetOtherAppsBackgroundSprite(Texture2D startscreenBackgroundTexure)
@@ -1045,8 +1048,7 @@ public class IntroUIController : MonoBehaviour
 				yield return startscreenBackgroundDownload;
 			
 				print("write startscreen background...");
-				if (string.IsNullOrEmpty(startscreenBackgroundDownload.error))
-					CacheTextureWithIdentifier(configStruct.startscreen.backgroundURL, startscreenBackgroundDownload.texture);
+				CacheTextureWithIdentifier(configStruct.startscreen.backgroundURL, startscreenBackgroundDownload);
 				print("OK");
 			
 				startscreenBackgroundTexure = startscreenBackgroundDownload.texture;
@@ -1065,8 +1067,7 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredBannerDownload = new WWW(configStruct.featured.bannerURL);
 			yield return featuredBannerDownload;
 			
-			if (string.IsNullOrEmpty(featuredBannerDownload.error))
-				CacheTextureWithIdentifier(configStruct.featured.bannerURL, featuredBannerDownload.texture);
+			CacheTextureWithIdentifier(configStruct.featured.bannerURL, featuredBannerDownload);
 			featuredBannerTexure = featuredBannerDownload.texture;
 		}
 		
@@ -1076,8 +1077,7 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredAppIconDownload = new WWW(configStruct.featured.app.iconURL);
 			yield return featuredAppIconDownload;
 			
-			if (string.IsNullOrEmpty(featuredAppIconDownload.error))
-				CacheTextureWithIdentifier(configStruct.featured.app.iconURL, featuredAppIconDownload.texture);
+			CacheTextureWithIdentifier(configStruct.featured.app.iconURL, featuredAppIconDownload);
 			featuredAppIconTexure = featuredAppIconDownload.texture;
 		}
 		
@@ -1087,8 +1087,7 @@ public class IntroUIController : MonoBehaviour
 			WWW featuredAppTrailerIconDownload = new WWW(configStruct.featured.trailerIconURL);
 			yield return featuredAppTrailerIconDownload;
 			
-			if (string.IsNullOrEmpty(featuredAppTrailerIconDownload.error))
-				CacheTextureWithIdentifier(configStruct.featured.trailerIconURL, featuredAppTrailerIconDownload.texture);
+			CacheTextureWithIdentifier(configStruct.featured.trailerIconURL, featuredAppTrailerIconDownload);
 			featuredAppTrailerIconTexure = featuredAppTrailerIconDownload.texture;
 		}
 		
@@ -1102,8 +1101,7 @@ public class IntroUIController : MonoBehaviour
 				WWW categoryImageDownload = new WWW(category.imageURL);
 				yield return categoryImageDownload;
 				
-				if (string.IsNullOrEmpty(categoryImageDownload.error))
-					CacheTextureWithIdentifier(category.imageURL, categoryImageDownload.texture);
+				CacheTextureWithIdentifier(category.imageURL, categoryImageDownload);
 				categoryImageTexure = categoryImageDownload.texture;
 			}
 			
@@ -1120,8 +1118,7 @@ public class IntroUIController : MonoBehaviour
 					WWW appIconDownload = new WWW(app.iconURL);
 					yield return appIconDownload;
 					
-					if (string.IsNullOrEmpty(appIconDownload.error))
-						CacheTextureWithIdentifier(app.iconURL, appIconDownload.texture);
+					CacheTextureWithIdentifier(app.iconURL, appIconDownload);
 					appIconTextuere = appIconDownload.texture;
 				}
 				
